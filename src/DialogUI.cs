@@ -1,0 +1,106 @@
+using TORBENIA.Audio;
+using TORBENIA.Log;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Plays a conversation as an ordered list of lines, each shown in the dialog box of the speaking
+/// NPC.
+/// </summary>
+public class DialogUI : ScreenUI
+{
+    #region Inspector
+    public DialogBox[] DialogBoxes;
+    #endregion
+
+    #region PrivateVariables
+    private List<DialogueData.DialogueSetData> _currentConversation = new List<DialogueData.DialogueSetData>();
+
+    private int _index;
+
+    private Action _onDialogComplete;
+    #endregion
+
+
+    #region Public
+    public void PlayDialog(string conversationId, Action onDialogComplete = null)
+    {
+        TORBENIADebug.LogWarningFormat("Playing conversation: {0}", conversationId);
+        // A null or empty id, or an unknown one, still calls the completion callback at once, so
+        // callers can chain on it regardless.
+        if (!string.IsNullOrEmpty(conversationId))
+        {
+            TORBENIASingleton<UIManager>.Instance.HUDUIInstance.ShowDialog = true;
+            TORBENIASingleton<UIManager>.Instance.ShowScreen(UIManager.Screen.HUD);
+            if (TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues.ContainsKey(conversationId))
+            {
+                _currentConversation = TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
+                _onDialogComplete = onDialogComplete;
+                _index = 0;
+                ShowNextDialog();
+            }
+            else
+            {
+                TORBENIADebug.LogErrorFormat("Dialogue key {0} does not exist.", conversationId);
+                onDialogComplete?.Invoke();
+            }
+        }
+        else
+        {
+            onDialogComplete?.Invoke();
+        }
+    }
+
+    public void PlayDialogOnCurrentScreen(string conversationId, Action onDialogComplete = null)
+    {
+        if (!string.IsNullOrEmpty(conversationId))
+        {
+            TORBENIASingleton<UIManager>.Instance.DialogUIInstance.Show(true);
+            // Unlike PlayDialog, this indexes the dictionary without checking the key, so an
+            // unknown id throws; an empty id never calls the callback.
+            _currentConversation = TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
+            _onDialogComplete = onDialogComplete;
+            _index = 0;
+            ShowNextDialog();
+        }
+    }
+    #endregion
+
+    #region Private
+    private void ShowNextDialog()
+    {
+        if (_index < _currentConversation.Count)
+        {
+            ShowDialogBox(_currentConversation[_index].CurrentNPC, _currentConversation[_index].ConversationKey, () =>
+            {
+                // Index is advanced before recursing, so the analytics event reports the number of
+                // lines seen: after the first line it sends index 1.
+                _index++;
+                ShowNextDialog();
+
+                if(!TORBENIASingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas.HasSeenFTUEFirstDialog)
+                {
+                    TORBENIASingleton<AnalyticsManager>.Instance.SendCustomEvent(string.Format("{0}_{1}", "TutorialSeenDialogIndex", _index));
+                }
+            });
+        }
+        else
+        {
+            // Also reached immediately for an empty conversation.
+            _onDialogComplete?.Invoke();
+        }
+    }
+
+    private void ShowDialogBox(NPC character, string localizationKey, Action onComplete)
+    {
+        for (int i = 0; i < DialogBoxes.Length; i++)
+        {
+            DialogBoxes[i].gameObject.SetActive(false);
+        }
+
+        // The NPC enum value is used as an array index, so DialogBoxes must be ordered to match
+        // the NPC values.
+        DialogBoxes[(int)character].ShowDialog(localizationKey, onComplete);       
+    }
+    #endregion
+}
