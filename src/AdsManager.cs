@@ -1,4 +1,3 @@
-using FSG.Ads;
 using FSG.Log;
 using MEC;
 using System;

@@ -1,8 +1,5 @@
 using UnityEngine.Analytics;
 using FSG.Log;
-using FSG.Util.Generic;
-using FSG.Util.Extensions;
-using FSG.Saving;
 using UnityEngine;
 using FSG.Util.Helpers;
 

@@ -49,7 +49,7 @@ public class AnalyticsManager : FSGSingleton<AnalyticsManager>
     #endregion
 
     #region Public Functions
-    public void SendCustomEvent(string eventName, IDictionary<string, object> data)
+    public void SendCustomEvent(string eventName, IDictionary<string, object> data = null)
     {
         if (ShouldSendAnalytic)
         {

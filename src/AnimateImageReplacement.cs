@@ -1,4 +1,4 @@
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using UnityEngine;
 
 // http://forum.unity3d.com/threads/how-do-i-set-the-anchors-of-a-rect-transform-from-code.360910/

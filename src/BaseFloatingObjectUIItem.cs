@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using MEC;
 using UnityEngine;
 

@@ -182,7 +182,7 @@ public class BaseItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         BuildingInUseGlow.SetActive(show);
     }
 
-    public void ShowTutorialArrow(bool show)
+    public void ShowTutorialArrow(bool show = true)
     {
         var currentScreacreen = FSGSingleton<UIManager>.Instance.CurrentScreen;
         // the second term prevents buildings from showing their arrows when crafting/forging with the bladesmith

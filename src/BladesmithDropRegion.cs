@@ -1,7 +1,4 @@
-using FSG.MeteorShower.SaveSystem;
-using FSGDebug;
 using MEC;
-using Obscured;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

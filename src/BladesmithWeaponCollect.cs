@@ -102,8 +102,8 @@ public class BladesmithWeaponCollect : MonoBehaviour, IPointerDownHandler
         float elapsedTimeFadingOut = 0;
         // The inventory and bladesmith screen refresh as the fade begins, so they are up to date
         // behind the fading popup.
-        TORBENIASingleton<UIManager>.Instance.BladesmithScreenUIInstance.InventoryUIInstance.Refresh(false, true);
-        TORBENIASingleton<UIManager>.Instance.BladesmithScreenUIInstance.RefreshBladesmith();
+        FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.InventoryUIInstance.Refresh(false, true);
+        FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.RefreshBladesmith();
 
         while (elapsedTimeFadingOut < timeToFadeOut)
         {

@@ -31,7 +31,7 @@ public class BladesmithWeaponImageFitter : MonoBehaviour
     #region Privates
     private void FitImage()
     {
-        var currentAspect = TORBENIASingleton<CameraManager>.Instance.CameraInstance.aspect;
+        var currentAspect = FSGSingleton<CameraManager>.Instance.CameraInstance.aspect;
 
         // The three checks reduce to aspect >= 1.6, so every aspect of 1.6 or more takes the wide
         // branch.

@@ -126,7 +126,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     /// Building.None still runs the callback at once; a request made while a focus is already
     /// running is dropped and its callback never runs.
     /// </summary>
-    public void FocusOnBuilding(Building building, Action onComplete) {
+    public void FocusOnBuilding(Building building, Action onComplete = null) {
         if (building == Building.None) {
             onComplete?.Invoke();
             return;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FSGDebug;
 using I2.Loc;
 using MEC;
 using TMPro;

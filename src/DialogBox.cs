@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -111,7 +111,7 @@ public class DialogBox : MonoBehaviour
 
         if (!state)
         {
-            TORBENIA.Audio.AudioManager.Instance.StopSFX(SoundNames.DialogueText);
+            AudioManager.Instance.StopSFX(SoundNames.DialogueText);
             SpeechBubbleImage.gameObject.SetActive(false);
         }
     }
@@ -124,9 +124,9 @@ public class DialogBox : MonoBehaviour
     {
         // Text appears only once the current screen is Dialog, Tavern or CraftingGame; on any
         // other screen the bubble stays empty.
-        while (TORBENIASingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.Dialog &&
-               TORBENIASingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.Tavern &&
-               TORBENIASingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.CraftingGame)
+        while (FSGSingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.Dialog &&
+               FSGSingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.Tavern &&
+               FSGSingleton<UIManager>.Instance.CurrentScreen != UIManager.Screen.CraftingGame)
         {
             yield return Timing.WaitForOneFrame;
         }

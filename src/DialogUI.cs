@@ -1,5 +1,4 @@
-using TORBENIA.Audio;
-using TORBENIA.Log;
+using FSG.Log;
 using System;
 using System.Collections.Generic;
 
@@ -25,23 +24,23 @@ public class DialogUI : ScreenUI
     #region Public
     public void PlayDialog(string conversationId, Action onDialogComplete = null)
     {
-        TORBENIADebug.LogWarningFormat("Playing conversation: {0}", conversationId);
+        FSGDebug.LogWarningFormat("Playing conversation: {0}", conversationId);
         // A null or empty id, or an unknown one, still calls the completion callback at once, so
         // callers can chain on it regardless.
         if (!string.IsNullOrEmpty(conversationId))
         {
-            TORBENIASingleton<UIManager>.Instance.HUDUIInstance.ShowDialog = true;
-            TORBENIASingleton<UIManager>.Instance.ShowScreen(UIManager.Screen.HUD);
-            if (TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues.ContainsKey(conversationId))
+            FSGSingleton<UIManager>.Instance.HUDUIInstance.ShowDialog = true;
+            FSGSingleton<UIManager>.Instance.ShowScreen(UIManager.Screen.HUD);
+            if (FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues.ContainsKey(conversationId))
             {
-                _currentConversation = TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
+                _currentConversation = FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
                 _onDialogComplete = onDialogComplete;
                 _index = 0;
                 ShowNextDialog();
             }
             else
             {
-                TORBENIADebug.LogErrorFormat("Dialogue key {0} does not exist.", conversationId);
+                FSGDebug.LogErrorFormat("Dialogue key {0} does not exist.", conversationId);
                 onDialogComplete?.Invoke();
             }
         }
@@ -55,10 +54,10 @@ public class DialogUI : ScreenUI
     {
         if (!string.IsNullOrEmpty(conversationId))
         {
-            TORBENIASingleton<UIManager>.Instance.DialogUIInstance.Show(true);
+            FSGSingleton<UIManager>.Instance.DialogUIInstance.Show(true);
             // Unlike PlayDialog, this indexes the dictionary without checking the key, so an
             // unknown id throws; an empty id never calls the callback.
-            _currentConversation = TORBENIASingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
+            _currentConversation = FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
             _onDialogComplete = onDialogComplete;
             _index = 0;
             ShowNextDialog();
@@ -78,9 +77,9 @@ public class DialogUI : ScreenUI
                 _index++;
                 ShowNextDialog();
 
-                if(!TORBENIASingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas.HasSeenFTUEFirstDialog)
+                if(!FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas.HasSeenFTUEFirstDialog)
                 {
-                    TORBENIASingleton<AnalyticsManager>.Instance.SendCustomEvent(string.Format("{0}_{1}", "TutorialSeenDialogIndex", _index));
+                    FSGSingleton<AnalyticsManager>.Instance.SendCustomEvent(string.Format("{0}_{1}", "TutorialSeenDialogIndex", _index));
                 }
             });
         }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using MEC;
 using UnityEngine;
 
@@ -80,7 +80,7 @@ public class FloatingAnimations : MonoBehaviour
 
             System.Action onItemFinished = () =>
             {
-                TORBENIASingleton<UIManager>.Instance.HUDUIInstance.RefreshCurrencyValues(coinValueEach, 0);
+                FSGSingleton<UIManager>.Instance.HUDUIInstance.RefreshCurrencyValues(coinValueEach, 0);
             };
 
             // One icon more than the count is spawned; the shuffle means any one of them becomes
@@ -114,7 +114,7 @@ public class FloatingAnimations : MonoBehaviour
 
             System.Action onItemFinished = () =>
             {
-                TORBENIASingleton<UIManager>.Instance.HUDUIInstance.RefreshCurrencyValues(0, gemValueEach);
+                FSGSingleton<UIManager>.Instance.HUDUIInstance.RefreshCurrencyValues(0, gemValueEach);
             };
 
             for (int i = 0; i < amountOfGemElements + 1; i++)
@@ -144,14 +144,14 @@ public class FloatingAnimations : MonoBehaviour
             // the final icon lands: 1 coin in the 7-coin case.
             if(coinsToGrant > totalCoinAnimationValue)
             {
-                var currentCoinValue = GameConstants.GetNumberForString(TORBENIASingleton<UIManager>.Instance.HUDUIInstance.CoinsText.text);
-                TORBENIASingleton<UIManager>.Instance.HUDUIInstance.CoinsText.text = (currentCoinValue + (coinsToGrant - totalCoinAnimationValue)).ToString();
+                var currentCoinValue = GameConstants.GetNumberForString(FSGSingleton<UIManager>.Instance.HUDUIInstance.CoinsText.text);
+                FSGSingleton<UIManager>.Instance.HUDUIInstance.CoinsText.text = (currentCoinValue + (coinsToGrant - totalCoinAnimationValue)).ToString();
             }
 
             if(gemsToGrant > totalGemAnimationValue)
             {
-                var currentGemValue = GameConstants.GetNumberForString(TORBENIASingleton<UIManager>.Instance.HUDUIInstance.GemsText.text);
-                TORBENIASingleton<UIManager>.Instance.HUDUIInstance.GemsText.text = (currentGemValue + (gemsToGrant - totalGemAnimationValue)).ToString();
+                var currentGemValue = GameConstants.GetNumberForString(FSGSingleton<UIManager>.Instance.HUDUIInstance.GemsText.text);
+                FSGSingleton<UIManager>.Instance.HUDUIInstance.GemsText.text = (currentGemValue + (gemsToGrant - totalGemAnimationValue)).ToString();
             }
         };
 
@@ -226,12 +226,12 @@ public class FloatingAnimations : MonoBehaviour
             {
                 // On the Bladesmith screen icons fly to the alternate counters rather than the HUD
                 // ones.
-                var otherScreenTargetPosition = (TORBENIASingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? CoinOtherScreenTarget.position : CoinHUDTarget.position;
+                var otherScreenTargetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? CoinOtherScreenTarget.position : CoinHUDTarget.position;
                 SetupAndStartAnimation(item.Key, variancedFromPosition, otherScreenTargetPosition, callback);
             }
             else if(item.Key.IconImage.sprite == GemSprite)
             {
-                var otherScreenTargetPosition = (TORBENIASingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? GemOtherScreenTarget.position : GemHUDTarget.position;
+                var otherScreenTargetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? GemOtherScreenTarget.position : GemHUDTarget.position;
                 SetupAndStartAnimation(item.Key, variancedFromPosition, otherScreenTargetPosition, callback);
             }
 
@@ -243,7 +243,7 @@ public class FloatingAnimations : MonoBehaviour
     {
         yield return Timing.WaitForOneFrame;
 
-        TORBENIASingleton<TORBENIA.Audio.AudioManager>.Instance.PlaySFX(soundName);
+        FSGSingleton<AudioManager>.Instance.PlaySFX(soundName);
     }
     #endregion
 

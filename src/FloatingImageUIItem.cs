@@ -53,8 +53,8 @@ public class FloatingImageUIItem : BaseFloatingObjectUIItem
 
     protected override void ReturnItem()
     {
-        TORBENIASingleton<UIManager>.Instance.FloatingAnimationsInstance.ReturnItem(this);
-        TORBENIA.Audio.AudioManager.Instance.PlaySFXGroup(_currencySound);
+        FSGSingleton<UIManager>.Instance.FloatingAnimationsInstance.ReturnItem(this);
+        AudioManager.Instance.PlaySFXGroup(_currencySound);
     }
 
     protected override IEnumerator<float> DoAnimationCoroutine(Vector3 fromPosition, Vector3 toPosition, Action onFinished)

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using TORBENIAUnity;
-using TORBENIA.MobileFramework;
 using I2.Loc;
 using System.Text.RegularExpressions;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using PlayFab.ClientModels;
-using TORBENIA.Util.Helpers;
-using TORBENIA.Util;
+using FSG.Util.Helpers;
 
 public class GameConstants {
   // Playfab

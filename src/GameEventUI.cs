@@ -13,7 +13,7 @@ public class GameEventUI : ScreenUI
     /// The event type enum is the index, so EventBannerSprites must be ordered to match the event
     /// types.
     /// </summary>
-    public Sprite CurrentEventBannerSprite => EventBannerSprites[(int)TORBENIASingleton<GameEventsManager>.Instance.CurrentEvent.EventType];
+    public Sprite CurrentEventBannerSprite => EventBannerSprites[(int)FSGSingleton<GameEventsManager>.Instance.CurrentEvent.EventType];
     #endregion    
 
     #region Inspector
@@ -37,7 +37,7 @@ public class GameEventUI : ScreenUI
         CloseButton.onClick.AddListener(OnCloseButtonClicked);
         // The subscription lasts only while enabled; RefreshVisuals also returns early when the
         // screen is not shown.
-        TORBENIASingleton<GameEventsManager>.Instance.OnCurrentEventCheck += RefreshVisuals;
+        FSGSingleton<GameEventsManager>.Instance.OnCurrentEventCheck += RefreshVisuals;
     }
 
     private void OnDisable()
@@ -45,9 +45,9 @@ public class GameEventUI : ScreenUI
         CloseButton.onClick.RemoveListener(OnCloseButtonClicked);
 
         // The manager may already be gone during shutdown, so unsubscribing is guarded.
-        if (TORBENIASingleton<GameEventsManager>.Instance != null)
+        if (FSGSingleton<GameEventsManager>.Instance != null)
         {
-            TORBENIASingleton<GameEventsManager>.Instance.OnCurrentEventCheck -= RefreshVisuals;
+            FSGSingleton<GameEventsManager>.Instance.OnCurrentEventCheck -= RefreshVisuals;
         }
     }
     #endregion
@@ -68,8 +68,8 @@ public class GameEventUI : ScreenUI
     #region Private
     private void OnCloseButtonClicked()
     {
-        TORBENIASingleton<UIManager>.Instance.ShowScreen(UIManager.Screen.HUD);
-        TORBENIA.Audio.AudioManager.Instance.PlaySFX(SoundNames.CloseMenuButtonClick);
+        FSGSingleton<UIManager>.Instance.ShowScreen(UIManager.Screen.HUD);
+        AudioManager.Instance.PlaySFX(SoundNames.CloseMenuButtonClick);
     }
 
     private void RefreshVisuals()
@@ -79,14 +79,14 @@ public class GameEventUI : ScreenUI
             return;
         }        
 
-        NoEventGo.SetActive(!TORBENIASingleton<GameEventsManager>.Instance.IsEventInProgress);
-        CurrentEventGo.SetActive(TORBENIASingleton<GameEventsManager>.Instance.IsEventInProgress);
+        NoEventGo.SetActive(!FSGSingleton<GameEventsManager>.Instance.IsEventInProgress);
+        CurrentEventGo.SetActive(FSGSingleton<GameEventsManager>.Instance.IsEventInProgress);
 
-        if (TORBENIASingleton<GameEventsManager>.Instance.IsEventInProgress)
+        if (FSGSingleton<GameEventsManager>.Instance.IsEventInProgress)
         {
-            EventNameTitle.text = LocalizationManager.GetTermTranslation(TORBENIASingleton<GameEventsManager>.Instance.CurrentEvent.EventNameKey);
-            EventDurationText.text = TORBENIASingleton<GameEventsManager>.Instance.EventTimeLeft;
-            EventInfoText.text = LocalizationManager.GetTermTranslation(TORBENIASingleton<GameEventsManager>.Instance.CurrentEvent.EventTextInfoKey);
+            EventNameTitle.text = LocalizationManager.GetTermTranslation(FSGSingleton<GameEventsManager>.Instance.CurrentEvent.EventNameKey);
+            EventDurationText.text = FSGSingleton<GameEventsManager>.Instance.EventTimeLeft;
+            EventInfoText.text = LocalizationManager.GetTermTranslation(FSGSingleton<GameEventsManager>.Instance.CurrentEvent.EventTextInfoKey);
             EventBannerImage.sprite = CurrentEventBannerSprite;
         }
     }

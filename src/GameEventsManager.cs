@@ -1,4 +1,3 @@
-using FSG.MobileFramework;
 using FSG.Log;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,3 @@
-using cd.obvevo3beta.audio;
-using cd.obvevo3beta.currency.shop;
-using cd.obvevo3beta.data;
-using cd.obvevo3beta.gameevent;
-using cd.obvevo3beta.hammer;
-using cd.obvevo3beta.ui;
-using cd.obvevo3beta.ui.ads;
-using cd.obvevo3beta.ui.tutorial;
 using FSG.Log;
 using I2.Loc;
 using MEC;

@@ -1,8 +1,3 @@
-using cd.obvevo3beta.audio;
-using cd.obvevo3beta.currency.shop;
-using cd.obvevo3beta.data;
-using cd.obvevo3beta.gameevent;
-using cd.obvevo3beta.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,6 +1,5 @@
-using TORBENIA.Log;
-using TORBENIA.MobileFramework.ScreenManagement;
-using TORBENIA.Util.Helpers;
+using FSG.Log;
+using FSG.Util.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,7 +61,7 @@ public class IAPScreenUI : ScreenUI
                     }
                     else
                     {
-                        TORBENIADebug.LogErrorFormat("Failed init?");
+                        FSGDebug.LogErrorFormat("Failed init?");
                     }
                 });
             }

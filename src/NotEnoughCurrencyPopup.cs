@@ -2,8 +2,6 @@
 
 using UnityEngine;
 using UnityEngine.UI;
-using TORBENIAUtil;
-using TORBENIADebug;
 using TMPro;
 
 /// <summary>
@@ -66,6 +64,6 @@ public class NotEnoughCurrencyPopup : MonoBehaviour
 	{
 		Show(false);
 		AudioManager.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
-		UIManager.Instance.ShowScreen(_currency == Currency.Coin ? UIManager.Screen.CoinPacksScreen : UIManager.Screen.GemPacksScreen);
+		UIManager.Instance.ShowScreen(_currency == Currency.Coin ? UIManager.Screen.IAPCoins : UIManager.Screen.IAPGems);
 	}
 }

@@ -2,8 +2,6 @@
 
 using UnityEngine;
 using UnityEngine.UI;
-using TORBENIAUtil;
-using TORBENIADebug;
 using TMPro;
 
 /// <summary>
@@ -34,7 +32,7 @@ public class NotEnoughStoragePopup : MonoBehaviour {
 	/// Hiding the parent object keeps this component enabled, so the button listeners stay
 	/// attached.
 	/// </summary>
-	public void Show(bool state)
+	public void Show(bool state = true)
 	{
 		ParentGameObject.SetActive(state);
 	}

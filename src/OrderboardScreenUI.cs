@@ -1,5 +1,4 @@
 using FSG;
-using FSG.MVC.UI;
 using FSG.Util;
 using UnityEngine;
 using UnityEngine.UI;

@@ -429,7 +429,7 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
 		return bladeSmithCount;
 	}
 
-    public void AddInventoryItem(PlayerData.InventoryData inventoryData, System.Action OnSuccess, System.Action OnFail)
+    public void AddInventoryItem(PlayerData.InventoryData inventoryData, System.Action OnSuccess = null, System.Action OnFail = null)
     {
         if (CanAddQuantityToStorage(inventoryData.Quantity))
         {
@@ -441,7 +441,7 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
 				{
 						targetInventoryData = PlayerDataInstance.InventoryDataItems.Find(x => x.OreType == inventoryData.OreType);
 				}
-				else if(targetInventoryData == null && inventoryData.DominantIngotType != MetalType.None)
+				else if(targetInventoryData == null && inventoryData.DominantIngotType != IngotType.None)
 				{
 					targetInventoryData = PlayerDataInstance.InventoryDataItems.Find(x => x.DominantIngotType == inventoryData.DominantIngotType &&
 																	   x.Minor1IngotType == inventoryData.Minor1IngotType &&
@@ -589,7 +589,7 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
 
             if (data.Quantity <= 0)
             {
-                if (data.WeaponRef == null || data.WeaponRef.DominantIngotType == MetalType.None)
+                if (data.WeaponRef == null || data.WeaponRef.DominantIngotType == IngotType.None)
                 {
                     PlayerDataInstance.InventoryDataItems.RemoveAt(i);
                     i--;

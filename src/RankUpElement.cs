@@ -4,9 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TORBENIAUtil;
-using TORBENIADebug;
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using TMPro;
 using I2.Loc;
 

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TORBENIAUtil;
-using TORBENIADebug;
 using TMPro;
 using I2.Loc;
 
@@ -246,7 +244,7 @@ public class RecipeElementUI : MonoBehaviour
 			if(_currentWeapon.WeaponId == "BronzeDagger")
 			{
 				PlayerDataManager.Instance.PlayerDataInstance.GameDatas.HasSeenWeaponUnlockTutorial = true;
-				TORBENIASingleton<AnalyticsManager>.Instance.SendCustomEvent("TutorialWeaponUnlock", null);
+				FSGSingleton<AnalyticsManager>.Instance.SendCustomEvent("TutorialWeaponUnlock", null);
 			}
 		}
 		else
@@ -278,7 +276,7 @@ public class RecipeElementUI : MonoBehaviour
 		);
 
 		UIManager.Instance.RecipeScreenUIInstance.RefreshData();
-		TORBENIASingleton<AnalyticsManager>.Instance.SendCustomEvent("UnlockedWeapon", new Dictionary<string, object> {
+		FSGSingleton<AnalyticsManager>.Instance.SendCustomEvent("UnlockedWeapon", new Dictionary<string, object> {
 			{ "WeaponId", _currentWeapon.WeaponId }
 		});
 

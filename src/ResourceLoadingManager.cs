@@ -65,7 +65,7 @@ public class ResourceLoadingManager : FSGSingleton<ResourceLoadingManager>
     /// Unknown types, including None, log an error and fall back to the full-size tin sprite, even
     /// when the mini version was asked for.
     /// </summary>
-    public Sprite GetIngotSprite(IngotType ingotType, bool miniVersion)
+    public Sprite GetIngotSprite(IngotType ingotType, bool miniVersion = false)
     {
         switch (ingotType)
         {

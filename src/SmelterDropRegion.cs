@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FSGUtil;
 using MEC;
 using UnityEngine;
 using UnityEngine.EventSystems;

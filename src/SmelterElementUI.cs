@@ -1,5 +1,3 @@
-using Backend.Model.Entities;
-using FSGUtil;
 using FSG.Util.Helpers;
 using I2.Loc;
 using TMPro;

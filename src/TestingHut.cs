@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using FSGDebug;
 using MEC;
-using PlayerData;
+using static PlayerData;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -371,7 +370,7 @@ public class TestingHut : ScreenUI
     void SetWeaponJudgmentProperties()
     {
         const bool TRUE = true;
-        GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
+        PlayerData.GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
         // Each branch indexes this dictionary by a fixed key. A key missing from the settings
         // throws KeyNotFoundException, and then the collect button is never shown.
         Dictionary<string, float> testHurtMiniGameValues = FSGSingleton<SettingsManager>.Instance.CraftingMiniGameDataInstance.MiniGameDataValues;
@@ -459,7 +458,7 @@ public class TestingHut : ScreenUI
     //---------------------------------------------------------
     void OnCollectButtonClicked()
     {        
-        GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
+        PlayerData.GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
         // The weapon is fetched again from player data instead of using the manager's copy. This
         // reference is what gets removed from WeaponsBeingCrafted, so it must be the same object
         // the list holds.

@@ -1,6 +1,6 @@
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using TORBENIA.Util.Helpers;
+using FSG.Util.Helpers;
 using UnityEngine;
 using MEC;
 

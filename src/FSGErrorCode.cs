@@ -5,7 +5,7 @@ using System.ComponentModel;
 /// hundreds. The numbers are explicit, so entries can be moved without changing them. Changing a
 /// number changes what any logged or stored code refers to.
 /// </summary>
-public enum TORBENIAErrorCode
+public enum FSGErrorCode
 {
 	[Description("Failed Facebook Login")]
 	FB_FailedLogin = 100,

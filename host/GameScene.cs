@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+	/// <summary>
+	/// Builds the game's scene in code, as the engine would load it from the scene file: one object per
+	/// singleton, the town with its buildings, the camera and the event system. Everything is built
+	/// under an inactive root and then activated, so Awake/OnEnable run in hierarchy order and Start in
+	/// the same order on the first frame. The engine stand-in fills each inspector field with a blank
+	/// object; this class sets only what it cannot guess: array sizes, building ids and the data files.
+	/// </summary>
+	public static class GameScene
+	{
+		/// <summary>
+		/// The TextAsset fields of SettingsManager and the shipped file each one reads.
+		/// </summary>
+		private static readonly (string Field, string File)[] SETTINGS_FILES =
+		{
+			("IAPTextAsset", "IAP"),
+			("FTUETextAsset", "FTUE"),
+			("RankUpTextAsset", "RankUp"),
+			("GameDataTextAsset", "GameData"),
+			("WeaponDataTextAsset", "WeaponData"),
+			("EventsDataTextAsset", "Events"),
+			("OreShopDataTextAsset", "OreShop"),
+			("DialoguesDataTextAsset", "Dialogues"),
+			("IngotShopDataTextAsset", "IngotShop"),
+			("SmeltTimeDataTextAsset", "SmeltTime"),
+			("BuildingShopDataTextAsset", "BuildingShop"),
+			("StorageLevelUpDataTextAsset", "StorageLevelUp"),
+			("SmelterLevelUpDataTextAsset", "SmelterLevelUp"),
+			("OreSmeltingOddsDataTextAsset", "OreSmeltingOdds"),
+			("CraftingMiniGameDataTextAsset", "CraftingMiniGame"),
+			("BladesmithLevelUpDataTextAsset", "BladesmithLevelUp"),
+			("QualityVsCostMultiplierTextAsset", "QualityVsCostMultiplier"),
+			("SmelterOrderboardDataTextAsset", "SmelterOrderboard"),
+			("BuildingOrderboardDataTextAsset", "BuildingOrderboard"),
+			("BladesmithOrderboard1DataTextAsset", "BladesmithOrderboard1"),
+			("BladesmithOrderboard2DataTextAsset", "BladesmithOrderboard2"),
+		};
+
+		/// <summary>
+		/// The buildings of the town, each a BaseItem under the GridManager.
+		/// </summary>
+		private static readonly Building[] TOWN =
+		{
+			Building.Bladesmith1, Building.Bladesmith2, Building.Bladesmith3, Building.Bladesmith4,
+			Building.Bladesmith5, Building.Bladesmith6, Building.Bladesmith7, Building.Bladesmith8,
+			Building.Smelter1, Building.Smelter2, Building.Storage, Building.Tavern, Building.Arena,
+		};
+
+		/// <summary>
+		/// The folder of the shipped data (settings tables and terms).
+		/// </summary>
+		public static string DataFolder => Path.Combine(AppContext.BaseDirectory, "Data");
+
+		/// <summary>
+		/// Reads one shipped settings table as the TextAsset the scene would hold.
+		/// </summary>
+		public static TextAsset LoadSettingsFile(string name)
+		{
+			return new TextAsset(File.ReadAllText(Path.Combine(DataFolder, "Settings", name + ".csv"))) { name = name };
+		}
+
+		/// <summary>
+		/// Builds and activates the scene. The player loop (Engine.Frame) then runs it.
+		/// </summary>
+		public static GameObject Build()
+		{
+			var root = new GameObject("Scene");
+			root.SetActive(false);
+
+			// Settings first: its Awake parses the bundled tables that the others read.
+			var settings = Add<SettingsManager>(root);
+			foreach (var (field, file) in SETTINGS_FILES)
+			{
+				typeof(SettingsManager).GetField(field).SetValue(settings, LoadSettingsFile(file));
+			}
+
+			// PlayerDataManager before the UI: its Start loads the player that UIManager.Start and the
+			// HUD read.
+			Add<PlayerDataManager>(root);
+			Add<PlayFabManager>(root);
+			Add<AnalyticsManager>(root);
+			Add<ApplicationManager>(root);
+			Add<AudioManager>(root);
+			Add<ResourceLoadingManager>(root);
+			Add<OrderboardManager>(root);
+			Add<GameEventsManager>(root);
+			Add<LocalNotificationsManager>(root);
+			Add<IAPManager>(root);
+			Add<AdsManager>(root);
+			Add<AutoTextTyper>(root);
+
+			var resources = FindIn<ResourceLoadingManager>(root);
+			resources.BannerLevels = Sprites("Banners/Level", 10);
+			resources.PlayerRankBadges = Sprites("Badges/Rank", Enum.GetValues(typeof(PlayerRank)).Length);
+
+			BuildTown(root);
+
+			var camera = Add<CameraManager>(root);
+
+			var eventSystem = new GameObject("EventSystem");
+			eventSystem.transform.SetParent(root.transform);
+			eventSystem.AddComponent<EventSystem>();
+			eventSystem.AddComponent<CustomStandaloneInputModule>();
+
+			var ui = Add<UIManager>(root);
+			ui.DialogUIInstance.DialogBoxes = Children<DialogBox>(ui.DialogUIInstance, Enum.GetValues(typeof(NPC)).Length);
+			ui.IAPUIInstance.CoinPurchaseElements = Children<IAPScreenElement>(ui.IAPUIInstance, 6);
+			ui.IAPUIInstance.GemPurchaseElements = Children<IAPScreenElement>(ui.IAPUIInstance, 6);
+			ui.GameEventUIInstance.EventBannerSprites = Sprites("Events/Banner", Enum.GetValues(typeof(EventsData.GameEventType)).Length);
+			ui.CustomerSupportUIInstance.QuitButtons = Children<UnityEngine.UI.Button>(ui.CustomerSupportUIInstance, 1);
+			var crafting = ui.CraftingMiniGameManagerInstance;
+			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
+			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);
+			crafting.FireParticleSystems = Children<ParticleSystem>(crafting, 1);
+
+			// The debug panel opens the same customer-support screen as the settings screen.
+			var debug = new GameObject("DebugUI");
+			debug.transform.SetParent(root.transform);
+			debug.SetActive(false);
+			var debugUI = debug.AddComponent<DebugUI>();
+			debugUI.CustomerSupportUIInstance.gameObject.SetActive(false);
+			UnityEngine.Object.Destroy(debugUI.CustomerSupportUIInstance.gameObject);
+			debugUI.CustomerSupportUIInstance = ui.CustomerSupportUIInstance;
+			debug.SetActive(true);
+
+			root.SetActive(true);
+			return root;
+		}
+
+		/// <summary>
+		/// The GridManager gathers its BaseItem children in Awake, so they are added before the root
+		/// is activated.
+		/// </summary>
+		private static void BuildTown(GameObject root)
+		{
+			var grid = new GameObject("Town");
+			grid.transform.SetParent(root.transform);
+			foreach (var building in TOWN)
+			{
+				var item = new GameObject(building.ToString());
+				item.transform.SetParent(grid.transform);
+				item.AddComponent<PolygonCollider2D>();
+				item.AddComponent<BaseItem>().BuildingType = building;
+			}
+			grid.AddComponent<GridManager>();
+		}
+
+		private static T Add<T>(GameObject root) where T : Component
+		{
+			var go = new GameObject(typeof(T).Name);
+			go.transform.SetParent(root.transform);
+			return go.AddComponent<T>();
+		}
+
+		private static T FindIn<T>(GameObject root) where T : Component
+		{
+			return root.GetComponentInChildren<T>(true);
+		}
+
+		private static T[] Children<T>(Component owner, int count) where T : Component
+		{
+			var items = new T[count];
+			for (int i = 0; i < count; i++)
+			{
+				var go = new GameObject(typeof(T).Name + i);
+				go.transform.SetParent(owner.transform);
+				items[i] = go.AddComponent<T>();
+			}
+			return items;
+		}
+
+		private static Sprite[] Sprites(string path, int count)
+		{
+			var sprites = new Sprite[count];
+			for (int i = 0; i < count; i++)
+			{
+				sprites[i] = Resources.Load<Sprite>(path + (i + 1));
+			}
+			return sprites;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.Bounds: an axis-aligned box given by its centre and extents
+// (half its size).
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 size => m_Extents * 2f;
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// One player's session: a fresh save folder, the host's scene, and the player loop run frame by
+	/// frame. Disposing quits the game as the engine does.
+	/// </summary>
+	public sealed class GameSession : IDisposable
+	{
+		public string SaveFolder { get; }
+
+		public GameSession(string saveFolder = null)
+		{
+			SaveFolder = saveFolder ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", SaveFolder);
+			Engine.Reset();
+			GameScene.Build();
+		}
+
+		public PlayerData Player => PlayerDataManager.Instance.PlayerDataInstance;
+
+		public UIManager UI => UIManager.Instance;
+
+		/// <summary>
+		/// Runs frames until the loading screen has handed over to the first screen.
+		/// </summary>
+		public GameSession Boot()
+		{
+			Frames(3);
+			RunUntil(() => !UI.LoadingScreenUIInstance.IsShown, 600);
+			return this;
+		}
+
+		public void Frames(int count) => Engine.Frames(count);
+
+		/// <summary>
+		/// Runs frames until the condition holds, failing after maxFrames.
+		/// </summary>
+		public void RunUntil(Func<bool> condition, int maxFrames = 600)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition())
+				{
+					return;
+				}
+				Engine.Frame();
+			}
+			Assert.True(condition(), "condition not met after " + maxFrames + " frames");
+		}
+
+		/// <summary>
+		/// Quits as the engine does; the save file is written.
+		/// </summary>
+		public void Quit()
+		{
+			Engine.Pause(true);
+			Engine.Quit();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+		}
+	}
+}
