@@ -115,6 +115,9 @@ namespace Host
 			ui.IAPUIInstance.GemPurchaseElements = Children<IAPScreenElement>(ui.IAPUIInstance, 6);
 			ui.GameEventUIInstance.EventBannerSprites = Sprites("Events/Banner", Enum.GetValues(typeof(EventsData.GameEventType)).Length);
 			ui.CustomerSupportUIInstance.QuitButtons = Children<UnityEngine.UI.Button>(ui.CustomerSupportUIInstance, 1);
+			// The HUD counts its currencies up from the numbers its texts show.
+			ui.HUDUIInstance.CoinsText.text = "0";
+			ui.HUDUIInstance.GemsText.text = "0";
 			var crafting = ui.CraftingMiniGameManagerInstance;
 			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
 			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine.StandIn;
 
@@ -29,9 +30,15 @@ namespace Host
 
 			var clock = Stopwatch.StartNew();
 			double frameTime = 0;
+			var screen = UIManager.Screen.None;
 			while (!quit && clock.Elapsed.TotalSeconds < seconds)
 			{
 				Engine.Frame();
+				if (UIManager.Instance.CurrentScreen != screen)
+				{
+					screen = UIManager.Instance.CurrentScreen;
+					Console.WriteLine("[host] screen: " + screen);
+				}
 				frameTime += Engine.DeltaTime;
 				int wait = (int)((frameTime - clock.Elapsed.TotalSeconds) * 1000);
 				if (wait > 0)
@@ -42,6 +49,7 @@ namespace Host
 
 			Engine.Pause(true);
 			Engine.Quit();
+			Console.WriteLine("[host] quit; player file: " + Path.Combine(UnityEngine.Application.persistentDataPath, "FIFPlayerDataL.dat"));
 			return 0;
 		}
 	}

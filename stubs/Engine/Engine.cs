@@ -146,6 +146,10 @@ namespace UnityEngine.StandIn
             Time.time = 0f;
             FrameCount = 0;
             _deltaTime = DefaultDeltaTime;
+            // A new start is a new process: the outside services' client state starts over too.
+            PlayFab.PlayFabClientAPI.ForgetAllCredentials();
+            UnityEngine.Purchasing.StandIn.StoreStandIn.SetPaying(false);
+            UnityEngine.Monetization.Monetization.Unload();
         }
 
         private static void SendToActive(MonoBehaviour[] behaviours, string message)

@@ -26,6 +26,11 @@ namespace UnityEngine.Monetization
             Engine.Post(() => _isReady = true);
         }
 
+        internal static void Unload()
+        {
+            _isReady = false;
+        }
+
         public static bool IsReady(string placementId)
         {
             return _isReady;
