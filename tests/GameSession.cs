@@ -30,11 +30,24 @@ namespace Tests
 		public UIManager UI => UIManager.Instance;
 
 		/// <summary>
-		/// Runs frames until the loading screen has handed over to the first screen.
+		/// Runs frames until the loading screen has handed over to the first screen. With pastTutorial,
+		/// the player loaded at Start is first made a later player: every tutorial task claimed and
+		/// every tutorial step seen.
 		/// </summary>
-		public GameSession Boot()
+		public GameSession Boot(bool pastTutorial = false)
 		{
 			Frames(3);
+			if (pastTutorial)
+			{
+				Player.OrderboardStatusPlayerData.FTUETaskIndex = SettingsManager.Instance.FTUEDataInstance.FTUETasks.Count;
+				foreach (var flag in typeof(PlayerData.GameData).GetFields())
+				{
+					if (flag.FieldType == typeof(bool))
+					{
+						flag.SetValue(Player.GameDatas, true);
+					}
+				}
+			}
 			RunUntil(() => !UI.LoadingScreenUIInstance.IsShown, 600);
 			return this;
 		}

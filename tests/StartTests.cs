@@ -33,5 +33,15 @@ namespace Tests
 				Assert.Equal(1234, second.Player.GameDatas.Coins);
 			}
 		}
+
+		[Fact]
+		public void LaterPlayerBootsToTheOrderboard()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				Assert.Equal(UIManager.Screen.OrderboardScreen, session.UI.CurrentScreen);
+			}
+		}
 	}
 }
