@@ -1,0 +1,197 @@
+using System;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class CollectAndUpgradeTests
+	{
+		[Theory]
+		[InlineData(true, "SteelKukrid", 2)]
+		[InlineData(false, "BronzeAxe", 0)]
+		public void SpeedingUpACraftedWeaponTakesGemsAndMakesItReady(bool pastTutorial, string weaponId, int gems)
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial);
+				// In the tutorial the player has just started crafting.
+				session.Player.GameDatas.HasSeenFTUEFirstDialog = true;
+				session.Player.GameDatas.HasSeenBladesmithStartCraftingTutorial = true;
+				var crafting = Craft(session, weaponId);
+				var screen = OpenBladesmith(session);
+				Assert.True(screen.SpeedupCraftingButton.gameObject.activeSelf);
+
+				Tap(screen.SpeedupCraftingButton, 2);
+				session.Frames(1);
+
+				Assert.Equal(40 - gems, session.Player.GameDatas.Gems);
+				Assert.Equal(0, crafting.CraftingStartTimeMs);
+				Assert.True(screen.CollectWeaponButton.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void CollectingAWeaponTestsItInTheHutAndPaysItsReward()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				var crafting = Craft(session, "BronzeAxe");
+				crafting.CraftingStartTimeMs = DateTime.UtcNow.AddMinutes(-1).Ticks;
+				var screen = OpenBladesmith(session);
+				int coins = session.Player.GameDatas.Coins;
+
+				Tap(screen.CollectWeaponButton, 1);
+				Assert.Equal(UIManager.Screen.TestingHut, session.UI.CurrentScreen);
+				var hut = session.UI.TestingHutInstance;
+				session.RunUntil(() => hut.CollectWeaponButton.gameObject.activeSelf, 1200);
+				Tap(hut.CollectWeaponButton, 1);
+
+				Assert.True(crafting.WeaponData.CoinReward > 0);
+				Assert.Equal(coins + crafting.WeaponData.CoinReward, session.Player.GameDatas.Coins);
+				Assert.Equal(10, session.Player.DiscoveredWeapons["BronzeAxe"].CurrentXP);
+				Assert.Contains(session.Player.InventoryDataItems, item => item.WeaponRef == crafting.WeaponData);
+				Assert.Empty(session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted);
+				Assert.Equal(UIManager.Screen.Bladesmith, session.UI.CurrentScreen);
+			}
+		}
+
+		[Fact]
+		public void ABrokenWeaponIsCollectedThroughItsPopup()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				var crafting = Craft(session, "BronzeAxe", broken: true);
+				var screen = OpenBladesmith(session);
+				Assert.True(screen.BrokenPopupParent.gameObject.activeSelf);
+
+				Tap(screen.CollectBrokenWeaponButton, 1);
+
+				Assert.False(screen.BrokenPopupParent.gameObject.activeSelf);
+				Assert.Contains(session.Player.InventoryDataItems, item => item.WeaponRef == crafting.WeaponData && item.WeaponRef.IsBroken);
+				Assert.Empty(session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted);
+				Assert.Equal(0, session.Player.DiscoveredWeapons["BronzeAxe"].CurrentXP);
+			}
+		}
+
+		[Fact]
+		public void Bladesmith1IsUpgradedToLevel2BySpeedupAndClaim()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				session.Player.GameDatas.Coins = 6000;
+				session.Player.GameDatas.PlayerXP = 30;
+				var screen = OpenBladesmith(session);
+				var bladesmith = session.Player.BuildingDataItems.Find(b => b.CurrentBuilding == Building.Bladesmith1);
+
+				Tap(screen.UpgradeBladesmithButton, 1);
+				Assert.Equal("5000", screen.UpgradeCostText.text);
+				Tap(screen.ConfirmUpgradeButton, 2);
+				Assert.Equal(1000, session.Player.GameDatas.Coins);
+				Assert.Equal(LevellingStatus.Upgrading, bladesmith.BuildingLevellingStatus);
+
+				session.Frames(1);
+				Tap(screen.SpeedupBladesmithUpgradeButton, 2);
+				Assert.Equal(39, session.Player.GameDatas.Gems);
+				session.Frames(1);
+				Tap(screen.SpeedupBladesmithUpgradeButton, 1);
+
+				Assert.Equal(2, bladesmith.BuildingLevel);
+				Assert.Equal(LevellingStatus.Idle, bladesmith.BuildingLevellingStatus);
+			}
+		}
+
+		/// <summary>
+		/// Level 2 costs 5000 coins and needs Apprentice2 (more than 25 XP).
+		/// </summary>
+		[Theory]
+		[InlineData(4000, 30)]
+		[InlineData(6000, 0)]
+		public void AnUpgradeIsRefusedWithoutTheCoinsOrTheRank(int coins, int xp)
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				session.Player.GameDatas.Coins = coins;
+				session.Player.GameDatas.PlayerXP = xp;
+				var screen = OpenBladesmith(session);
+
+				Tap(screen.UpgradeBladesmithButton, 1);
+				Tap(screen.ConfirmUpgradeButton, 2);
+
+				Assert.Equal(coins, session.Player.GameDatas.Coins);
+				Assert.Equal(LevellingStatus.Idle, session.Player.BuildingDataItems.Find(b => b.CurrentBuilding == Building.Bladesmith1).BuildingLevellingStatus);
+			}
+		}
+
+		[Fact]
+		public void PreviousAndNextSwitchBetweenOwnedBladesmiths()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				session.Player.BuildingDataItems.Add(new PlayerData.BuildingData { BuildingLevel = 1, CurrentBuilding = Building.Bladesmith2 });
+				var screen = OpenBladesmith(session);
+
+				Tap(screen.NextBladesmithButton, 1);
+				Assert.Equal(Building.Bladesmith2, GridManager.Instance.CurrentlySelectedBuilding);
+				Tap(screen.NextBladesmithButton, 1);
+				Assert.Equal(Building.Bladesmith1, GridManager.Instance.CurrentlySelectedBuilding);
+				Tap(screen.PreviousBladesmithButton, 1);
+				Assert.Equal(Building.Bladesmith2, GridManager.Instance.CurrentlySelectedBuilding);
+			}
+		}
+
+		/// <summary>
+		/// Puts a blade in Bladesmith1's crafting list as the end of the mini-game does
+		/// (CraftingMiniGameManager.PrepareWeapon and AddToBladesmith): a copy of the recipe with its
+		/// final stats and resale value, started now, and for a broken blade the stage that broke it.
+		/// </summary>
+		private static PlayerData.BladesmithContentData.CraftingWeaponData Craft(GameSession session, string weaponId, bool broken = false)
+		{
+			var weapon = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData[weaponId]);
+			weapon.BaseDurability = broken ? 0 : 100;
+			weapon.ResaleValueCoins = 100;
+			weapon.IsBroken = broken;
+			var crafting = new PlayerData.BladesmithContentData.CraftingWeaponData
+			{
+				CurrentBuilding = Building.Bladesmith1,
+				WeaponData = weapon,
+				CraftingStartTimeMs = DateTime.UtcNow.Ticks,
+				BrokenWeaponMessageKey = broken ? "CraftingFailedHammeringKey" : string.Empty,
+			};
+			session.Player.BladesmithContentPlayerData = new PlayerData.BladesmithContentData();
+			session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted.Add(crafting);
+			return crafting;
+		}
+
+		/// <summary>
+		/// Taps the building in town once the camera has stopped (a tap while it moves is ignored).
+		/// </summary>
+		private static BladesmithScreenUI OpenBladesmith(GameSession session)
+		{
+			session.RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
+			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
+			session.Frames(1);
+			Assert.Equal(UIManager.Screen.Bladesmith, session.UI.CurrentScreen);
+			return session.UI.BladesmithScreenUIInstance;
+		}
+
+		/// <summary>
+		/// Taps a button as a player can: only while it is shown and interactable.
+		/// </summary>
+		private static void Tap(Button button, int times)
+		{
+			for (int i = 0; i < times; i++)
+			{
+				if (button.interactable && button.gameObject.activeInHierarchy)
+				{
+					button.onClick.Invoke();
+				}
+			}
+		}
+	}
+}
