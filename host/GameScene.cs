@@ -122,6 +122,12 @@ namespace Host
 			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
 			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);
 			crafting.FireParticleSystems = Children<ParticleSystem>(crafting, 1);
+			// The action button's image takes the presses.
+			crafting.ActionButtonImage.gameObject.AddComponent<CraftingActionButton>().ImageInstance = crafting.ActionButtonImage;
+			// The bladesmith's two ingot slots: the recipe's ingots and the optional extra weight.
+			var bladesmith = ui.BladesmithScreenUIInstance;
+			bladesmith.Ingredient1DropZone.CurrentBladeSmithDropZone = BladesmithDropRegion.BladeSmithDropZone.Default;
+			bladesmith.ExtraWeightDropZone.CurrentBladeSmithDropZone = BladesmithDropRegion.BladeSmithDropZone.ExtraWeight;
 
 			// The debug panel opens the same customer-support screen as the settings screen.
 			var debug = new GameObject("DebugUI");
