@@ -15,7 +15,8 @@ namespace PlayFab.StandIn
     /// The title server the client API talks to. Accounts and title data are kept in a JSON file in
     /// Application.persistentDataPath, read again at each login and whenever that folder changes (a changed folder
     /// is another server: the session and the recorded events are dropped). Content files are the settings tables
-    /// shipped with the game: the key "&lt;Application.version&gt;/&lt;Name&gt;.csv" is served from Data/Settings. A
+    /// shipped with the game: the key "&lt;Application.version&gt;/&lt;Name&gt;.csv" is served from Data/Settings, unless
+    /// the title's operator uploaded that key (SetContent), kept in a folder beside the JSON file. A
     /// statistic named "&lt;X&gt;_GLOBAL" is also written to "&lt;X&gt;_LOCAL_&lt;country code&gt;" for a player
     /// whose country is known, as the title's per-country leaderboards expect.
     /// The public members let a test act as the title's other players and as its operator.
@@ -23,6 +24,7 @@ namespace PlayFab.StandIn
     public static class TitleServer
     {
         private const string FILE_NAME = "PlayFabTitleServer.json";
+        private const string CONTENT_FOLDER = "PlayFabTitleContent";
         private const string GLOBAL_SUFFIX = "_GLOBAL";
         private const string LOCAL_INFIX = "_LOCAL_";
         private const int DEFAULT_RESULTS_COUNT = 10;
@@ -113,6 +115,16 @@ namespace PlayFab.StandIn
         {
             State.TitleData[key] = value;
             Save();
+        }
+
+        /// <summary>
+        /// Uploads a content file: the key is then served with this text instead of the shipped table.
+        /// </summary>
+        public static void SetContent(string key, string text)
+        {
+            string path = UploadedContentPath(key);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
         }
 
         #endregion
@@ -324,6 +336,10 @@ namespace PlayFab.StandIn
             string path = key != null && key.StartsWith(versionFolder, StringComparison.Ordinal)
                 ? Path.Combine(AppContext.BaseDirectory, "Data", "Settings", key.Substring(versionFolder.Length))
                 : null;
+            if (key != null && File.Exists(UploadedContentPath(key)))
+            {
+                path = UploadedContentPath(key);
+            }
             if (path == null || !File.Exists(path))
             {
                 return Error(PlayFabErrorCode.FileNotFound, string.Format("Content not found: {0}", key));
@@ -360,6 +376,11 @@ namespace PlayFab.StandIn
         private static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, FILE_NAME); }
+        }
+
+        private static string UploadedContentPath(string key)
+        {
+            return Path.Combine(Application.persistentDataPath, CONTENT_FOLDER, key);
         }
 
         private static TitleState State
