@@ -103,6 +103,9 @@ namespace Host
 			BuildTown(root);
 
 			var camera = Add<CameraManager>(root);
+			// The town art is the renderer stand-in's 20 x 20 box around the origin; its corners bound the camera.
+			camera.TopLeftMarker.position = new Vector3(-10f, 10f, 0f);
+			camera.BottomRightMarker.position = new Vector3(10f, -10f, 0f);
 
 			var eventSystem = new GameObject("EventSystem");
 			eventSystem.transform.SetParent(root.transform);
@@ -122,6 +125,12 @@ namespace Host
 			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
 			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);
 			crafting.FireParticleSystems = Children<ParticleSystem>(crafting, 1);
+			// A prefab is an asset, not a scene object: its template waits under an inactive holder, so its
+			// own Awake never runs and each copy wakes where it is placed.
+			var prefabs = new GameObject("Prefabs");
+			prefabs.transform.SetParent(root.transform);
+			prefabs.SetActive(false);
+			ui.ShopScreenUIInstance.ShopElementUIPrefab.transform.SetParent(prefabs.transform);
 
 			// The debug panel opens the same customer-support screen as the settings screen.
 			var debug = new GameObject("DebugUI");
@@ -139,7 +148,7 @@ namespace Host
 
 		/// <summary>
 		/// The GridManager gathers its BaseItem children in Awake, so they are added before the root
-		/// is activated.
+		/// is activated. The buildings stand in rows of five inside the town art, each at its own place.
 		/// </summary>
 		private static void BuildTown(GameObject root)
 		{
@@ -149,6 +158,8 @@ namespace Host
 			{
 				var item = new GameObject(building.ToString());
 				item.transform.SetParent(grid.transform);
+				int place = Array.IndexOf(TOWN, building);
+				item.transform.position = new Vector3(-8f + 4f * (place % 5), 6f - 6f * (place / 5), 0f);
 				item.AddComponent<PolygonCollider2D>();
 				item.AddComponent<BaseItem>().BuildingType = building;
 			}

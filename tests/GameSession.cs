@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -22,6 +23,11 @@ namespace Tests
 			SaveFolder = saveFolder ?? Directory.CreateTempSubdirectory("game-test-").FullName;
 			Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", SaveFolder);
 			Engine.Reset();
+			// A new start is a new process: the store connection IAPManager keeps in static fields starts over.
+			foreach (var field in typeof(IAPManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+			{
+				field.SetValue(null, null);
+			}
 			GameScene.Build();
 		}
 
