@@ -118,6 +118,9 @@ namespace Host
 			// The HUD counts its currencies up from the numbers its texts show.
 			ui.HUDUIInstance.CoinsText.text = "0";
 			ui.HUDUIInstance.GemsText.text = "0";
+			// Granted coins and gems grow in place, then fly to the HUD counters.
+			ui.FloatingAnimationsInstance.CurrencyAnimationIntroDuration = 0.3f;
+			ui.FloatingAnimationsInstance.CurrencyAnimationPositionDuration = 0.7f;
 			var crafting = ui.CraftingMiniGameManagerInstance;
 			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
 			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);
