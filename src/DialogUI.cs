@@ -99,6 +99,7 @@ public class DialogUI : ScreenUI
 
         // The NPC enum value is used as an array index, so DialogBoxes must be ordered to match
         // the NPC values.
+        DialogBoxes[(int)character].gameObject.SetActive(true);
         DialogBoxes[(int)character].ShowDialog(localizationKey, onComplete);       
     }
     #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -68,6 +69,27 @@ namespace Tests
 				Engine.Frame();
 			}
 			Assert.True(condition(), "condition not met after " + maxFrames + " frames");
+		}
+
+		/// <summary>
+		/// Taps the speaking NPC's box, one frame after each tap, until no dialog box is shown; returns the lines
+		/// read (a tap on a line still typing only reveals it).
+		/// </summary>
+		public List<string> TapThroughDialog()
+		{
+			var lines = new List<string>();
+			DialogBox box;
+			for (int taps = 0; (box = Array.Find(UI.DialogUIInstance.DialogBoxes, b => b.gameObject.activeInHierarchy && b.Background.gameObject.activeSelf)) != null; taps++)
+			{
+				Assert.True(taps < 20, "the dialog does not end");
+				if (box.MoreTextIndicator.gameObject.activeSelf)
+				{
+					lines.Add(box.SpeechText.text);
+				}
+				box.ClickHandlerButton.onClick.Invoke();
+				Engine.Frame();
+			}
+			return lines;
 		}
 
 		/// <summary>

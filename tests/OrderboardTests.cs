@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+	public class OrderboardTests
+	{
+		[Fact]
+		public void NewPlayerTappingTheBladesmithPlaysTheFirstDialog()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot();
+				List<string> lines = PlayFirstDialog(session);
+
+				Assert.Equal(3, lines.Count);
+				Assert.StartsWith("Welcome to my kingdom", lines[0]);
+				Assert.True(session.Player.GameDatas.HasSeenFTUEFirstDialog);
+				var board = session.UI.OrderboardScreenUIInstance;
+				Assert.True(board.FTUETaskContainer.activeSelf);
+				Assert.False(board.OrderboardTabs.activeSelf);
+				Assert.Equal("Your First Blade", board.FTUETaskTitle.text);
+				Assert.Equal("Bronze Axe: 0/1 crafted", board.FTUETaskStatus.text);
+				Assert.False(board.FTUETaskClaimButton.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void NewPlayerClaimsTheFirstTutorialTaskAndGetsTheNext()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot();
+				PlayFirstDialog(session);
+				var board = session.UI.OrderboardScreenUIInstance;
+				board.FTUEOkButton.onClick.Invoke();
+
+				// The testing hut's collect of a bronze axe that passed its tests.
+				Weapon axe = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]);
+				axe.Quality = 1;
+				PlayerDataManager.Instance.UpdateUnlockedWeapons(axe, false, false);
+				session.UI.HUDUIInstance.MasterSmithOrderboardButton.onClick.Invoke();
+
+				Assert.Equal("Bronze Axe: 1/1 crafted", board.FTUETaskStatus.text);
+				Assert.True(board.FTUETaskClaimButton.gameObject.activeSelf);
+				Assert.Same(board.FTUETaskClaimButton.transform, session.UI.TutorialUIInstance.CurrentTarget);
+
+				board.FTUETaskClaimButton.onClick.Invoke();
+				Assert.Equal(3000 + 500, session.Player.GameDatas.Coins);
+				Assert.Equal(40 + 5, session.Player.GameDatas.Gems);
+				Assert.Equal(2, session.TapThroughDialog().Count);
+				session.RunUntil(() => session.UI.CurrentScreen == UIManager.Screen.HUD);
+
+				Assert.Equal(1, session.Player.OrderboardStatusPlayerData.FTUETaskIndex);
+				session.UI.HUDUIInstance.MasterSmithOrderboardButton.onClick.Invoke();
+				Assert.Equal("New Recipe", board.FTUETaskTitle.text);
+				Assert.False(board.FTUETaskClaimButton.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void LaterPlayerGivesIngotsForASmelterTask()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				var board = OpenGiveTinTask(session);
+				PlayerData.InventoryData tin = session.Player.InventoryDataItems.Find(item => item.DominantIngotType == IngotType.TinIngot);
+				int tinValue = tin.SellPrice;
+
+				Assert.Equal("Tin Ingot: 3/3 in storage", board.SmelterTaskStatus.text);
+				Assert.Equal("x" + tinValue, board.SmelterGiveIngotsCoinRewardText.text);
+				board.SmelterTaskClaimButton.onClick.Invoke();
+
+				Assert.Equal(3000 + 1000 + tinValue, session.Player.GameDatas.Coins);
+				Assert.Equal(40 + 5, session.Player.GameDatas.Gems);
+				Assert.DoesNotContain(tin, session.Player.InventoryDataItems);
+				Assert.Equal(5, session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData.CurrentTaskId);
+				session.TapThroughDialog();
+				session.RunUntil(() => session.UI.CurrentScreen == UIManager.Screen.OrderboardScreen);
+				Assert.Equal("Copper Ingot: 0/2 sold", board.SmelterTaskStatus.text);
+			}
+		}
+
+		[Fact]
+		public void ClaimIsRefusedWhileTheTaskIsIncomplete()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				PlayerData.InventoryData tin = session.Player.InventoryDataItems.Find(item => item.DominantIngotType == IngotType.TinIngot);
+				tin.Quantity = 2;
+				var board = OpenGiveTinTask(session);
+
+				Assert.Equal("Tin Ingot: 2/3 in storage", board.SmelterTaskStatus.text);
+				Assert.False(board.SmelterTaskClaimButton.gameObject.activeSelf);
+				board.SmelterTaskClaimButton.onClick.Invoke();
+				session.Frames(2);
+
+				Assert.Equal(3000, session.Player.GameDatas.Coins);
+				Assert.Equal(2, tin.Quantity);
+				Assert.Equal(4, session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData.CurrentTaskId);
+				Assert.Equal(UIManager.Screen.OrderboardScreen, session.UI.CurrentScreen);
+			}
+		}
+
+		/// <summary>
+		/// Taps the first bladesmith once the camera has moved to it, and reads the dialog through to the board.
+		/// </summary>
+		private static List<string> PlayFirstDialog(GameSession session)
+		{
+			session.RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
+			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
+			Assert.Equal(UIManager.Screen.Dialog, session.UI.CurrentScreen);
+			Assert.False(session.Player.GameDatas.HasSeenFTUEFirstDialog);
+
+			List<string> lines = session.TapThroughDialog();
+			session.RunUntil(() => session.UI.CurrentScreen == UIManager.Screen.OrderboardScreen);
+			return lines;
+		}
+
+		/// <summary>
+		/// A later player whose smelter line is at its task 4 (give 3 tin ingots) closes the board the game opened,
+		/// taps the arena and picks the Master Smith tab.
+		/// </summary>
+		private static OrderboardScreenUI OpenGiveTinTask(GameSession session)
+		{
+			session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData.CurrentTaskId = 4;
+			var board = session.UI.OrderboardScreenUIInstance;
+			board.CloseButton.onClick.Invoke();
+			GridManager.Instance.GetBuilding(Building.Arena).OnPointerUp(new PointerEventData(EventSystem.current));
+			board.MasterSmithToggle.isOn = true;
+			Assert.True(board.SmelterTaskContainer.activeSelf);
+			return board;
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System.Linq;
+using PlayFab.StandIn;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+	public class RankTests
+	{
+		[Fact]
+		public void WeaponXPRanksThePlayerUpAndTheTavernPlaysTheRankDialogOnce()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
+
+				// The testing hut's collect: a quality 20 bronze axe is worth 30 XP, past Apprentice II's 25.
+				CollectBronzeAxe(20);
+
+				var tavern = session.UI.TavernScreenUIInstance;
+				Assert.Equal(PlayerRank.Apprentice2, session.Player.CurrentPlayerRank);
+				Assert.Equal(UIManager.Screen.Tavern, session.UI.CurrentScreen);
+				Assert.Equal("TavernPlaylist", AudioManager.Instance.MusicPlaylistController.PlaylistName);
+				Assert.Equal(13, tavern.RankUpElements.Count);
+				Assert.Same(tavern.RankUpElements[1], tavern.CurrentRankElement);
+				Assert.False(tavern.RankUpElements[1].LockedRankImage.gameObject.activeSelf);
+				Assert.True(tavern.RankUpElements[2].LockedRankImage.gameObject.activeSelf);
+
+				Assert.True(session.UI.DialogUIInstance.IsShown);
+				Assert.StartsWith("Apprentice II!", Assert.Single(session.TapThroughDialog()));
+				Assert.False(session.UI.DialogUIInstance.IsShown);
+				Assert.Equal(PlayerRank.Apprentice2, session.Player.GameDatas.HasSeenRankUpDialogForRank);
+
+				tavern.CloseButton.onClick.Invoke();
+				GridManager.Instance.GetBuilding(Building.Tavern).OnPointerUp(new PointerEventData(EventSystem.current));
+				Assert.Equal(UIManager.Screen.Tavern, session.UI.CurrentScreen);
+				Assert.False(session.UI.DialogUIInstance.IsShown);
+			}
+		}
+
+		[Fact]
+		public void LeaderboardShowsThePlayersScoreAmongOthers()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
+				TitleServer.UpdateStatistic(TitleServer.CreateAccount("other-device-1", "Ada", null), "Score_GLOBAL", 50);
+				TitleServer.UpdateStatistic(TitleServer.CreateAccount("other-device-2", "Bo", null), "Score_GLOBAL", 5);
+
+				// A quality 10 bronze axe is worth 19 XP, sent as the player's score.
+				CollectBronzeAxe(10);
+				session.Frames(2);
+				session.UI.HUDUIInstance.PlayerRankButton.onClick.Invoke();
+				session.UI.TavernScreenUIInstance.LeaderboardButton.onClick.Invoke();
+				var leaderboard = session.UI.LeaderboardsUIInstance;
+				session.RunUntil(() => leaderboard.LeaderboardRows.Count == 3, 10);
+
+				string player = PlayFabManager.Instance.PlayerDisplayName;
+				Assert.Equal(new[] { "1. Ada 50", "2. " + player + " 19", "3. Bo 5" }, leaderboard.LeaderboardRows.Select(row => row.text));
+			}
+		}
+
+		private static void CollectBronzeAxe(int quality)
+		{
+			Weapon axe = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]);
+			axe.Quality = quality;
+			PlayerDataManager.Instance.UpdateUnlockedWeapons(axe, false, false);
+		}
+	}
+}
