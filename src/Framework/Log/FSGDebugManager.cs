@@ -5,7 +5,8 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using FSG.Log.Requests;
 using FSG.Log.Responses;
-using UnityEngine.StandIn;
+using System.Collections.Generic;
+using MEC;
 
 namespace FSG.Log
 {
@@ -51,40 +52,52 @@ namespace FSG.Log
 			};
 			string json = JsonSerializer.Serialize(submission, _jsonOptions);
 
-			Task.Run(async () =>
-			{
-				LogsServiceSubmissionResponse response;
-				bool succeeded;
-				try
-				{
-					using (var content = new StringContent(json, Encoding.UTF8, "application/json"))
-					using (HttpResponseMessage httpResponse = await _httpClient.PostAsync(request.serviceURL, content))
-					{
-						string responseText = await httpResponse.Content.ReadAsStringAsync();
-						response = ParseResponse(responseText);
-						succeeded = httpResponse.IsSuccessStatusCode;
-						if (!succeeded && string.IsNullOrEmpty(response.errorMessage))
-						{
-							response.errorMessage = string.Format("{0} {1}", (int)httpResponse.StatusCode, httpResponse.ReasonPhrase);
-						}
-					}
-				}
-				catch (Exception e)
-				{
-					response = new LogsServiceSubmissionResponse { errorMessage = e.Message };
-					succeeded = false;
-				}
-
-				Action<LogsServiceSubmissionResponse> callback = succeeded ? onSuccess : onFail;
-				if (callback != null)
-				{
-					Engine.Post(() => callback(response));
-				}
-			});
+			Timing.RunCoroutine(SendLogsCoroutine(Post(request.serviceURL, json), onSuccess, onFail));
 		}
 		#endregion
 
 		#region Private Functions
+		/// <summary>
+		/// Waits on the main thread for the post to finish, then calls back.
+		/// </summary>
+		private static IEnumerator<float> SendLogsCoroutine(Task<(bool, LogsServiceSubmissionResponse)> post,
+			Action<LogsServiceSubmissionResponse> onSuccess,
+			Action<LogsServiceSubmissionResponse> onFail)
+		{
+			while (!post.IsCompleted)
+			{
+				yield return Timing.WaitForOneFrame;
+			}
+
+			var (succeeded, response) = post.Result;
+			(succeeded ? onSuccess : onFail)?.Invoke(response);
+		}
+
+		/// <summary>
+		/// Posts the JSON; a non-success status or a failed send is not a success, with the reason.
+		/// </summary>
+		private static async Task<(bool, LogsServiceSubmissionResponse)> Post(string url, string json)
+		{
+			try
+			{
+				using (var content = new StringContent(json, Encoding.UTF8, "application/json"))
+				using (HttpResponseMessage httpResponse = await _httpClient.PostAsync(url, content))
+				{
+					string responseText = await httpResponse.Content.ReadAsStringAsync();
+					LogsServiceSubmissionResponse response = ParseResponse(responseText);
+					if (!httpResponse.IsSuccessStatusCode && string.IsNullOrEmpty(response.errorMessage))
+					{
+						response.errorMessage = string.Format("{0} {1}", (int)httpResponse.StatusCode, httpResponse.ReasonPhrase);
+					}
+					return (httpResponse.IsSuccessStatusCode, response);
+				}
+			}
+			catch (Exception e)
+			{
+				return (false, new LogsServiceSubmissionResponse { errorMessage = e.Message });
+			}
+		}
+
 		/// <summary>
 		/// The service's JSON answer, or an empty response when it sent none or something else.
 		/// </summary>
