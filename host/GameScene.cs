@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using FSG.Log.StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -71,6 +72,9 @@ namespace Host
 		/// </summary>
 		public static GameObject Build()
 		{
+			// The logs web service the game posts to is the loopback stand-in, never the address the code names.
+			Environment.SetEnvironmentVariable(LogsService.URL_VARIABLE, LogsService.Start());
+
 			var root = new GameObject("Scene");
 			root.SetActive(false);
 
@@ -115,6 +119,8 @@ namespace Host
 			ui.IAPUIInstance.GemPurchaseElements = Children<IAPScreenElement>(ui.IAPUIInstance, 6);
 			ui.GameEventUIInstance.EventBannerSprites = Sprites("Events/Banner", Enum.GetValues(typeof(EventsData.GameEventType)).Length);
 			ui.CustomerSupportUIInstance.QuitButtons = Children<UnityEngine.UI.Button>(ui.CustomerSupportUIInstance, 1);
+			// The credits panel starts closed: the settings' close button leaves the screen only then.
+			ui.SettingsUIInstance.CreditsBlockerBg.gameObject.SetActive(false);
 			// The HUD counts its currencies up from the numbers its texts show.
 			ui.HUDUIInstance.CoinsText.text = "0";
 			ui.HUDUIInstance.GemsText.text = "0";
@@ -131,6 +137,8 @@ namespace Host
 			debugUI.CustomerSupportUIInstance.gameObject.SetActive(false);
 			UnityEngine.Object.Destroy(debugUI.CustomerSupportUIInstance.gameObject);
 			debugUI.CustomerSupportUIInstance = ui.CustomerSupportUIInstance;
+			// The panel starts closed; F12 or the corner gesture opens it.
+			debugUI.ParentGameObject.SetActive(false);
 			debug.SetActive(true);
 
 			root.SetActive(true);

@@ -50,6 +50,11 @@ public class DebugUI : ScreenUI
         _screenHeight = Screen.height;
     }
 
+    private void Update()
+    {
+        HandleDebugInput();
+    }
+
     private void OnEnable()
     {
         DebugUI_Close.onClick.AddListener(ToggleUI);

@@ -129,8 +129,8 @@ public class GameConstants {
   /// does not change them.
   /// </summary>
   public static readonly string ENVIRONMENT_VERSION_SUFFIX = GameConstants.VERSION_LIVE_SUFFIX;
-  public static readonly string DEBUG_MANAGER_LOG_SUBMISSION_URL =
-    GameConstants.WEB_SERVICE_URL_LIVE + GameConstants.WEB_SERVICE_LOG_SUBMISSION_ENDPOINT;
+  public static string DEBUG_MANAGER_LOG_SUBMISSION_URL =>
+    (Environment.GetEnvironmentVariable("GAME_WEB_SERVICE_URL") ?? GameConstants.WEB_SERVICE_URL_LIVE) + GameConstants.WEB_SERVICE_LOG_SUBMISSION_ENDPOINT;
   /// <summary>
   /// For example, an Application.version of "1.2.0" gives "v1.2.0_L".
   /// </summary>

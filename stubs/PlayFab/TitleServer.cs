@@ -109,6 +109,11 @@ namespace PlayFab.StandIn
             return Find(playFabId).UserData.TryGetValue(key, out value) ? value : null;
         }
 
+        public static string GetDisplayName(string playFabId)
+        {
+            return Find(playFabId).DisplayName;
+        }
+
         public static void SetTitleData(string key, string value)
         {
             State.TitleData[key] = value;
