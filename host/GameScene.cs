@@ -145,7 +145,18 @@ namespace Host
 			var prefabs = new GameObject("Prefabs");
 			prefabs.transform.SetParent(root.transform);
 			prefabs.SetActive(false);
-			ui.ShopScreenUIInstance.ShopElementUIPrefab.transform.SetParent(prefabs.transform);
+			var templates = new Component[]
+			{
+				ui.ShopScreenUIInstance.ShopElementUIPrefab, ui.RecipeScreenUIInstance.RecipeElementUIPrefab,
+				ui.SmelterScreenUIInstance.SmelterElementUIPrefab, ui.TavernScreenUIInstance.RankUpElementPrefab,
+				ui.LeaderboardsUIInstance.LeaderboardRowPrefab, ui.FloatingAnimationsInstance.FloatingImagePrefab,
+				ui.BladesmithScreenUIInstance.InventoryUIInstance.InventoryUIElementPrefab,
+				ui.SmelterScreenUIInstance.DragToSmeltInstance.InventoryUIInstance.InventoryUIElementPrefab,
+			};
+			foreach (var template in templates)
+			{
+				template.transform.SetParent(prefabs.transform);
+			}
 
 			// The debug panel opens the same customer-support screen as the settings screen.
 			var debug = new GameObject("DebugUI");
