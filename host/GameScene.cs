@@ -161,14 +161,12 @@ namespace Host
 			// The debug panel opens the same customer-support screen as the settings screen.
 			var debug = new GameObject("DebugUI");
 			debug.transform.SetParent(root.transform);
-			debug.SetActive(false);
 			var debugUI = debug.AddComponent<DebugUI>();
 			debugUI.CustomerSupportUIInstance.gameObject.SetActive(false);
 			UnityEngine.Object.Destroy(debugUI.CustomerSupportUIInstance.gameObject);
 			debugUI.CustomerSupportUIInstance = ui.CustomerSupportUIInstance;
 			// The panel starts closed; F12 or the corner gesture opens it.
 			debugUI.ParentGameObject.SetActive(false);
-			debug.SetActive(true);
 
 			root.SetActive(true);
 			return root;
