@@ -1,5 +1,5 @@
 // Stand-in for DarkTonic's MasterAudio PlaylistController: the music player the game starts, stops and restarts.
-// It plays no clip; it keeps the playlist and whether it is playing.
+// It plays no clip; it keeps the playlist last started.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -11,8 +11,6 @@ namespace DarkTonic.MasterAudio
         /// </summary>
         public string PlaylistName { get; private set; }
 
-        public bool IsPlaying { get; private set; }
-
         /// <summary>
         /// The clip playing; no clip ever plays, so it stays null.
         /// </summary>
@@ -21,22 +19,19 @@ namespace DarkTonic.MasterAudio
         public void StartPlaylist(string playlistName)
         {
             PlaylistName = playlistName;
-            IsPlaying = true;
         }
 
         public void RestartPlaylist()
         {
-            IsPlaying = true;
         }
 
         public void StopPlaylist()
         {
-            IsPlaying = false;
         }
 
         public bool IsSongPlaying(string songName)
         {
-            return IsPlaying && CurrentPlaylistClip != null && CurrentPlaylistClip.name == songName;
+            return CurrentPlaylistClip != null && CurrentPlaylistClip.name == songName;
         }
     }
 }

@@ -10,9 +10,6 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         private const string TERMS_FILE = "Data/I2Terms.tsv";
-        // I2 puts a term without a category in this one.
-        private const string EMPTY_CATEGORY = "Default";
-        private static readonly char[] CategorySeparators = {'/', '\\'};
 
         private static Dictionary<string, string> _translations;
         private static List<string> _terms;
@@ -29,24 +26,13 @@ namespace I2.Loc
         }
 
         /// <summary>
-        /// The full names of the terms of a category ("LoadingTips" gives "LoadingTips/..."), in table order; every
-        /// term for a null or empty category.
+        /// The full names of the terms of a category ("LoadingTips" gives "LoadingTips/..."), in table order.
         /// </summary>
-        public static List<string> GetTermsList(string Category = null)
+        public static List<string> GetTermsList(string Category)
         {
             LoadTerms();
-            if (string.IsNullOrEmpty(Category))
-            {
-                return new List<string>(_terms);
-            }
-
-            return _terms.FindAll(term => GetCategory(term) == Category);
-        }
-
-        private static string GetCategory(string term)
-        {
-            int separator = term.LastIndexOfAny(CategorySeparators);
-            return separator < 0 ? EMPTY_CATEGORY : term.Substring(0, separator);
+            // A term's category is its name up to the last '/'.
+            return _terms.FindAll(term => term.LastIndexOf('/') == Category.Length && term.StartsWith(Category, StringComparison.Ordinal));
         }
 
         private static void LoadTerms()

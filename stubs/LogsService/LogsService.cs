@@ -16,7 +16,7 @@ namespace FSG.Log.StandIn
     /// Listens on a free loopback port. A POST of a JSON object to the submission path is kept and answered 200
     /// with {"errorMessage":null}; a body that is not a JSON object is answered 400 with the reason, any other
     /// request 404. The game posts to the address in the environment variable named by URL_VARIABLE, which the
-    /// host points at Url.
+    /// host points at the URL Start returns.
     /// </summary>
     public static class LogsService
     {
@@ -29,11 +29,8 @@ namespace FSG.Log.StandIn
 
         private static readonly List<JObject> _submissions = new List<JObject>();
         private static HttpListener _listener;
-
-        /// <summary>
-        /// The base URL ("http://127.0.0.1:&lt;port&gt;/") while the service runs, else null.
-        /// </summary>
-        public static string Url { get; private set; }
+        // The base URL ("http://127.0.0.1:<port>/") while the service runs.
+        private static string _url;
 
         /// <summary>
         /// The submissions received, oldest first.
@@ -61,15 +58,15 @@ namespace FSG.Log.StandIn
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
 
-                Url = string.Format("http://127.0.0.1:{0}/", port);
+                _url = string.Format("http://127.0.0.1:{0}/", port);
                 _listener = new HttpListener();
-                _listener.Prefixes.Add(Url);
+                _listener.Prefixes.Add(_url);
                 _listener.Start();
                 HttpListener listener = _listener;
                 new Thread(() => Listen(listener)) {IsBackground = true, Name = "Logs service"}.Start();
             }
 
-            return Url;
+            return _url;
         }
 
         /// <summary>
@@ -81,7 +78,6 @@ namespace FSG.Log.StandIn
             {
                 _listener.Close();
                 _listener = null;
-                Url = null;
             }
         }
 

@@ -6,8 +6,6 @@ namespace UnityEngine.Monetization
 {
     public enum ShowResult
     {
-        Failed,
-        Skipped,
         Finished
     }
 
@@ -41,18 +39,12 @@ namespace UnityEngine.Monetization
         /// </summary>
         public static PlacementContent GetPlacementContent(string placementId)
         {
-            return _isReady ? new ShowAdPlacementContent(placementId) : null;
+            return _isReady ? new ShowAdPlacementContent() : null;
         }
     }
 
     public class PlacementContent
     {
-        internal PlacementContent(string placementId)
-        {
-            this.placementId = placementId;
-        }
-
-        public string placementId { get; private set; }
     }
 
     /// <summary>
@@ -60,7 +52,7 @@ namespace UnityEngine.Monetization
     /// </summary>
     public class ShowAdPlacementContent : PlacementContent
     {
-        internal ShowAdPlacementContent(string placementId) : base(placementId)
+        internal ShowAdPlacementContent()
         {
         }
 

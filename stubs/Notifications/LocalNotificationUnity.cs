@@ -1,5 +1,5 @@
 // Stand-in for PartaGames' Android local notifications plugin (PartaGames.Android.LocalNotificationUnity). It shows
-// nothing; it keeps the channels and the scheduled and cancelled notifications.
+// nothing; it keeps the scheduled and cancelled notifications.
 using System;
 using System.Collections.Generic;
 
@@ -12,17 +12,10 @@ namespace PartaGames.Android
         /// </summary>
         public class Notification
         {
-            public string ChannelId;
             public string Title;
-            public string Body;
             public DateTime FireTime;
             public int Id;
         }
-
-        /// <summary>
-        /// The channels created: id, name and description.
-        /// </summary>
-        public static readonly List<Tuple<string, string, string>> Channels = new List<Tuple<string, string, string>>();
 
         /// <summary>
         /// The notifications waiting to be shown, in the order they were scheduled.
@@ -36,8 +29,6 @@ namespace PartaGames.Android
 
         public static void CreateChannel(string identifier, string name, string description)
         {
-            Channels.RemoveAll(channel => channel.Item1 == identifier);
-            Channels.Add(Tuple.Create(identifier, name, description));
         }
 
         /// <summary>
@@ -46,7 +37,7 @@ namespace PartaGames.Android
         public static void SendNotification(string channelId, string title, string body, DateTime fireTime, int id)
         {
             Scheduled.RemoveAll(notification => notification.Id == id);
-            Scheduled.Add(new Notification {ChannelId = channelId, Title = title, Body = body, FireTime = fireTime, Id = id});
+            Scheduled.Add(new Notification {Title = title, FireTime = fireTime, Id = id});
         }
 
         /// <summary>

@@ -2,13 +2,12 @@
 // makes, with the fields it writes and reads.
 using System;
 using System.Collections.Generic;
-using PlayFab.SharedModels;
 
 namespace PlayFab.ClientModels
 {
     #region Login
 
-    public class LoginWithAndroidDeviceIDRequest : PlayFabRequestCommon
+    public class LoginWithAndroidDeviceIDRequest
     {
         public string AndroidDeviceId;
         public bool? CreateAccount;
@@ -16,7 +15,7 @@ namespace PlayFab.ClientModels
         public string TitleId;
     }
 
-    public class LoginWithIOSDeviceIDRequest : PlayFabRequestCommon
+    public class LoginWithIOSDeviceIDRequest
     {
         public bool? CreateAccount;
         public string DeviceId;
@@ -45,7 +44,7 @@ namespace PlayFab.ClientModels
         public bool ShowLocations;
     }
 
-    public class LoginResult : PlayFabResultCommon
+    public class LoginResult
     {
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
         public bool NewlyCreated;
@@ -58,7 +57,6 @@ namespace PlayFab.ClientModels
     public class GetPlayerCombinedInfoResultPayload
     {
         public PlayerProfileModel PlayerProfile;
-        public List<StatisticValue> PlayerStatistics;
         public Dictionary<string, string> TitleData;
         public Dictionary<string, UserDataRecord> UserData;
     }
@@ -74,12 +72,6 @@ namespace PlayFab.ClientModels
         public CountryCode? CountryCode;
     }
 
-    public class StatisticValue
-    {
-        public string StatisticName;
-        public int Value;
-    }
-
     public class UserDataRecord
     {
         public string Value;
@@ -89,22 +81,22 @@ namespace PlayFab.ClientModels
 
     #region Player data and statistics
 
-    public class UpdateUserDataRequest : PlayFabRequestCommon
+    public class UpdateUserDataRequest
     {
         public Dictionary<string, string> Data;
     }
 
-    public class UpdateUserDataResult : PlayFabResultCommon
+    public class UpdateUserDataResult
     {
         public uint DataVersion;
     }
 
-    public class UpdateUserTitleDisplayNameRequest : PlayFabRequestCommon
+    public class UpdateUserTitleDisplayNameRequest
     {
         public string DisplayName;
     }
 
-    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
+    public class UpdateUserTitleDisplayNameResult
     {
         public string DisplayName;
     }
@@ -115,12 +107,12 @@ namespace PlayFab.ClientModels
         public int Value;
     }
 
-    public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon
+    public class UpdatePlayerStatisticsRequest
     {
         public List<StatisticUpdate> Statistics;
     }
 
-    public class UpdatePlayerStatisticsResult : PlayFabResultCommon
+    public class UpdatePlayerStatisticsResult
     {
     }
 
@@ -128,24 +120,24 @@ namespace PlayFab.ClientModels
 
     #region Leaderboards
 
-    public class GetLeaderboardRequest : PlayFabRequestCommon
+    public class GetLeaderboardRequest
     {
         public int? MaxResultsCount;
         public string StatisticName;
     }
 
-    public class GetLeaderboardResult : PlayFabResultCommon
+    public class GetLeaderboardResult
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
     }
 
-    public class GetLeaderboardAroundPlayerRequest : PlayFabRequestCommon
+    public class GetLeaderboardAroundPlayerRequest
     {
         public int? MaxResultsCount;
         public string StatisticName;
     }
 
-    public class GetLeaderboardAroundPlayerResult : PlayFabResultCommon
+    public class GetLeaderboardAroundPlayerResult
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
     }
@@ -165,33 +157,33 @@ namespace PlayFab.ClientModels
 
     #region Time, content and events
 
-    public class GetTimeRequest : PlayFabRequestCommon
+    public class GetTimeRequest
     {
     }
 
-    public class GetTimeResult : PlayFabResultCommon
+    public class GetTimeResult
     {
         public DateTime Time;
     }
 
-    public class GetContentDownloadUrlRequest : PlayFabRequestCommon
+    public class GetContentDownloadUrlRequest
     {
         public string Key;
     }
 
-    public class GetContentDownloadUrlResult : PlayFabResultCommon
+    public class GetContentDownloadUrlResult
     {
         public string URL;
     }
 
-    public class WriteClientPlayerEventRequest : PlayFabRequestCommon
+    public class WriteClientPlayerEventRequest
     {
         public Dictionary<string, object> Body;
         public string EventName;
         public DateTime? Timestamp;
     }
 
-    public class WriteEventResponse : PlayFabResultCommon
+    public class WriteEventResponse
     {
     }
 

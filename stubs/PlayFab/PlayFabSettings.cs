@@ -7,6 +7,6 @@ namespace PlayFab
     /// </summary>
     public static class PlayFabSettings
     {
-        public static string TitleId { get; set; }
+        public static string TitleId { get; }
     }
 }

@@ -1,24 +1,14 @@
-// Stand-in for the PlayFab SDK's PlayFab.SharedModels (the common bases of requests and results) and for the
-// SDK namespaces that src/PlayFab/PlayFabClientAPI.cs imports without using anything from them.
+// Stand-in for the PlayFab SDK namespaces that src/PlayFab/PlayFabClientAPI.cs imports without using anything from
+// them.
+// A namespace exists for another assembly only through a type declared in it, so each imported-only namespace
+// holds one internal marker.
 namespace PlayFab.SharedModels
 {
-    /// <summary>
-    /// Base of every request model.
-    /// </summary>
-    public class PlayFabRequestCommon
-    {
-    }
-
-    /// <summary>
-    /// Base of every result model.
-    /// </summary>
-    public class PlayFabResultCommon
+    internal static class NamespaceMarker
     {
     }
 }
 
-// A namespace exists for another assembly only through a type declared in it, so each imported-only namespace
-// holds one internal marker.
 namespace PlayFab.Public
 {
     internal static class NamespaceMarker

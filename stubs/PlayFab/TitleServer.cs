@@ -1,22 +1,21 @@
 // Stand-in for the PlayFab title service behind the client SDK: an in-process server keeping the title's player
-// accounts (device logins, display names, user data, statistics), its title data, content files and player events.
+// accounts (device logins, display names, user data, statistics), its content files and player events.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using PlayFab.ClientModels;
 using UnityEngine;
 
 namespace PlayFab.StandIn
 {
     /// <summary>
-    /// The title server the client API talks to. Accounts and title data are kept in a JSON file in
-    /// Application.persistentDataPath, read again at each login and whenever that folder changes (a changed folder
-    /// is another server: the session and the recorded events are dropped). Content files are the settings tables
-    /// shipped with the game: the key "&lt;Application.version&gt;/&lt;Name&gt;.csv" is served from Data/Settings, unless
-    /// the title's operator uploaded that key (SetContent), kept in a folder beside the JSON file. A
+    /// The title server the client API talks to. Accounts are kept in a JSON file in Application.persistentDataPath,
+    /// read whenever that folder changes (a changed folder is another server: the session and the recorded events
+    /// are dropped). The title has no title data. Content files are the settings tables shipped with the game: the
+    /// key "&lt;Application.version&gt;/&lt;Name&gt;.csv" is served from Data/Settings, unless the title's operator
+    /// uploaded that key (SetContent), kept in a folder beside the JSON file. A
     /// statistic named "&lt;X&gt;_GLOBAL" is also written to "&lt;X&gt;_LOCAL_&lt;country code&gt;" for a player
     /// whose country is known, as the title's per-country leaderboards expect.
     /// The public members let a test act as the title's other players and as its operator.
@@ -33,7 +32,7 @@ namespace PlayFab.StandIn
         private const int MAX_DISPLAY_NAME_LENGTH = 25;
 
         private static string _loadedPath;
-        private static TitleState _state;
+        private static List<Account> _accounts;
         private static string _sessionPlayFabId;
 
         /// <summary>
@@ -46,17 +45,10 @@ namespace PlayFab.StandIn
             public string PlayFabId;
             public string DeviceId;
             public string DisplayName;
-            [JsonConverter(typeof(StringEnumConverter))]
             public CountryCode? CountryCode;
             public uint DataVersion;
             public Dictionary<string, string> UserData = new Dictionary<string, string>();
             public Dictionary<string, int> Statistics = new Dictionary<string, int>();
-        }
-
-        private class TitleState
-        {
-            public List<Account> Accounts = new List<Account>();
-            public Dictionary<string, string> TitleData = new Dictionary<string, string>();
         }
 
         #region Test-facing members
@@ -67,7 +59,7 @@ namespace PlayFab.StandIn
         /// </summary>
         public static string CreateAccount(string deviceId, string displayName, CountryCode? countryCode)
         {
-            if (State.Accounts.Any(a => a.DeviceId == deviceId))
+            if (Accounts.Any(a => a.DeviceId == deviceId))
             {
                 throw new InvalidOperationException(string.Format("An account already logs in with device {0}.", deviceId));
             }
@@ -83,15 +75,6 @@ namespace PlayFab.StandIn
         {
             SetStatistic(Find(playFabId), statisticName, value);
             Save();
-        }
-
-        /// <summary>
-        /// The player's value of a statistic, or null when the player has none.
-        /// </summary>
-        public static int? GetStatistic(string playFabId, string statisticName)
-        {
-            int value;
-            return Find(playFabId).Statistics.TryGetValue(statisticName, out value) ? value : (int?)null;
         }
 
         public static void SetUserData(string playFabId, string key, string value)
@@ -116,12 +99,6 @@ namespace PlayFab.StandIn
             return Find(playFabId).DisplayName;
         }
 
-        public static void SetTitleData(string key, string value)
-        {
-            State.TitleData[key] = value;
-            Save();
-        }
-
         /// <summary>
         /// Uploads a content file: the key is then served with this text instead of the shipped table.
         /// </summary>
@@ -140,8 +117,8 @@ namespace PlayFab.StandIn
         {
             get
             {
-                // Reading the state first drops the session of another folder's server.
-                return State != null && _sessionPlayFabId != null;
+                // Reading the accounts first drops the session of another folder's server.
+                return Accounts != null && _sessionPlayFabId != null;
             }
         }
 
@@ -162,13 +139,7 @@ namespace PlayFab.StandIn
         internal static PlayFabError LoginWithDevice(string deviceId, bool? createAccount, GetPlayerCombinedInfoRequestParams info, out LoginResult result)
         {
             result = null;
-            if (string.IsNullOrEmpty(deviceId))
-            {
-                return Error(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
-            }
-
-            Load();
-            Account account = _state.Accounts.FirstOrDefault(a => a.DeviceId == deviceId);
+            Account account = Accounts.FirstOrDefault(a => a.DeviceId == deviceId);
             bool newlyCreated = false;
             if (account == null)
             {
@@ -211,7 +182,7 @@ namespace PlayFab.StandIn
                 return error;
             }
 
-            if (_state.Accounts.Any(a => a != account && string.Equals(a.DisplayName, displayName, StringComparison.OrdinalIgnoreCase)))
+            if (_accounts.Any(a => a != account && string.Equals(a.DisplayName, displayName, StringComparison.OrdinalIgnoreCase)))
             {
                 return Error(PlayFabErrorCode.NameNotAvailable, "Name not available");
             }
@@ -232,12 +203,9 @@ namespace PlayFab.StandIn
                 return error;
             }
 
-            if (data != null)
+            foreach (KeyValuePair<string, string> pair in data)
             {
-                foreach (KeyValuePair<string, string> pair in data)
-                {
-                    account.UserData[pair.Key] = pair.Value;
-                }
+                account.UserData[pair.Key] = pair.Value;
             }
 
             account.DataVersion++;
@@ -254,11 +222,6 @@ namespace PlayFab.StandIn
             if (error != null)
             {
                 return error;
-            }
-
-            if (statistics == null || statistics.Any(s => string.IsNullOrEmpty(s.StatisticName)))
-            {
-                return Error(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
             }
 
             foreach (StatisticUpdate statistic in statistics)
@@ -364,11 +327,6 @@ namespace PlayFab.StandIn
                 return error;
             }
 
-            if (request == null || string.IsNullOrEmpty(request.EventName))
-            {
-                return Error(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
-            }
-
             PlayerEvents.Add(request);
             result = new WriteEventResponse();
             return null;
@@ -388,35 +346,26 @@ namespace PlayFab.StandIn
             return Path.Combine(Application.persistentDataPath, CONTENT_FOLDER, key);
         }
 
-        private static TitleState State
+        private static List<Account> Accounts
         {
             get
             {
-                if (FilePath != _loadedPath)
+                string path = FilePath;
+                if (path != _loadedPath)
                 {
-                    Load();
+                    _loadedPath = path;
+                    _sessionPlayFabId = null;
+                    PlayerEvents.Clear();
+                    _accounts = File.Exists(path) ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(path)) : new List<Account>();
                 }
 
-                return _state;
+                return _accounts;
             }
-        }
-
-        private static void Load()
-        {
-            string path = FilePath;
-            if (path != _loadedPath)
-            {
-                _loadedPath = path;
-                _sessionPlayFabId = null;
-                PlayerEvents.Clear();
-            }
-
-            _state = File.Exists(path) ? JsonConvert.DeserializeObject<TitleState>(File.ReadAllText(path)) : new TitleState();
         }
 
         private static void Save()
         {
-            File.WriteAllText(_loadedPath, JsonConvert.SerializeObject(_state, Formatting.Indented));
+            File.WriteAllText(_loadedPath, JsonConvert.SerializeObject(_accounts, Formatting.Indented));
         }
 
         private static Account NewAccount(string deviceId)
@@ -426,16 +375,16 @@ namespace PlayFab.StandIn
             {
                 playFabId = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
             }
-            while (_state.Accounts.Any(a => a.PlayFabId == playFabId));
+            while (_accounts.Any(a => a.PlayFabId == playFabId));
 
             Account account = new Account {PlayFabId = playFabId, DeviceId = deviceId};
-            _state.Accounts.Add(account);
+            _accounts.Add(account);
             return account;
         }
 
         private static Account Find(string playFabId)
         {
-            Account account = State.Accounts.FirstOrDefault(a => a.PlayFabId == playFabId);
+            Account account = Accounts.FirstOrDefault(a => a.PlayFabId == playFabId);
             if (account == null)
             {
                 throw new ArgumentException(string.Format("No account {0}.", playFabId), "playFabId");
@@ -446,8 +395,8 @@ namespace PlayFab.StandIn
 
         private static PlayFabError SessionAccount(out Account account)
         {
-            TitleState state = State;
-            account = _sessionPlayFabId == null ? null : state.Accounts.FirstOrDefault(a => a.PlayFabId == _sessionPlayFabId);
+            List<Account> accounts = Accounts;
+            account = _sessionPlayFabId == null ? null : accounts.FirstOrDefault(a => a.PlayFabId == _sessionPlayFabId);
             if (account == null)
             {
                 PlayFabError error = Error(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
@@ -474,7 +423,7 @@ namespace PlayFab.StandIn
 
             if (info.GetTitleData)
             {
-                payload.TitleData = new Dictionary<string, string>(_state.TitleData);
+                payload.TitleData = new Dictionary<string, string>();
             }
 
             if (info.GetPlayerProfile)
@@ -489,11 +438,6 @@ namespace PlayFab.StandIn
                             ? new List<LocationModel> {new LocationModel {CountryCode = account.CountryCode}}
                             : new List<LocationModel>()
                 };
-            }
-
-            if (info.GetPlayerStatistics)
-            {
-                payload.PlayerStatistics = account.Statistics.Select(p => new StatisticValue {StatisticName = p.Key, Value = p.Value}).ToList();
             }
 
             return payload;
@@ -515,7 +459,7 @@ namespace PlayFab.StandIn
         /// </summary>
         private static List<PlayerLeaderboardEntry> Ranking(string statisticName)
         {
-            return _state.Accounts
+            return _accounts
                 .Where(a => statisticName != null && a.Statistics.ContainsKey(statisticName))
                 .OrderByDescending(a => a.Statistics[statisticName])
                 .Select((a, i) => Entry(a, i, a.Statistics[statisticName]))

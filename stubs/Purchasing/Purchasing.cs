@@ -9,9 +9,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        Consumable
     }
 
     public enum PurchaseProcessingResult
@@ -22,21 +20,12 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     /// <summary>
@@ -71,20 +60,9 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// A store module given to ConfigurationBuilder.Instance.
+    /// The Microsoft store's configuration, reached through ConfigurationBuilder.Configure.
     /// </summary>
-    public interface IPurchasingModule
-    {
-    }
-
-    /// <summary>
-    /// A store's configuration, reached through ConfigurationBuilder.Configure.
-    /// </summary>
-    public interface IStoreConfiguration
-    {
-    }
-
-    public interface IMicrosoftConfiguration : IStoreConfiguration
+    public interface IMicrosoftConfiguration
     {
         bool useMockBillingSystem { get; set; }
     }
@@ -92,7 +70,7 @@ namespace UnityEngine.Purchasing
     /// <summary>
     /// The module of the stores Unity supports.
     /// </summary>
-    public class StandardPurchasingModule : IPurchasingModule
+    public class StandardPurchasingModule
     {
         private static readonly StandardPurchasingModule Module = new StandardPurchasingModule();
 
@@ -111,7 +89,7 @@ namespace UnityEngine.Purchasing
     /// </summary>
     public class ConfigurationBuilder
     {
-        private readonly IStoreConfiguration[] _configurations = {new MicrosoftConfiguration()};
+        private readonly IMicrosoftConfiguration _microsoftConfiguration = new MicrosoftConfiguration();
 
         internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
 
@@ -119,14 +97,17 @@ namespace UnityEngine.Purchasing
         {
         }
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first)
+        public static ConfigurationBuilder Instance(StandardPurchasingModule first)
         {
             return new ConfigurationBuilder();
         }
 
-        public T Configure<T>() where T : IStoreConfiguration
+        /// <summary>
+        /// The store configuration of type T: the Microsoft store's is the only one.
+        /// </summary>
+        public T Configure<T>()
         {
-            return _configurations.OfType<T>().First();
+            return (T)_microsoftConfiguration;
         }
 
         /// <summary>
@@ -134,7 +115,7 @@ namespace UnityEngine.Purchasing
         /// </summary>
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            Products.Add(new ProductDefinition(id, id, type));
+            Products.Add(new ProductDefinition(id));
             return this;
         }
 
@@ -219,18 +200,20 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; private set; }
 
-        public string storeSpecificId { get; private set; }
-
-        public ProductType type { get; private set; }
+        /// <summary>
+        /// The product's id in the store: the same as its id.
+        /// </summary>
+        public string storeSpecificId
+        {
+            get { return id; }
+        }
     }
 
     /// <summary>
@@ -238,7 +221,7 @@ namespace UnityEngine.Purchasing
     /// </summary>
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string currencyCode)
+        internal ProductMetadata(string priceString, string currencyCode)
         {
             localizedPriceString = priceString;
             isoCurrencyCode = currencyCode;

@@ -15,7 +15,7 @@ namespace UnityEngine.Purchasing.StandIn
         /// <summary>
         /// True when a purchase is paid.
         /// </summary>
-        public static bool IsPaying { get; private set; }
+        internal static bool IsPaying { get; private set; }
 
         /// <summary>
         /// For a test: whether the purchases that follow are paid (true) or declined (false, the default).
