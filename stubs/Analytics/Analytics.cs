@@ -1,5 +1,5 @@
-// Stand-in for Unity Analytics (UnityEngine.Analytics: Analytics and DataPrivacy). It records the custom events it is
-// given and sends nothing.
+// Stand-in for Unity Analytics (UnityEngine.Analytics: Analytics and DataPrivacy). It records what it is given and
+// sends nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -12,7 +12,7 @@ namespace UnityEngine.Analytics
     }
 
     /// <summary>
-    /// Keeps every custom event it is given, in order, in a public list.
+    /// Keeps every event and transaction it is given, in order, in public lists.
     /// </summary>
     public static class Analytics
     {
@@ -21,17 +21,20 @@ namespace UnityEngine.Analytics
         /// </summary>
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> CustomEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 
+        /// <summary>
+        /// The transactions: product id, amount, currency, receipt and signature.
+        /// </summary>
+        public static readonly List<Tuple<string, decimal, string, string, string>> Transactions = new List<Tuple<string, decimal, string, string, string>>();
+
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             CustomEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
             return AnalyticsResult.Ok;
         }
 
-        /// <summary>
-        /// Takes a transaction; nothing keeps it.
-        /// </summary>
         public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature)
         {
+            Transactions.Add(Tuple.Create(productId, amount, currency, receiptPurchaseData, signature));
             return AnalyticsResult.Ok;
         }
     }
