@@ -237,7 +237,7 @@ public class DragToSmelt : MonoBehaviour
     {
         var _oreSmeltingOdds = FSGSingleton<SettingsManager>.Instance.OreSmeltingOddsDataInstance.OreSmeltingOddsDataValues[smelterSlotData.OriginOre];
 
-        smelterSlotData.DominantIngot = (IngotType)Enum.Parse(typeof(IngotType), RollChance(_oreSmeltingOdds.IngotTypeChance));
+        smelterSlotData.DominantIngot = EnumHelpers.FromString<IngotType>(RollChance(_oreSmeltingOdds.IngotTypeChance));
         // The count and quality keys end in their value, e.g. IngotCount3 and Quality12.
         smelterSlotData.Quantity = GameConstants.GetNumberForString(RollChance(_oreSmeltingOdds.IngotsCountChance));
         smelterSlotData.Quality = GameConstants.GetNumberForString(RollChance(_oreSmeltingOdds.QualityChance));
@@ -306,13 +306,13 @@ public class DragToSmelt : MonoBehaviour
                 var _oreSmeltingOdds = FSGSingleton<SettingsManager>.Instance.OreSmeltingOddsDataInstance.OreSmeltingOddsDataValues[_smelterSlotData.OriginOre];
                 var _ingotTypeChances = _oreSmeltingOdds.IngotTypeChance.Where(x => x.Value > 0).ToList();
                 float _totalChance = _ingotTypeChances.Sum(x => x.Value);
-                var _mostLikelyIngotType = (IngotType)Enum.Parse(typeof(IngotType), _ingotTypeChances.OrderByDescending(x => x.Value).First().Key);
+                var _mostLikelyIngotType = EnumHelpers.FromString<IngotType>(_ingotTypeChances.OrderByDescending(x => x.Value).First().Key);
 
                 FSGSingleton<ResourceLoadingManager>.Instance.SetIngotImage(ResultDominantImage, _mostLikelyIngotType, false);
                 FSGSingleton<ResourceLoadingManager>.Instance.SetIngotImage(ResultMinor1Image, IngotType.None, true);
                 FSGSingleton<ResourceLoadingManager>.Instance.SetIngotImage(ResultMinor2Image, IngotType.None, true);
                 ResultNameText.text = string.Join("\n", _ingotTypeChances.Select(x => string.Format("{0} {1:0}%",
-                    I2.Loc.LocalizationManager.GetTermTranslation(EnumHelpers.Description((IngotType)Enum.Parse(typeof(IngotType), x.Key))),
+                    I2.Loc.LocalizationManager.GetTermTranslation(EnumHelpers.Description(EnumHelpers.FromString<IngotType>(x.Key))),
                     x.Value / _totalChance * 100)));
                 ResultQuantityText.text = $"x{GetChanceRange(_oreSmeltingOdds.IngotsCountChance)}";
                 ResultQualityText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("QualityKey"), GetChanceRange(_oreSmeltingOdds.QualityChance));

@@ -39,12 +39,7 @@ public class LeaderboardsScreen : ScreenUI
 
 	#region Public
 	/// <summary>
-	/// The entries the current tab shows, in board order.
-	/// </summary>
-	public List<PlayerLeaderboardEntry> ShownEntries { get; private set; } = new List<PlayerLeaderboardEntry>();
-
-	/// <summary>
-	/// The rows shown, one per entry of ShownEntries.
+	/// The rows shown, one per entry of the current tab's board, in board order.
 	/// </summary>
 	public List<TextMeshProUGUI> LeaderboardRows { get; private set; } = new List<TextMeshProUGUI>();
 
@@ -158,10 +153,9 @@ public class LeaderboardsScreen : ScreenUI
 			? FSGSingleton<PlayFabManager>.Instance.LocalLeaderboardEntries
 			: FSGSingleton<PlayFabManager>.Instance.GlobalLeaderboardEntries;
 
-		ShownEntries = entries ?? new List<PlayerLeaderboardEntry>();
 		LeaderboardRows = new List<TextMeshProUGUI>();
 
-		foreach (PlayerLeaderboardEntry entry in ShownEntries)
+		foreach (PlayerLeaderboardEntry entry in entries ?? new List<PlayerLeaderboardEntry>())
 		{
 			if (_pooledRows.Count <= LeaderboardRows.Count)
 			{

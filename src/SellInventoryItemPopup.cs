@@ -35,14 +35,6 @@ public class SellInventoryItemPopup : MonoBehaviour
 
 	#region Public
 	/// <summary>
-	/// The stack the popup offers to sell; null while hidden.
-	/// </summary>
-	public PlayerData.InventoryData InventoryData
-	{
-		get { return _inventoryData; }
-	}
-
-	/// <summary>
 	/// Shows the popup for a stack, or hides it. Hiding forgets the stack and the callback.
 	/// </summary>
 	/// <param name="state">True to show the popup, false to hide it.</param>

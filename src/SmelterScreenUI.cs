@@ -165,11 +165,7 @@ public class SmelterScreenUI : ScreenUI
             // second tap.
             if (_isShowingSpeedupSmeltingConfirm)
             {
-                _elapsedTimeShowingSpeedupSmeltingConfirm += Time.deltaTime;
-                if (_elapsedTimeShowingSpeedupSmeltingConfirm >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
-                {
-                    _isShowingSpeedupSmeltingConfirm = false;
-                }
+                ExpireConfirm(ref _isShowingSpeedupSmeltingConfirm, ref _elapsedTimeShowingSpeedupSmeltingConfirm);
                 SpeedupSmeltingText.text = FSGSingleton<OrderboardManager>.Instance.IsInFTUE ? I2.Loc.LocalizationManager.GetTermTranslation("SpeedupFreeKey") : $"{I2.Loc.LocalizationManager.GetTermTranslation("ConfirmKey")} x{GameConstants.GetGemsForRemainingTimeSeconds(_remaining)}?";
             }
             else
@@ -182,28 +178,17 @@ public class SmelterScreenUI : ScreenUI
 
         if (_currentSmelterData.BuildingLevellingStatus == LevellingStatus.Idle && _isShowingExtendedMenu)
         {
-            _elapsedTimeShowingExtendedMenu += Time.deltaTime;
-            PurchaseButtonText.text = I2.Loc.LocalizationManager.GetTermTranslation("ConfirmKey");
-            if (_elapsedTimeShowingExtendedMenu >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
-            {
-                _isShowingExtendedMenu = false;
-                _elapsedTimeShowingExtendedMenu = 0;
-                PurchaseButtonText.text = I2.Loc.LocalizationManager.GetTermTranslation("PurchaseKey");
-            }
+            ExpireConfirm(ref _isShowingExtendedMenu, ref _elapsedTimeShowingExtendedMenu);
+            PurchaseButtonText.text = I2.Loc.LocalizationManager.GetTermTranslation(_isShowingExtendedMenu ? "ConfirmKey" : "PurchaseKey");
         }
         else if (_currentSmelterData.BuildingLevellingStatus == LevellingStatus.Upgrading)
         {
-            var _elapsedTime = TimeSpan.FromTicks(DateTime.UtcNow.Ticks - _currentSmelterData.LevellingStartTimeMs).TotalSeconds;
-            double _remaining = _nextSmelterUpgrade.SecondsToUpgrade - _elapsedTime;
+            double _remaining = GetRemainingUpgradeSeconds();
             var _isCompleted = _remaining <= 0;
             if (!_isCompleted && _isShowingExtendedMenu)
             {
-                _elapsedTimeShowingExtendedMenu += Time.deltaTime;
+                ExpireConfirm(ref _isShowingExtendedMenu, ref _elapsedTimeShowingExtendedMenu);
                 SpeedupBuildingUpgradeText.text = I2.Loc.LocalizationManager.GetTermTranslation("ConfirmKey");
-                if (_elapsedTimeShowingExtendedMenu >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
-                {
-                    _isShowingExtendedMenu = false;
-                }
             }
             else
             {
@@ -483,6 +468,45 @@ public class SmelterScreenUI : ScreenUI
     }
 
     /// <summary>
+    /// Seconds left of the smelter upgrade; below 0 once it is done.
+    /// </summary>
+    private double GetRemainingUpgradeSeconds()
+    {
+        var _elapsed = TimeSpan.FromTicks(DateTime.UtcNow.Ticks - _currentSmelterData.LevellingStartTimeMs).TotalSeconds;
+        return _nextSmelterUpgrade.SecondsToUpgrade - _elapsed;
+    }
+
+    /// <summary>
+    /// A tap on a two-tap confirm: the first tap only arms it, the second disarms it and is the
+    /// one that counts (true).
+    /// </summary>
+    private bool IsConfirmingTap(ref bool isArmed, ref float elapsedTimeArmed)
+    {
+        if (!isArmed)
+        {
+            isArmed = true;
+            elapsedTimeArmed = 0;
+            FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
+            return false;
+        }
+
+        isArmed = false;
+        return true;
+    }
+
+    /// <summary>
+    /// An armed confirm disarms after TIME_TO_SHOW_EXTENDED_MENU seconds without a second tap.
+    /// </summary>
+    private void ExpireConfirm(ref bool isArmed, ref float elapsedTimeArmed)
+    {
+        elapsedTimeArmed += Time.deltaTime;
+        if (elapsedTimeArmed >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
+        {
+            isArmed = false;
+        }
+    }
+
+    /// <summary>
     /// Whether the tutorial is at the step of collecting this smelt
     /// </summary>
     private bool IsCollectTutorialFor(PlayerData.SmelterSlotData smelterSlotData)
@@ -522,15 +546,8 @@ public class SmelterScreenUI : ScreenUI
     /// </summary>
     private void OnSpeedupSmeltingButtonClicked()
     {
-        if (!_isShowingSpeedupSmeltingConfirm)
+        if (IsConfirmingTap(ref _isShowingSpeedupSmeltingConfirm, ref _elapsedTimeShowingSpeedupSmeltingConfirm))
         {
-            _elapsedTimeShowingSpeedupSmeltingConfirm = 0;
-            _isShowingSpeedupSmeltingConfirm = true;
-            FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
-        }
-        else
-        {
-            _isShowingSpeedupSmeltingConfirm = false;
             var _gems = FSGSingleton<OrderboardManager>.Instance.IsInFTUE ? 0 : GameConstants.GetGemsForRemainingTimeSeconds(GetRemainingSmeltingSeconds(_speedupSmelterSlotData));
             FSGSingleton<PlayerDataManager>.Instance.UseCurrency(Currency.Gem, _gems, OnSuccessSpeedupSmelting, OnFailSpeedupSmelting);
         }
@@ -622,15 +639,8 @@ public class SmelterScreenUI : ScreenUI
     /// </summary>
     private void OnConfirmUpgradeButtonClicked()
     {
-        if (!_isShowingExtendedMenu)
+        if (IsConfirmingTap(ref _isShowingExtendedMenu, ref _elapsedTimeShowingExtendedMenu))
         {
-            _isShowingExtendedMenu = true;
-            _elapsedTimeShowingExtendedMenu = 0;
-            FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
-        }
-        else
-        {
-            _isShowingExtendedMenu = false;
             FSGSingleton<PlayerDataManager>.Instance.UseCurrency(Currency.Coin, _nextSmelterUpgrade.CostToUpgrade, OnSuccessUpgradingSmelter, OnFailUpgradingSmelter);
         }
     }
@@ -659,18 +669,9 @@ public class SmelterScreenUI : ScreenUI
     {
         if (_currentSmelterData.BuildingLevellingStatus == LevellingStatus.Upgrading)
         {
-            if (!_isShowingExtendedMenu)
+            if (IsConfirmingTap(ref _isShowingExtendedMenu, ref _elapsedTimeShowingExtendedMenu))
             {
-                _isShowingExtendedMenu = true;
-                _elapsedTimeShowingExtendedMenu = 0;
-                FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
-            }
-            else
-            {
-                _isShowingExtendedMenu = false;
-                var _elapsed = TimeSpan.FromTicks(DateTime.UtcNow.Ticks - _currentSmelterData.LevellingStartTimeMs).TotalSeconds;
-                double _remaining = _nextSmelterUpgrade.SecondsToUpgrade - _elapsed;
-                var _gems = FSGSingleton<OrderboardManager>.Instance.IsInFTUE ? 0 : GameConstants.GetGemsForRemainingTimeSeconds(_remaining);
+                var _gems = FSGSingleton<OrderboardManager>.Instance.IsInFTUE ? 0 : GameConstants.GetGemsForRemainingTimeSeconds(GetRemainingUpgradeSeconds());
                 FSGSingleton<PlayerDataManager>.Instance.UseCurrency(Currency.Gem, _gems, OnSuccessSpeedUpSmelterUpgrade, OnFailedSpeedUpSmelterUpgrade);
             }
         }

@@ -20,34 +20,24 @@ public class TutorialUI : MonoBehaviour
 	/// </summary>
 	private const float DRAG_ANIMATION_TIME = 1.5f;
 
+	/// <summary>
+	/// Added to the target's position, and to where a drag starts.
+	/// </summary>
+	private Vector2 _offset;
+
+	/// <summary>
+	/// Where the shown drag starts; null unless a drag (ShowDrag) is shown.
+	/// </summary>
+	private Transform _dragFrom;
+
 	private float _dragElapsedTime;
 	#endregion
 
 	#region Public
 	/// <summary>
-	/// True while the hand is shown.
-	/// </summary>
-	public bool IsShown { get; private set; }
-
-	/// <summary>
-	/// True while the hand shows a drag (ShowDrag) rather than pointing at one target.
-	/// </summary>
-	public bool IsShowingDrag { get; private set; }
-
-	/// <summary>
 	/// What the hand points at; in drag mode, where the drag ends. Null while hidden.
 	/// </summary>
 	public Transform CurrentTarget { get; private set; }
-
-	/// <summary>
-	/// Where the shown drag starts. Null unless IsShowingDrag.
-	/// </summary>
-	public Transform DragFrom { get; private set; }
-
-	/// <summary>
-	/// The offset added to the target's position.
-	/// </summary>
-	public Vector2 CurrentOffset { get; private set; }
 
 	/// <summary>
 	/// Shows the hand pointing at a target, or hides it. Any drag being shown stops.
@@ -58,11 +48,9 @@ public class TutorialUI : MonoBehaviour
 	/// <param name="rotation">The hand's euler angles; none means upright.</param>
 	public void Show(bool show, Vector2 offset, Transform target = null, Vector3? rotation = null)
 	{
-		IsShown = show;
-		IsShowingDrag = false;
-		DragFrom = null;
+		_offset = offset;
+		_dragFrom = null;
 		CurrentTarget = show ? target : null;
-		CurrentOffset = offset;
 		PointingHand.gameObject.SetActive(show);
 
 		if (show)
@@ -85,8 +73,7 @@ public class TutorialUI : MonoBehaviour
 
 		if (show)
 		{
-			IsShowingDrag = true;
-			DragFrom = from.transform;
+			_dragFrom = from.transform;
 			_dragElapsedTime = 0f;
 			PlaceHand();
 		}
@@ -99,12 +86,7 @@ public class TutorialUI : MonoBehaviour
 	/// </summary>
 	private void LateUpdate()
 	{
-		if (!IsShown)
-		{
-			return;
-		}
-
-		if (IsShowingDrag)
+		if (_dragFrom != null)
 		{
 			_dragElapsedTime += Time.deltaTime;
 		}
@@ -125,12 +107,12 @@ public class TutorialUI : MonoBehaviour
 			return;
 		}
 
-		Vector3 targetPosition = CurrentTarget.position + (Vector3)CurrentOffset;
+		Vector3 targetPosition = CurrentTarget.position + (Vector3)_offset;
 
-		if (IsShowingDrag)
+		if (_dragFrom != null)
 		{
 			float progress = (_dragElapsedTime % DRAG_ANIMATION_TIME) / DRAG_ANIMATION_TIME;
-			PointingHand.position = Vector3.Lerp(DragFrom.position + (Vector3)CurrentOffset, targetPosition, progress);
+			PointingHand.position = Vector3.Lerp(_dragFrom.position + (Vector3)_offset, targetPosition, progress);
 		}
 		else
 		{
