@@ -197,7 +197,8 @@ public class DragToSmelt : MonoBehaviour
             _smelterSlotData.Minor2Ingot = _weapon.Minor2IngotType;
             // IngotQuantityUsed is only set once the weapon went through crafting.
             _smelterSlotData.Quantity = _weapon.IngotQuantityUsed > 0 ? _weapon.IngotQuantityUsed : _weapon.IngotQuantity;
-            _smelterSlotData.Quality = _weapon.Quality;
+            // A smelted-down weapon gives its ingots back at a share of its quality.
+            _smelterSlotData.Quality = Mathf.CeilToInt(_weapon.Quality * FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues[GameData.WEAPON_SMELT_QUALITY_MODIFIER]);
             _smeltTimeKey = _weapon.DominantIngotType.ToString();
         }
         else
@@ -226,6 +227,11 @@ public class DragToSmelt : MonoBehaviour
         }
 
         _smelterSlotData.TotalSmeltTimeMs = FSGSingleton<SettingsManager>.Instance.SmeltTimeDataInstance.SmeltTimeDataValues[_smeltTimeKey] * _smelterSlotData.GetSmelterTimeMultiplier();
+        // An ore event processes ore faster.
+        if (_firstItem.IsOre && FSGSingleton<GameEventsManager>.Instance.IsOreEventInProgress)
+        {
+            _smelterSlotData.TotalSmeltTimeMs /= FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues[GameData.ORE_EVENT_FASTER_ORE_PROCESSING_MULTIPLIER];
+        }
 
         return _smelterSlotData;
     }

@@ -140,7 +140,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SmeltingAWeaponGivesBackTheIngotsItWasMadeFrom()
+		public void SmeltingAWeaponGivesBackItsIngotsAtAShareOfItsQuality()
 		{
 			using (var session = new GameSession())
 			{
@@ -155,7 +155,7 @@ namespace Tests
 				var drag = DropIntoSlot(session, 0, item);
 				Assert.Equal("Bronze Ingot", drag.ResultNameText.text);
 				Assert.Equal("x4", drag.ResultQuantityText.text);
-				Assert.Equal("Quality 7", drag.ResultQualityText.text);
+				Assert.Equal("Quality 6", drag.ResultQualityText.text);
 				drag.StartSmeltingButton.onClick.Invoke();
 
 				Assert.DoesNotContain(item, session.Player.InventoryDataItems);
@@ -163,7 +163,7 @@ namespace Tests
 				Assert.Same(weapon, slot.OriginWeapon);
 				Assert.Equal(IngotType.BronzeIngot, slot.DominantIngot);
 				Assert.Equal(4, slot.Quantity);
-				Assert.Equal(7, slot.Quality);
+				Assert.Equal(6, slot.Quality);
 			}
 		}
 
