@@ -1,6 +1,4 @@
 using System;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -22,7 +20,8 @@ namespace Tests
 				var screen = OpenBladesmith(session);
 				Assert.True(screen.SpeedupCraftingButton.gameObject.activeSelf);
 
-				Tap(screen.SpeedupCraftingButton, 2);
+				session.Tap(screen.SpeedupCraftingButton);
+				session.Tap(screen.SpeedupCraftingButton);
 				session.Frames(1);
 
 				Assert.Equal(40 - gems, session.Player.GameDatas.Gems);
@@ -42,11 +41,11 @@ namespace Tests
 				var screen = OpenBladesmith(session);
 				int coins = session.Player.GameDatas.Coins;
 
-				Tap(screen.CollectWeaponButton, 1);
+				session.Tap(screen.CollectWeaponButton);
 				Assert.Equal(UIManager.Screen.TestingHut, session.UI.CurrentScreen);
 				var hut = session.UI.TestingHutInstance;
 				session.RunUntil(() => hut.CollectWeaponButton.gameObject.activeSelf, 1200);
-				Tap(hut.CollectWeaponButton, 1);
+				session.Tap(hut.CollectWeaponButton);
 
 				Assert.True(crafting.WeaponData.CoinReward > 0);
 				Assert.Equal(coins + crafting.WeaponData.CoinReward, session.Player.GameDatas.Coins);
@@ -67,7 +66,7 @@ namespace Tests
 				var screen = OpenBladesmith(session);
 				Assert.True(screen.BrokenPopupParent.gameObject.activeSelf);
 
-				Tap(screen.CollectBrokenWeaponButton, 1);
+				session.Tap(screen.CollectBrokenWeaponButton);
 
 				Assert.False(screen.BrokenPopupParent.gameObject.activeSelf);
 				Assert.Contains(session.Player.InventoryDataItems, item => item.WeaponRef == crafting.WeaponData && item.WeaponRef.IsBroken);
@@ -87,17 +86,19 @@ namespace Tests
 				var screen = OpenBladesmith(session);
 				var bladesmith = session.Player.BuildingDataItems.Find(b => b.CurrentBuilding == Building.Bladesmith1);
 
-				Tap(screen.UpgradeBladesmithButton, 1);
+				session.Tap(screen.UpgradeBladesmithButton);
 				Assert.Equal("5000", screen.UpgradeCostText.text);
-				Tap(screen.ConfirmUpgradeButton, 2);
+				session.Tap(screen.ConfirmUpgradeButton);
+				session.Tap(screen.ConfirmUpgradeButton);
 				Assert.Equal(1000, session.Player.GameDatas.Coins);
 				Assert.Equal(LevellingStatus.Upgrading, bladesmith.BuildingLevellingStatus);
 
 				session.Frames(1);
-				Tap(screen.SpeedupBladesmithUpgradeButton, 2);
+				session.Tap(screen.SpeedupBladesmithUpgradeButton);
+				session.Tap(screen.SpeedupBladesmithUpgradeButton);
 				Assert.Equal(39, session.Player.GameDatas.Gems);
 				session.Frames(1);
-				Tap(screen.SpeedupBladesmithUpgradeButton, 1);
+				session.Tap(screen.SpeedupBladesmithUpgradeButton);
 
 				Assert.Equal(2, bladesmith.BuildingLevel);
 				Assert.Equal(LevellingStatus.Idle, bladesmith.BuildingLevellingStatus);
@@ -119,8 +120,9 @@ namespace Tests
 				session.Player.GameDatas.PlayerXP = xp;
 				var screen = OpenBladesmith(session);
 
-				Tap(screen.UpgradeBladesmithButton, 1);
-				Tap(screen.ConfirmUpgradeButton, 2);
+				session.Tap(screen.UpgradeBladesmithButton);
+				session.Tap(screen.ConfirmUpgradeButton);
+				session.Tap(screen.ConfirmUpgradeButton);
 
 				Assert.Equal(coins, session.Player.GameDatas.Coins);
 				Assert.Equal(LevellingStatus.Idle, session.Player.BuildingDataItems.Find(b => b.CurrentBuilding == Building.Bladesmith1).BuildingLevellingStatus);
@@ -136,11 +138,11 @@ namespace Tests
 				session.Player.BuildingDataItems.Add(new PlayerData.BuildingData { BuildingLevel = 1, CurrentBuilding = Building.Bladesmith2 });
 				var screen = OpenBladesmith(session);
 
-				Tap(screen.NextBladesmithButton, 1);
+				session.Tap(screen.NextBladesmithButton);
 				Assert.Equal(Building.Bladesmith2, GridManager.Instance.CurrentlySelectedBuilding);
-				Tap(screen.NextBladesmithButton, 1);
+				session.Tap(screen.NextBladesmithButton);
 				Assert.Equal(Building.Bladesmith1, GridManager.Instance.CurrentlySelectedBuilding);
-				Tap(screen.PreviousBladesmithButton, 1);
+				session.Tap(screen.PreviousBladesmithButton);
 				Assert.Equal(Building.Bladesmith2, GridManager.Instance.CurrentlySelectedBuilding);
 			}
 		}
@@ -152,7 +154,7 @@ namespace Tests
 		/// </summary>
 		private static PlayerData.BladesmithContentData.CraftingWeaponData Craft(GameSession session, string weaponId, bool broken = false)
 		{
-			var weapon = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData[weaponId]);
+			var weapon = session.CopyOfWeapon(weaponId);
 			weapon.BaseDurability = broken ? 0 : 100;
 			weapon.ResaleValueCoins = 100;
 			weapon.IsBroken = broken;
@@ -168,30 +170,11 @@ namespace Tests
 			return crafting;
 		}
 
-		/// <summary>
-		/// Taps the building in town once the camera has stopped (a tap while it moves is ignored).
-		/// </summary>
 		private static BladesmithScreenUI OpenBladesmith(GameSession session)
 		{
-			session.RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
-			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
-			session.Frames(1);
+			session.Tap(Building.Bladesmith1);
 			Assert.Equal(UIManager.Screen.Bladesmith, session.UI.CurrentScreen);
 			return session.UI.BladesmithScreenUIInstance;
-		}
-
-		/// <summary>
-		/// Taps a button as a player can: only while it is shown and interactable.
-		/// </summary>
-		private static void Tap(Button button, int times)
-		{
-			for (int i = 0; i < times; i++)
-			{
-				if (button.interactable && button.gameObject.activeInHierarchy)
-				{
-					button.onClick.Invoke();
-				}
-			}
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				session.Player.DiscoveredWeapons["BronzeAxe"].CurrentXP = axeXP;
 				Assert.True(session.UI.HUDUIInstance.RecipeButton.gameObject.activeInHierarchy);
 				session.UI.HUDUIInstance.RecipeButton.onClick.Invoke();
@@ -37,7 +37,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				session.Player.GameDatas.Gems = 4;
 				session.UI.HUDUIInstance.RecipeButton.onClick.Invoke();
 				var dagger = Recipe(session, "Bronze Dagger");
@@ -57,10 +57,12 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				var bladesmith = SelectRecipe(session, "Bronze Axe");
 				var bronze = session.Player.InventoryDataItems[0];
 				var row = bladesmith.InventoryUIInstance.InventoryElements.Single();
+				Assert.Equal("x5", row.ItemQuantityText.text);
+				Assert.Single(bladesmith.InventoryUIInstance.ContentParent.GetComponentsInChildren<InventoryUIElement>());
 
 				Drop(session, bladesmith.Ingredient1DropZone, row);
 				Assert.True(bladesmith.StartCraftingButton.interactable);
@@ -79,7 +81,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				session.Player.InventoryDataItems[0].Quantity = 3;
 				var bladesmith = SelectRecipe(session, "Bronze Axe");
 				var row = bladesmith.InventoryUIInstance.InventoryElements.Single();
@@ -100,7 +102,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				var game = StartCrafting(session);
 				var button = game.ActionButtonImage.GetComponent<CraftingActionButton>();
 
@@ -141,7 +143,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				InTown(session);
+				session.BootInTown();
 				var game = StartCrafting(session);
 				var button = game.ActionButtonImage.GetComponent<CraftingActionButton>();
 				// Forge 20 of 20 points leaves durability 58.
@@ -159,16 +161,6 @@ namespace Tests
 			}
 		}
 
-		/// <summary>
-		/// Boots a later player and closes the orderboard it opens on, back to the town.
-		/// </summary>
-		private static void InTown(GameSession session)
-		{
-			session.Boot(pastTutorial: true);
-			session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
-			session.Frames(1);
-		}
-
 		private static RecipeElementUI Recipe(GameSession session, string name)
 		{
 			return session.UI.RecipeScreenUIInstance.RecipesContentParent.GetComponentsInChildren<RecipeElementUI>().Single(e => e.WeaponNameText.text == name);
@@ -179,7 +171,7 @@ namespace Tests
 		/// </summary>
 		private static BladesmithScreenUI SelectRecipe(GameSession session, string name)
 		{
-			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
+			session.Tap(Building.Bladesmith1);
 			var bladesmith = session.UI.BladesmithScreenUIInstance;
 			bladesmith.SelectRecipeButton.onClick.Invoke();
 			Recipe(session, name).SelectWeaponButton.onClick.Invoke();

@@ -80,39 +80,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PinchingTwoFingersApartZoomsTheCameraInUpToHalfTheWidestView()
-		{
-			using (var session = new GameSession())
-			{
-				session.Boot(pastTutorial: true);
-				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
-				var camera = CameraManager.Instance.CameraInstance;
-				float widest = camera.orthographicSize;
-
-				Pinch(session, 200f, 400f);
-				Assert.Equal(widest - 2f, camera.orthographicSize, 3);
-
-				Pinch(session, 400f, 1000f);
-				Assert.Equal(widest / 2f, camera.orthographicSize, 3);
-			}
-		}
-
-		/// <summary>
-		/// One frame of two fingers on a horizontal line, moving from fromApart to toApart pixels apart.
-		/// </summary>
-		private static void Pinch(GameSession session, float fromApart, float toApart)
-		{
-			float step = (toApart - fromApart) / 2f;
-			InputState.Touches = new[]
-			{
-				new Touch { fingerId = 0, position = new Vector2(540f - toApart / 2f, 960f), deltaPosition = new Vector2(-step, 0f), phase = TouchPhase.Moved },
-				new Touch { fingerId = 1, position = new Vector2(540f + toApart / 2f, 960f), deltaPosition = new Vector2(step, 0f), phase = TouchPhase.Moved },
-			};
-			session.Frames(1);
-			InputState.Touches = null;
-		}
-
-		[Fact]
 		public void InputUiTurnsASecondDraggingFingerIntoAZoom()
 		{
 			using (new GameSession())

@@ -35,8 +35,7 @@ namespace Tests
 		{
 			using (var session = SessionWithEvents((TimeSpan.FromHours(-1), TimeSpan.FromDays(2), EventsData.GameEventType.CoinEvent)))
 			{
-				session.Boot(pastTutorial: true);
-				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
+				session.BootInTown();
 				var events = GameEventsManager.Instance;
 				var hud = session.UI.HUDUIInstance;
 				session.RunUntil(() => hud.GameEventHUDGo.activeSelf);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -59,7 +60,54 @@ namespace Tests
 			return this;
 		}
 
+		/// <summary>
+		/// Boots a later player and closes the orderboard it opens on, back to the town's HUD.
+		/// </summary>
+		public GameSession BootInTown()
+		{
+			Boot(pastTutorial: true);
+			Tap(UI.OrderboardScreenUIInstance.CloseButton);
+			Assert.Equal(UIManager.Screen.HUD, UI.CurrentScreen);
+			return this;
+		}
+
 		public void Frames(int count) => Engine.Frames(count);
+
+		/// <summary>
+		/// Taps a button or toggle as a player can: the tap does nothing unless it is shown and interactable.
+		/// </summary>
+		public void Tap(IPointerClickHandler control)
+		{
+			control.OnPointerClick(new PointerEventData(EventSystem.current));
+		}
+
+		/// <summary>
+		/// Taps a building in town once the camera has stopped (a tap while it moves is ignored), then runs a frame.
+		/// </summary>
+		public void Tap(Building building)
+		{
+			RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
+			GridManager.Instance.GetBuilding(building).OnPointerUp(new PointerEventData(EventSystem.current));
+			Frames(1);
+		}
+
+		/// <summary>
+		/// A copy of the weapon's row in the shipped table, as the game copies a recipe for each blade.
+		/// </summary>
+		public Weapon CopyOfWeapon(string weaponId)
+		{
+			return GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData[weaponId]);
+		}
+
+		/// <summary>
+		/// The testing hut's collect of a weapon of the given quality that passed its tests.
+		/// </summary>
+		public void CollectWeapon(string weaponId, int quality)
+		{
+			Weapon weapon = CopyOfWeapon(weaponId);
+			weapon.Quality = quality;
+			PlayerDataManager.Instance.UpdateUnlockedWeapons(weapon, false, false);
+		}
 
 		/// <summary>
 		/// Runs frames until the condition holds, failing after maxFrames.

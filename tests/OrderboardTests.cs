@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -38,9 +36,7 @@ namespace Tests
 				board.FTUEOkButton.onClick.Invoke();
 
 				// The testing hut's collect of a bronze axe that passed its tests.
-				Weapon axe = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]);
-				axe.Quality = 1;
-				PlayerDataManager.Instance.UpdateUnlockedWeapons(axe, false, false);
+				session.CollectWeapon("BronzeAxe", 1);
 				session.UI.HUDUIInstance.MasterSmithOrderboardButton.onClick.Invoke();
 
 				Assert.Equal("Bronze Axe: 1/1 crafted", board.FTUETaskStatus.text);
@@ -65,7 +61,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				session.Boot(pastTutorial: true);
+				session.BootInTown();
 				var board = OpenGiveTinTask(session);
 				PlayerData.InventoryData tin = session.Player.InventoryDataItems.Find(item => item.DominantIngotType == IngotType.TinIngot);
 				int tinValue = tin.SellPrice;
@@ -89,7 +85,7 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				session.Boot(pastTutorial: true);
+				session.BootInTown();
 				PlayerData.InventoryData tin = session.Player.InventoryDataItems.Find(item => item.DominantIngotType == IngotType.TinIngot);
 				tin.Quantity = 2;
 				var board = OpenGiveTinTask(session);
@@ -107,12 +103,11 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Taps the first bladesmith once the camera has moved to it, and reads the dialog through to the board.
+		/// Taps the first bladesmith, and reads the dialog through to the board.
 		/// </summary>
 		private static List<string> PlayFirstDialog(GameSession session)
 		{
-			session.RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
-			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
+			session.Tap(Building.Bladesmith1);
 			Assert.Equal(UIManager.Screen.Dialog, session.UI.CurrentScreen);
 			Assert.False(session.Player.GameDatas.HasSeenFTUEFirstDialog);
 
@@ -122,15 +117,14 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A later player whose smelter line is at its task 4 (give 3 tin ingots) closes the board the game opened,
-		/// taps the arena and picks the Master Smith tab.
+		/// A later player in town whose smelter line is at its task 4 (give 3 tin ingots) taps the arena and picks
+		/// the Master Smith tab.
 		/// </summary>
 		private static OrderboardScreenUI OpenGiveTinTask(GameSession session)
 		{
 			session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData.CurrentTaskId = 4;
 			var board = session.UI.OrderboardScreenUIInstance;
-			board.CloseButton.onClick.Invoke();
-			GridManager.Instance.GetBuilding(Building.Arena).OnPointerUp(new PointerEventData(EventSystem.current));
+			session.Tap(Building.Arena);
 			board.MasterSmithToggle.isOn = true;
 			Assert.True(board.SmelterTaskContainer.activeSelf);
 			return board;

@@ -1,6 +1,5 @@
 using System.Linq;
 using PlayFab.StandIn;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -12,11 +11,10 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				session.Boot(pastTutorial: true);
-				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
+				session.BootInTown();
 
 				// The testing hut's collect: a quality 20 bronze axe is worth 30 XP, past Apprentice II's 25.
-				CollectBronzeAxe(20);
+				session.CollectWeapon("BronzeAxe", 20);
 
 				var tavern = session.UI.TavernScreenUIInstance;
 				Assert.Equal(PlayerRank.Apprentice2, session.Player.CurrentPlayerRank);
@@ -33,7 +31,7 @@ namespace Tests
 				Assert.Equal(PlayerRank.Apprentice2, session.Player.GameDatas.HasSeenRankUpDialogForRank);
 
 				tavern.CloseButton.onClick.Invoke();
-				GridManager.Instance.GetBuilding(Building.Tavern).OnPointerUp(new PointerEventData(EventSystem.current));
+				session.Tap(Building.Tavern);
 				Assert.Equal(UIManager.Screen.Tavern, session.UI.CurrentScreen);
 				Assert.False(session.UI.DialogUIInstance.IsShown);
 			}
@@ -44,13 +42,12 @@ namespace Tests
 		{
 			using (var session = new GameSession())
 			{
-				session.Boot(pastTutorial: true);
-				session.UI.OrderboardScreenUIInstance.CloseButton.onClick.Invoke();
+				session.BootInTown();
 				TitleServer.UpdateStatistic(TitleServer.CreateAccount("other-device-1", "Ada", null), "Score_GLOBAL", 50);
 				TitleServer.UpdateStatistic(TitleServer.CreateAccount("other-device-2", "Bo", null), "Score_GLOBAL", 5);
 
 				// A quality 10 bronze axe is worth 19 XP, sent as the player's score.
-				CollectBronzeAxe(10);
+				session.CollectWeapon("BronzeAxe", 10);
 				session.Frames(2);
 				session.UI.HUDUIInstance.PlayerRankButton.onClick.Invoke();
 				session.UI.TavernScreenUIInstance.LeaderboardButton.onClick.Invoke();
@@ -60,13 +57,6 @@ namespace Tests
 				string player = PlayFabManager.Instance.PlayerDisplayName;
 				Assert.Equal(new[] { "1. Ada 50", "2. " + player + " 19", "3. Bo 5" }, leaderboard.LeaderboardRows.Select(row => row.text));
 			}
-		}
-
-		private static void CollectBronzeAxe(int quality)
-		{
-			Weapon axe = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]);
-			axe.Quality = quality;
-			PlayerDataManager.Instance.UpdateUnlockedWeapons(axe, false, false);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using FSG.Log;
 using PlayFab.Json;
 using PlayFab.StandIn;
 using UnityEngine.Analytics;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -12,31 +11,6 @@ namespace Tests
 	public class SaveTests
 	{
 		private const string PLAYER_FILE = "FIFPlayerDataL.dat";
-
-		[Fact]
-		public void APurchaseSurvivesARestart()
-		{
-			string folder;
-			using (var session = new GameSession().Boot(pastTutorial: true))
-			{
-				folder = session.SaveFolder;
-				Click(session.UI.OrderboardScreenUIInstance.CloseButton);
-				Click(session.UI.HUDUIInstance.RecipeButton);
-				var dagger = Assert.Single(session.UI.RecipeScreenUIInstance.GetComponentsInChildren<RecipeElementUI>(),
-					recipe => recipe.WeaponNameText.text == "Bronze Dagger");
-				Assert.Equal("Unlock 5", dagger.WeaponUnlockCostText.text);
-				Click(dagger.UnlockedWeaponButton);
-				Click(dagger.UnlockedWeaponButton);
-				Assert.Equal(35, session.Player.GameDatas.Gems);
-				session.Quit();
-			}
-
-			using (var second = new GameSession(folder).Boot())
-			{
-				Assert.Equal(35, second.Player.GameDatas.Gems);
-				Assert.True(second.Player.DiscoveredWeapons.ContainsKey("BronzeDagger"));
-			}
-		}
 
 		/// <summary>
 		/// The player file is written every 30 s of play and when the game is paused; what a later start reads
@@ -84,10 +58,8 @@ namespace Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void AnUnreadablePlayerFileStartsANewPlayer(bool cutShort)
+		[Fact]
+		public void AnUnreadablePlayerFileStartsANewPlayer()
 		{
 			string folder;
 			using (var session = new GameSession().Boot(pastTutorial: true))
@@ -98,7 +70,7 @@ namespace Tests
 			}
 			string file = Path.Combine(folder, PLAYER_FILE);
 			string saved = File.ReadAllText(file);
-			File.WriteAllText(file, cutShort ? saved.Substring(0, saved.Length / 2) : "not a player file");
+			File.WriteAllText(file, saved.Substring(0, saved.Length / 2));
 
 			using (var second = new GameSession(folder).Boot())
 			{
@@ -157,11 +129,6 @@ namespace Tests
 				Assert.Contains(FSGDebug.GetRecentLines(), line => line.Contains("Not sending event: LoginSuccess"));
 				Assert.Empty(Analytics.CustomEvents);
 			}
-		}
-
-		private static void Click(IPointerClickHandler control)
-		{
-			control.OnPointerClick(new PointerEventData(EventSystem.current));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -12,8 +11,7 @@ namespace Tests
 		/// </summary>
 		private static InventoryUI OpenSmithyInventory(GameSession session)
 		{
-			GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
-			session.Frames(1);
+			session.Tap(Building.Bladesmith1);
 			return session.UI.BladesmithScreenUIInstance.InventoryUIInstance;
 		}
 
@@ -34,7 +32,7 @@ namespace Tests
 				var orderStatus = session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData;
 				orderStatus.CurrentTaskId = sellIngotOrder.TaskIndex;
 				var ingots = session.Player.InventoryDataItems.First(item => item.DominantIngotType == sellIngotOrder.IngotRequirement);
-				var weapon = new PlayerData.InventoryData { WeaponRef = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]) };
+				var weapon = new PlayerData.InventoryData { WeaponRef = session.CopyOfWeapon("BronzeAxe") };
 				weapon.WeaponRef.ResaleValueCoins = 70;
 				session.Player.InventoryDataItems.Add(weapon);
 				var inventory = OpenSmithyInventory(session);

@@ -4,7 +4,6 @@ using System.IO;
 using FSG.Log.StandIn;
 using PlayFab.StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -20,7 +19,7 @@ namespace Tests
 			using (var session = OnSettings())
 			{
 				folder = session.SaveFolder;
-				Click(session.UI.SettingsUIInstance.MusicToggle);
+				session.Tap(session.UI.SettingsUIInstance.MusicToggle);
 				Assert.False(ApplicationManager.Instance.IsMusicOn);
 				session.Quit();
 			}
@@ -46,7 +45,7 @@ namespace Tests
 				session.RunUntil(() => PlayFabManager.Instance.PlayerDisplayName == "Anvil Hall", 5);
 
 				Assert.Equal("Anvil Hall", TitleServer.GetDisplayName(PlayFabManager.Instance.PlayFabId));
-				Click(settings.CloseButton);
+				session.Tap(settings.CloseButton);
 				Assert.Equal("Anvil Hall", session.UI.HUDUIInstance.ForgeNameText.text);
 			}
 		}
@@ -57,14 +56,14 @@ namespace Tests
 			using (var session = OnSettings())
 			{
 				var settings = session.UI.SettingsUIInstance;
-				Click(settings.CreditsButton);
+				session.Tap(settings.CreditsButton);
 				Assert.True(settings.CreditsBlockerBg.IsActive());
 
-				Click(settings.CloseCreditsButton);
+				session.Tap(settings.CloseCreditsButton);
 				Assert.False(settings.CreditsBlockerBg.IsActive());
 				Assert.Equal(UIManager.Screen.Settings, session.UI.CurrentScreen);
 
-				Click(settings.CloseButton);
+				session.Tap(settings.CloseButton);
 				Assert.Equal(UIManager.Screen.HUD, session.UI.CurrentScreen);
 			}
 		}
@@ -82,7 +81,7 @@ namespace Tests
 				Console.SetOut(output);
 				try
 				{
-					Click((Button)typeof(SettingsScreenUI).GetField(button).GetValue(session.UI.SettingsUIInstance));
+					session.Tap((Button)typeof(SettingsScreenUI).GetField(button).GetValue(session.UI.SettingsUIInstance));
 				}
 				finally
 				{
@@ -102,7 +101,7 @@ namespace Tests
 				support.EmailField.text = "smith@example.com";
 				support.CommentsField.text = "My ingots vanished";
 				int received = LogsService.Submissions.Length;
-				Click(support.SubmitButton);
+				session.Tap(support.SubmitButton);
 				RunUntilAnswered(session, () => support.OnSuccessBackground.activeSelf);
 
 				var submission = LogsService.Submissions[received];
@@ -113,7 +112,7 @@ namespace Tests
 				Assert.False(support.OnErrorBackground.activeSelf);
 
 				// The email is kept for the next message.
-				Click(support.QuitButtons[0]);
+				session.Tap(support.QuitButtons[0]);
 				Assert.Equal("smith@example.com", OpenSupport(session).EmailField.text);
 			}
 		}
@@ -127,7 +126,7 @@ namespace Tests
 				var support = OpenSupport(session);
 				support.EmailField.text = "smith@example.com";
 				support.CommentsField.text = "Anyone there?";
-				Click(support.SubmitButton);
+				session.Tap(support.SubmitButton);
 				RunUntilAnswered(session, () => support.OnErrorBackground.activeSelf);
 
 				Assert.False(support.OnSuccessBackground.activeSelf);
@@ -148,7 +147,7 @@ namespace Tests
 				session.Frames(1);
 				Assert.True(debug.ParentGameObject.activeSelf);
 
-				Click(debug.OpenCSToolButton);
+				session.Tap(debug.OpenCSToolButton);
 				Assert.True(session.UI.CustomerSupportUIInstance.IsShown);
 			}
 		}
@@ -181,17 +180,16 @@ namespace Tests
 		/// </summary>
 		private static GameSession OnSettings(string folder = null)
 		{
-			var session = new GameSession(folder).Boot(pastTutorial: true);
+			var session = new GameSession(folder).BootInTown();
 			session.RunUntil(() => !string.IsNullOrEmpty(PlayFabManager.Instance.PlayerDisplayName), 5);
-			Click(session.UI.OrderboardScreenUIInstance.CloseButton);
-			Click(session.UI.HUDUIInstance.SettingsButton);
+			session.Tap(session.UI.HUDUIInstance.SettingsButton);
 			Assert.Equal(UIManager.Screen.Settings, session.UI.CurrentScreen);
 			return session;
 		}
 
 		private static CustomerSupportUI OpenSupport(GameSession session)
 		{
-			Click(session.UI.SettingsUIInstance.ContactUsButton);
+			session.Tap(session.UI.SettingsUIInstance.ContactUsButton);
 			Assert.Equal(UIManager.Screen.CustomerSupport, session.UI.CurrentScreen);
 			return session.UI.CustomerSupportUIInstance;
 		}
@@ -208,11 +206,6 @@ namespace Tests
 				session.Frames(1);
 			}
 			Assert.True(answered());
-		}
-
-		private static void Click(IPointerClickHandler control)
-		{
-			control.OnPointerClick(new PointerEventData(EventSystem.current));
 		}
 
 		private static Touch Finger(float x, float y)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using Xunit;
 
@@ -13,6 +14,18 @@ namespace Tests
 			Assert.Equal(3, table.QualityToCostTable.Count);
 			Assert.Equal(1.25f, table.QualityToCostTable[2]);
 			Assert.Equal(3.5f, table.QualityToCostTable[20]);
+		}
+
+		[Theory]
+		[InlineData("IronVikingSword", IngotType.IronIngot, 5)]
+		[InlineData("SteelKukrid", IngotType.SteelIngot, 6)]
+		public void ShippedWeaponTableTakesTheDominantIngotFromItsIngotColumns(string weaponId, IngotType dominant, int quantity)
+		{
+			var weapons = WeaponData.InitializeViaLocalFile(GameScene.LoadSettingsFile("WeaponData").text).WeaponsData;
+
+			Assert.Equal(new[] { "BronzeAxe", "BronzeDagger" }, weapons.Keys.Take(2));
+			Assert.Equal(dominant, weapons[weaponId].DominantIngotType);
+			Assert.Equal(quantity, weapons[weaponId].IngotQuantity);
 		}
 	}
 }

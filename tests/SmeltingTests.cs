@@ -8,13 +8,9 @@ namespace Tests
 {
 	public class SmeltingTests
 	{
-		/// <summary>
-		/// Taps Smelter1 in the town, as the player opens it.
-		/// </summary>
 		private static SmelterScreenUI OpenSmelter(GameSession session)
 		{
-			GridManager.Instance.GetBuilding(Building.Smelter1).OnPointerUp(new PointerEventData(EventSystem.current));
-			session.Frames(1);
+			session.Tap(Building.Smelter1);
 			Assert.Equal(UIManager.Screen.Smelter, session.UI.CurrentScreen);
 			return session.UI.SmelterScreenUIInstance;
 		}
@@ -145,7 +141,7 @@ namespace Tests
 			using (var session = new GameSession())
 			{
 				session.Boot(pastTutorial: true);
-				var weapon = GameConstants.DeepClone(SettingsManager.Instance.WeaponDataInstance.WeaponsData["BronzeAxe"]);
+				var weapon = session.CopyOfWeapon("BronzeAxe");
 				weapon.Quality = 7;
 				weapon.IngotQuantityUsed = 4;
 				weapon.IsBroken = true;
@@ -206,8 +202,6 @@ namespace Tests
 			using (var session = new GameSession())
 			{
 				session.Boot();
-				// The camera glides to Bladesmith1 first; taps wait for it.
-				session.RunUntil(() => !CameraManager.Instance.IsDraggingCamera);
 				// A new player at the first smelter task, the recipe unlocked.
 				session.Player.OrderboardStatusPlayerData.FTUETaskIndex = 2;
 				var flags = session.Player.GameDatas;

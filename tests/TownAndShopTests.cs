@@ -17,11 +17,9 @@ namespace Tests
 		[InlineData(Building.Storage, UIManager.Screen.HUD)]
 		public void TappingABuildingOpensItsScreen(Building building, UIManager.Screen screen)
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
-				var item = GridManager.Instance.GetBuilding(building);
-				item.OnPointerDown(Pointer());
-				item.OnPointerUp(Pointer());
+				session.Tap(building);
 
 				Assert.Equal(screen, session.UI.CurrentScreen);
 				Assert.Equal(building, GridManager.Instance.CurrentlySelectedBuilding);
@@ -41,9 +39,9 @@ namespace Tests
 		[InlineData(nameof(HUDUI.GameEventButton), UIManager.Screen.GameEvent)]
 		public void HudButtonOpensItsScreen(string button, UIManager.Screen screen)
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
-				Tap((Button)typeof(HUDUI).GetField(button).GetValue(session.UI.HUDUIInstance));
+				session.Tap((Button)typeof(HUDUI).GetField(button).GetValue(session.UI.HUDUIInstance));
 
 				Assert.Equal(screen, session.UI.CurrentScreen);
 			}
@@ -57,7 +55,7 @@ namespace Tests
 				session.Boot(pastTutorial: true);
 				// 40 XP lies between Apprentice2 (25) and Apprentice3 (60).
 				session.Player.GameDatas.PlayerXP = 40;
-				Tap(session.UI.OrderboardScreenUIInstance.CloseButton);
+				session.Tap(session.UI.OrderboardScreenUIInstance.CloseButton);
 				session.Frames(90);
 
 				var hud = session.UI.HUDUIInstance;
@@ -73,7 +71,7 @@ namespace Tests
 		[Fact]
 		public void CameraPansAndZoomsInsideTheTown()
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
 				var view = CameraManager.Instance.CameraInstance;
 				// Screen 1080 x 1920 (aspect 0.5625), view 2 x 5 units high: one pixel is 5.625 / 1080 world
@@ -84,7 +82,7 @@ namespace Tests
 
 				// A drag that ends over a building does not open it.
 				Assert.True(CameraManager.Instance.IsDraggingCamera);
-				GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(Pointer());
+				GridManager.Instance.GetBuilding(Building.Bladesmith1).OnPointerUp(new PointerEventData(EventSystem.current));
 				Assert.Equal(UIManager.Screen.HUD, session.UI.CurrentScreen);
 
 				// The view stops at the town's left edge.
@@ -112,7 +110,7 @@ namespace Tests
 		[Fact]
 		public void BuyingOreTakesTwoTapsAndPaysCoinsForStoredOre()
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
 				var smelterTask = session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData;
 				smelterTask.CurrentTaskId = 1; // buy 5 low grade ore
@@ -120,12 +118,12 @@ namespace Tests
 				Assert.Equal("750", ShopItem(session, "LowGrade").BuyButtonText.text);
 
 				// An unanswered confirm lapses after 6 seconds.
-				Tap(buy);
+				session.Tap(buy);
 				Assert.Equal("Confirm", ShopItem(session, "LowGrade").BuyButtonText.text);
 				session.Frames(200);
-				Tap(buy);
+				session.Tap(buy);
 				Assert.Equal(3000, session.Player.GameDatas.Coins);
-				Tap(buy);
+				session.Tap(buy);
 
 				Assert.Equal(2250, session.Player.GameDatas.Coins);
 				Assert.Equal(5, session.Player.InventoryDataItems.Single(i => i.OreType == OreType.LowGrade).Quantity);
@@ -138,12 +136,12 @@ namespace Tests
 		[Fact]
 		public void BuyingIngotsPaysGemsForAStackOfThatQuality()
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
 				var item = OpenShop(session, session.UI.ShopScreenUIInstance.IngotToggle, "BronzeIngot_5");
 				Assert.Equal("6", item.BuyButtonText.text);
-				Tap(item.BuyButton);
-				Tap(item.BuyButton);
+				session.Tap(item.BuyButton);
+				session.Tap(item.BuyButton);
 
 				Assert.Equal(34, session.Player.GameDatas.Gems);
 				var bronze = session.Player.InventoryDataItems.Where(i => i.DominantIngotType == IngotType.BronzeIngot).ToList();
@@ -155,13 +153,13 @@ namespace Tests
 		[Fact]
 		public void BuyingABladesmithBuildsItInTownAndShowsItThere()
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
 				var shop = session.UI.ShopScreenUIInstance;
 				var item = OpenShop(session, shop.BuidlingsToggle, "BladesmithShopItem");
 				Assert.False(ShopItem(session, "SmelterShopItem").BuyButton.gameObject.activeSelf); // from Apprentice3
-				Tap(item.BuyButton);
-				Tap(item.BuyButton);
+				session.Tap(item.BuyButton);
+				session.Tap(item.BuyButton);
 
 				Assert.Equal(1000, session.Player.GameDatas.Coins);
 				var bought = session.Player.BuildingDataItems.Single(b => b.CurrentBuilding == Building.Bladesmith2);
@@ -184,7 +182,7 @@ namespace Tests
 		[InlineData(true)]
 		public void AnOreBuyWithoutCoinsOrRoomShowsItsPopupAndChangesNothing(bool storageFull)
 		{
-			using (var session = OnHud())
+			using (var session = new GameSession().BootInTown())
 			{
 				if (storageFull)
 				{
@@ -196,8 +194,8 @@ namespace Tests
 				}
 				int coins = session.Player.GameDatas.Coins;
 				var buy = OpenShop(session, null, "LowGrade").BuyButton;
-				Tap(buy);
-				Tap(buy);
+				session.Tap(buy);
+				session.Tap(buy);
 
 				Assert.Equal(!storageFull, session.UI.NotEnoughCurrencyPopupInstance.ParentGameObject.activeSelf);
 				Assert.Equal(storageFull, session.UI.NotEnoughStoragePopupInstance.ParentGameObject.activeSelf);
@@ -207,24 +205,15 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A later player, closed the orderboard they boot to, on the town's HUD.
-		/// </summary>
-		private static GameSession OnHud()
-		{
-			var session = new GameSession();
-			session.Boot(pastTutorial: true);
-			Tap(session.UI.OrderboardScreenUIInstance.CloseButton);
-			Assert.Equal(UIManager.Screen.HUD, session.UI.CurrentScreen);
-			return session;
-		}
-
-		/// <summary>
 		/// Opens the shop from the HUD, on the given tab (null: the ores tab it opens on), and finds an offer.
 		/// </summary>
 		private static ShopElementUI OpenShop(GameSession session, Toggle tab, string offer)
 		{
-			Tap(session.UI.HUDUIInstance.ShopButton);
-			tab?.OnPointerClick(Pointer());
+			session.Tap(session.UI.HUDUIInstance.ShopButton);
+			if (tab != null)
+			{
+				session.Tap(tab);
+			}
 			return ShopItem(session, offer);
 		}
 
@@ -232,16 +221,6 @@ namespace Tests
 		{
 			return session.UI.ShopScreenUIInstance.ShopContentParent.GetComponentsInChildren<ShopElementUI>()
 				.Single(e => e.name == offer);
-		}
-
-		private static void Tap(Button button)
-		{
-			button.OnPointerClick(Pointer());
-		}
-
-		private static PointerEventData Pointer()
-		{
-			return new PointerEventData(EventSystem.current);
 		}
 
 		private static void Touch(GameSession session, TouchPhase phase, Vector2 position)
