@@ -12,7 +12,8 @@ namespace Host
 	/// singleton, the town with its buildings, the camera and the event system. Everything is built
 	/// under an inactive root and then activated, so Awake/OnEnable run in hierarchy order and Start in
 	/// the same order on the first frame. The engine stand-in fills each inspector field with a blank
-	/// object; this class sets only what it cannot guess: array sizes, building ids and the data files.
+	/// object; this class sets only what it cannot guess: array sizes, ids, shared references, a few
+	/// starting values and the data files.
 	/// </summary>
 	public static class GameScene
 	{
@@ -55,22 +56,17 @@ namespace Host
 		};
 
 		/// <summary>
-		/// The folder of the shipped data (settings tables and terms).
-		/// </summary>
-		public static string DataFolder => Path.Combine(AppContext.BaseDirectory, "Data");
-
-		/// <summary>
 		/// Reads one shipped settings table as the TextAsset the scene would hold.
 		/// </summary>
 		public static TextAsset LoadSettingsFile(string name)
 		{
-			return new TextAsset(File.ReadAllText(Path.Combine(DataFolder, "Settings", name + ".csv"))) { name = name };
+			return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "Settings", name + ".csv"))) { name = name };
 		}
 
 		/// <summary>
 		/// Builds and activates the scene. The player loop (Engine.Frame) then runs it.
 		/// </summary>
-		public static GameObject Build()
+		public static void Build()
 		{
 			// The logs web service the game posts to is the loopback stand-in, never the address the code names.
 			Environment.SetEnvironmentVariable(LogsService.URL_VARIABLE, LogsService.Start());
@@ -92,7 +88,7 @@ namespace Host
 			Add<AnalyticsManager>(root);
 			Add<ApplicationManager>(root);
 			Add<AudioManager>(root);
-			Add<ResourceLoadingManager>(root);
+			var resources = Add<ResourceLoadingManager>(root);
 			Add<OrderboardManager>(root);
 			Add<GameEventsManager>(root);
 			Add<LocalNotificationsManager>(root);
@@ -100,7 +96,6 @@ namespace Host
 			Add<AdsManager>(root);
 			Add<AutoTextTyper>(root);
 
-			var resources = FindIn<ResourceLoadingManager>(root);
 			resources.BannerLevels = Sprites("Banners/Level", 10);
 			resources.PlayerRankBadges = Sprites("Badges/Rank", Enum.GetValues(typeof(PlayerRank)).Length);
 
@@ -169,7 +164,6 @@ namespace Host
 			debugUI.ParentGameObject.SetActive(false);
 
 			root.SetActive(true);
-			return root;
 		}
 
 		/// <summary>
@@ -180,14 +174,13 @@ namespace Host
 		{
 			var grid = new GameObject("Town");
 			grid.transform.SetParent(root.transform);
-			foreach (var building in TOWN)
+			for (int place = 0; place < TOWN.Length; place++)
 			{
-				var item = new GameObject(building.ToString());
+				var item = new GameObject(TOWN[place].ToString());
 				item.transform.SetParent(grid.transform);
-				int place = Array.IndexOf(TOWN, building);
 				item.transform.position = new Vector3(-8f + 4f * (place % 5), 6f - 6f * (place / 5), 0f);
 				item.AddComponent<PolygonCollider2D>();
-				item.AddComponent<BaseItem>().BuildingType = building;
+				item.AddComponent<BaseItem>().BuildingType = TOWN[place];
 			}
 			grid.AddComponent<GridManager>();
 		}
@@ -197,11 +190,6 @@ namespace Host
 			var go = new GameObject(typeof(T).Name);
 			go.transform.SetParent(root.transform);
 			return go.AddComponent<T>();
-		}
-
-		private static T FindIn<T>(GameObject root) where T : Component
-		{
-			return root.GetComponentInChildren<T>(true);
 		}
 
 		private static T[] Children<T>(Component owner, int count) where T : Component
