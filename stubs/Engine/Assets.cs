@@ -1,7 +1,6 @@
 // Stand-in for Unity's asset types UnityEngine.Sprite, Material, TextAsset, AudioClip and for
 // UnityEngine.Resources: the game's art is not here, so a loaded sprite is a blank placeholder.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -67,11 +66,6 @@ namespace UnityEngine
         public string text
         {
             get { return _text; }
-        }
-
-        public byte[] bytes
-        {
-            get { return Encoding.UTF8.GetBytes(_text); }
         }
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic
-        {
-            get { return true; }
-        }
-
         /// <summary>Half the height of the view, in world units.</summary>
         public float orthographicSize { get; set; } = 5f;
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour: the link to the owning GameObject,
 // look-ups forwarded to it, and the enabled flag.
-using System;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -49,29 +48,9 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return _gameObject.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return _gameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
-            return _gameObject.GetComponentsInChildren<T>();
+            return _gameObject.GetComponentsInChildren<T>(false);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)

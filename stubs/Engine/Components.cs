@@ -1,5 +1,5 @@
 // Stand-in for Unity's built-in components that the game only switches, stores values in or starts:
-// UnityEngine.Renderer, SpriteRenderer, MeshRenderer, Collider2D, PolygonCollider2D, Animator, CanvasGroup
+// UnityEngine.Renderer, SpriteRenderer, MeshRenderer, PolygonCollider2D, Animator, CanvasGroup
 // and ParticleSystem. Nothing is drawn, animated or simulated.
 namespace UnityEngine
 {
@@ -38,11 +38,7 @@ namespace UnityEngine
     {
     }
 
-    public class Collider2D : Behaviour
-    {
-    }
-
-    public sealed class PolygonCollider2D : Collider2D
+    public sealed class PolygonCollider2D : Behaviour
     {
     }
 
@@ -79,19 +75,15 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
     }
 
-    /// <summary>Plays nothing; remembers whether it was started.</summary>
+    /// <summary>Plays nothing.</summary>
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 }

@@ -17,10 +17,10 @@ namespace UnityEngine.StandIn
     /// </summary>
     public static class Engine
     {
-        private const float DefaultDeltaTime = 1f / 30f;
+        /// <summary>The fixed frame step, Time.deltaTime: 1/30 s.</summary>
+        public const float DeltaTime = 1f / 30f;
 
         private static readonly ConcurrentQueue<Action> Posted = new ConcurrentQueue<Action>();
-        private static float _deltaTime = DefaultDeltaTime;
 
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
@@ -28,20 +28,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Frames run so far (since the last Reset).</summary>
         internal static int FrameCount;
-
-        /// <summary>The fixed frame step, Time.deltaTime; above 0 (default 1/30 s).</summary>
-        public static float DeltaTime
-        {
-            get { return _deltaTime; }
-            set
-            {
-                if (!(value > 0f))
-                {
-                    throw new ArgumentOutOfRangeException("value", "DeltaTime must be above 0.");
-                }
-                _deltaTime = value;
-            }
-        }
 
         /// <summary>Scenes asked for through SceneManager.LoadScene, in order.</summary>
         public static List<string> LoadedScenes { get; } = new List<string>();
@@ -75,7 +61,7 @@ namespace UnityEngine.StandIn
             }
             PendingDestroy.Clear();
             InputState.EndFrame();
-            Time.time += _deltaTime;
+            Time.time += DeltaTime;
             FrameCount++;
         }
 
@@ -123,7 +109,7 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Destroys every object (OnDisable, OnDestroy) and clears the engine's static state: time, frames,
-        /// DeltaTime, posted actions, MEC and Unity coroutines, input, EventSystem.current, the scene list,
+        /// posted actions, MEC and Unity coroutines, input, EventSystem.current, the scene list,
         /// cached assets and the PlayerPrefs/device id read from the persistent data path.
         /// </summary>
         public static void Reset()
@@ -142,10 +128,8 @@ namespace UnityEngine.StandIn
             Resources.Clear();
             PlayerPrefs.Unload();
             SystemInfo.Unload();
-            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Time.time = 0f;
             FrameCount = 0;
-            _deltaTime = DefaultDeltaTime;
             // A new start is a new process: the outside services' client state starts over too.
             PlayFab.PlayFabClientAPI.ForgetAllCredentials();
             UnityEngine.Purchasing.StandIn.StoreStandIn.SetPaying(false);

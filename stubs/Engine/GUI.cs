@@ -1,5 +1,5 @@
 // Stand-in for Unity's immediate-mode UnityEngine.GUI, GUIContent and Gizmos: nothing is drawn (OnGUI and
-// gizmo messages are not sent); the colours are kept.
+// gizmo messages are not sent); GUI.color is kept.
 namespace UnityEngine
 {
     public static class GUI
@@ -21,8 +21,6 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
-
         public static void DrawSphere(Vector3 center, float radius)
         {
         }

@@ -16,10 +16,6 @@ namespace UnityEngine
         private readonly Transform _transform;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -112,18 +108,13 @@ namespace UnityEngine
         #endregion
 
         #region Components
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         /// <summary>
         /// Adds a component (first any [RequireComponent] ones that are missing), fills its empty inspector fields
         /// (<see cref="InspectorWiring"/>), then runs Awake and OnEnable if the object is active in the hierarchy.
         /// </summary>
-        public Component AddComponent(Type componentType)
+        public T AddComponent<T>() where T : Component
         {
-            return AddComponent(componentType, new List<Type>());
+            return (T)AddComponent(typeof(T), new List<Type>());
         }
 
         internal Component AddComponent(Type componentType, List<Type> typesBeingBuilt)
@@ -174,18 +165,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var result = new List<T>();
-            CollectComponents(result);
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         /// <summary>The first match on this object or a descendant, depth first; inactive objects only if asked.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -200,31 +179,21 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         /// <summary>All matches on this object and its descendants in hierarchy order; inactive ones only if asked.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var result = new List<T>();
             foreach (var gameObject in Subtree(includeInactive))
             {
-                gameObject.CollectComponents(result);
-            }
-            return result.ToArray();
-        }
-
-        private void CollectComponents<T>(List<T> result)
-        {
-            foreach (var component in Components)
-            {
-                if (!component.IsDestroyed && component is T)
+                foreach (var component in gameObject.Components)
                 {
-                    result.Add((T)(object)component);
+                    if (!component.IsDestroyed && component is T)
+                    {
+                        result.Add((T)(object)component);
+                    }
                 }
             }
+            return result.ToArray();
         }
         #endregion
 

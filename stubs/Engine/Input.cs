@@ -12,11 +12,6 @@ namespace UnityEngine
             return InputState.IsDown(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return InputState.IsDown(key);
-        }
-
         public static int touchCount
         {
             get { return InputState.Touches.Length; }
@@ -32,10 +27,10 @@ namespace UnityEngine
             return InputState.Touches[index];
         }
 
-        /// <summary>Follows the first touch, as on a device; without touches, InputState.MousePosition.</summary>
+        /// <summary>Follows the first touch, as on a device; (0, 0, 0) without touches.</summary>
         public static Vector3 mousePosition
         {
-            get { return InputState.Touches.Length > 0 ? (Vector3)InputState.Touches[0].position : InputState.MousePosition; }
+            get { return InputState.Touches.Length > 0 ? (Vector3)InputState.Touches[0].position : Vector3.zero; }
         }
 
         public static bool multiTouchEnabled { get; set; } = true;
@@ -55,42 +50,12 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
-    /// <summary>Key codes (Unity's values) for the keys the game reads and a few common ones.</summary>
+    /// <summary>Key codes (Unity's values) for the keys the game reads.</summary>
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
-        Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
-        F1 = 282,
-        F2 = 283,
-        F3 = 284,
-        F4 = 285,
-        F5 = 286,
-        F6 = 287,
-        F7 = 288,
-        F8 = 289,
-        F9 = 290,
-        F10 = 291,
-        F11 = 292,
-        F12 = 293,
-        Mouse0 = 323,
-        Mouse1 = 324
+        F12 = 293
     }
 }

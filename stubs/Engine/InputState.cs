@@ -1,12 +1,10 @@
 // Not a Unity API: the test-facing input controls of the engine stand-in (what UnityEngine.Input reports).
 //
-//   InputState.PressKey(KeyCode.F12)   the key is down (GetKeyDown and GetKey true) during the next Frame() only;
+//   InputState.PressKey(KeyCode.F12)   the key is down (GetKeyDown true) during the next Frame() only;
 //                                      pressed from an Engine.Post action, during that same frame.
 //   InputState.Touches = new[] { new Touch { position = ..., phase = TouchPhase.Began } }
 //                                      the touches Input reports (touchCount, touches, GetTouch) until changed;
 //                                      default none. Set the phase for each frame as a finger would.
-//   InputState.MousePosition = ...     Input.mousePosition while there are no touches (with touches it follows
-//                                      the first one, as on a device); default (0, 0, 0).
 //
 // Engine.Reset() puts all of it back to idle.
 using System.Collections.Generic;
@@ -32,9 +30,6 @@ namespace UnityEngine.StandIn
             set { _touches = value ?? new Touch[0]; }
         }
 
-        /// <summary>Input.mousePosition while there are no touches.</summary>
-        public static Vector3 MousePosition { get; set; }
-
         internal static bool IsDown(KeyCode key)
         {
             return Down.Contains(key);
@@ -56,7 +51,6 @@ namespace UnityEngine.StandIn
             Pressed.Clear();
             Down.Clear();
             _touches = new Touch[0];
-            MousePosition = Vector3.zero;
             Input.multiTouchEnabled = true;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour (script messages found by reflection, StartCoroutine) and
-// its coroutine types Coroutine, YieldInstruction and WaitForSeconds.
+// its coroutine types Coroutine and WaitForSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -150,13 +150,8 @@ namespace UnityEngine
         #endregion
     }
 
-    /// <summary>Base of what a Unity coroutine may yield.</summary>
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>Suspends a Unity coroutine for the given seconds of game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float Seconds;
 
@@ -167,7 +162,7 @@ namespace UnityEngine
     }
 
     /// <summary>A running Unity coroutine (MonoBehaviour.StartCoroutine); the player loop steps it after Update.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal static readonly List<Coroutine> Running = new List<Coroutine>();
 

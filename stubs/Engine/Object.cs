@@ -1,6 +1,5 @@
-// Stand-in for Unity's UnityEngine.Object: names, instance ids, Unity's null semantics (a destroyed object
+// Stand-in for Unity's UnityEngine.Object: names, Unity's null semantics (a destroyed object
 // compares equal to null), Instantiate, FindObjectOfType(s) and Destroy.
-using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -11,9 +10,6 @@ namespace UnityEngine
     /// </summary>
     public class Object
     {
-        private static int _nextInstanceId;
-
-        private int _instanceId = ++_nextInstanceId;
         private string _name = string.Empty;
 
         /// <summary>True once the object has been destroyed; it then compares equal to null.</summary>
@@ -36,28 +32,9 @@ namespace UnityEngine
             _name = value;
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return string.Format("{0} ({1})", name, GetType().FullName);
-        }
-
-        public override bool Equals(object other)
-        {
-            if (other == null)
-            {
-                return IsDestroyed;
-            }
-            return ReferenceEquals(this, other);
-        }
-
-        public override int GetHashCode()
-        {
-            return _instanceId;
         }
 
         #region Null semantics
@@ -96,22 +73,12 @@ namespace UnityEngine
         /// Copies a GameObject (with its whole tree) or a component's GameObject tree, or an asset. The copy's
         /// Awake/OnEnable run if it is active; see <see cref="SceneCopy"/> for what is copied.
         /// </summary>
-        public static Object Instantiate(Object original)
-        {
-            return SceneCopy.Instantiate(original, null);
-        }
-
-        /// <summary>Like <see cref="Instantiate(Object)"/>, the copy placed under parent with its local values.</summary>
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return SceneCopy.Instantiate(original, parent);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)SceneCopy.Instantiate(original, null);
         }
 
+        /// <summary>Like <see cref="Instantiate{T}(T)"/>, the copy placed under parent with its local values.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)SceneCopy.Instantiate(original, parent);
@@ -122,12 +89,7 @@ namespace UnityEngine
         /// <summary>The first live component of the type on an active GameObject, in creation order.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (var found in FindAll(type))
+            foreach (var found in FindAll<T>())
             {
                 return found;
             }
@@ -137,15 +99,10 @@ namespace UnityEngine
         /// <summary>All live components of the type on active GameObjects, in creation order.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var result = new List<T>();
-            foreach (var found in FindAll(typeof(T)))
-            {
-                result.Add((T)found);
-            }
-            return result.ToArray();
+            return new List<T>(FindAll<T>()).ToArray();
         }
 
-        private static IEnumerable<Object> FindAll(Type type)
+        private static IEnumerable<T> FindAll<T>() where T : Object
         {
             foreach (var gameObject in Engine.GameObjects.ToArray())
             {
@@ -153,15 +110,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(gameObject))
-                {
-                    yield return gameObject;
-                }
                 foreach (var component in gameObject.Components.ToArray())
                 {
-                    if (!component.IsDestroyed && type.IsInstanceOfType(component))
+                    if (!component.IsDestroyed && component is T found)
                     {
-                        yield return component;
+                        yield return found;
                     }
                 }
             }
@@ -188,7 +141,6 @@ namespace UnityEngine
         internal virtual Object CloneAsset()
         {
             var copy = (Object)MemberwiseClone();
-            copy._instanceId = ++_nextInstanceId;
             copy._name = _name + "(Clone)";
             return copy;
         }

@@ -22,56 +22,32 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            int value;
-            return Current.Ints.TryGetValue(key, out value) ? value : defaultValue;
+            return Current.Ints.GetValueOrDefault(key);
         }
 
         public static void SetInt(string key, int value)
         {
-            Remove(key);
-            Current.Ints[key] = value;
-            Save();
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
+            Set(Current.Ints, key, value);
         }
 
         public static float GetFloat(string key, float defaultValue)
         {
-            float value;
-            return Current.Floats.TryGetValue(key, out value) ? value : defaultValue;
+            return Current.Floats.GetValueOrDefault(key, defaultValue);
         }
 
         public static void SetFloat(string key, float value)
         {
-            Remove(key);
-            Current.Floats[key] = value;
-            Save();
+            Set(Current.Floats, key, value);
         }
 
         public static string GetString(string key)
         {
-            return GetString(key, string.Empty);
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            string value;
-            return Current.Strings.TryGetValue(key, out value) ? value : defaultValue;
+            return Current.Strings.GetValueOrDefault(key, string.Empty);
         }
 
         public static void SetString(string key, string value)
         {
-            Remove(key);
-            Current.Strings[key] = value;
-            Save();
+            Set(Current.Strings, key, value);
         }
 
         public static bool HasKey(string key)
@@ -92,6 +68,14 @@ namespace UnityEngine
         {
             var json = JsonConvert.SerializeObject(Current, Formatting.Indented);
             File.WriteAllText(_loadedPath, json);
+        }
+
+        /// <summary>Stores the value under the key (in place of a value of another type) and writes the file.</summary>
+        private static void Set<T>(Dictionary<string, T> values, string key, T value)
+        {
+            Remove(key);
+            values[key] = value;
+            Save();
         }
 
         private static bool Remove(string key)

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        /// <summary>The fixed frame step, Engine.DeltaTime (above 0).</summary>
+        /// <summary>The fixed frame step, Engine.DeltaTime.</summary>
         public static float deltaTime
         {
             get { return Engine.DeltaTime; }

@@ -28,16 +28,6 @@ namespace UnityEngine
             get { return _parent; }
         }
 
-        public int childCount
-        {
-            get { return Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
         public void SetParent(Transform parent)
         {
             SetParent(parent, true);
@@ -120,12 +110,6 @@ namespace UnityEngine
         {
             get { return _rotation; }
             set { _rotation = value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return _rotation.eulerAngles; }
-            set { _rotation = Quaternion.Euler(value); }
         }
 
         /// <summary>Moves along the object's own axes.</summary>

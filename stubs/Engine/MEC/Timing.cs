@@ -77,7 +77,7 @@ namespace MEC
         /// <summary>Stops the coroutine; 1 if it was running, 0 for a finished or default handle.</summary>
         public static int KillCoroutines(CoroutineHandle handle)
         {
-            var routine = Find(handle);
+            var routine = Running.Find(r => r.Id == handle.Id);
             if (routine == null)
             {
                 return 0;
@@ -85,23 +85,6 @@ namespace MEC
             routine.Done = true;
             Running.Remove(routine);
             return 1;
-        }
-
-        internal static bool IsRunning(CoroutineHandle handle)
-        {
-            return Find(handle) != null;
-        }
-
-        private static Routine Find(CoroutineHandle handle)
-        {
-            foreach (var routine in Running)
-            {
-                if (routine.Id == handle.Id && !routine.Done)
-                {
-                    return routine;
-                }
-            }
-            return null;
         }
 
         /// <summary>The update segment: steps every coroutine that is due and has not run this frame.</summary>
@@ -176,11 +159,6 @@ namespace MEC
         internal CoroutineHandle(int id)
         {
             Id = id;
-        }
-
-        public bool IsRunning
-        {
-            get { return Timing.IsRunning(this); }
         }
     }
 }

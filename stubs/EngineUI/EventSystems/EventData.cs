@@ -1,20 +1,10 @@
-// Stand-in for Unity's UnityEngine.EventSystems.BaseEventData and PointerEventData: the data handed
-// to the pointer handlers. All members are settable, so a test builds the event it sends.
+// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData: the data handed to the pointer
+// handlers. All members are settable, so a test builds the event it sends.
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
+    public class PointerEventData
     {
-        private readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem)
-        {
-            m_EventSystem = eventSystem;
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
             pointerId = -1;
         }

@@ -32,19 +32,17 @@ namespace UnityEngine.EventSystems
             set { m_DragThreshold = value; }
         }
 
-        protected override void OnEnable()
+        private void OnEnable()
         {
-            base.OnEnable();
             s_Current = this;
         }
 
-        protected override void OnDisable()
+        private void OnDisable()
         {
             if (s_Current == this)
             {
                 s_Current = null;
             }
-            base.OnDisable();
         }
     }
 }

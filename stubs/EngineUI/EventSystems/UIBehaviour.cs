@@ -8,15 +8,7 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void OnEnable()
-        {
-        }
-
         protected virtual void Start()
-        {
-        }
-
-        protected virtual void OnDisable()
         {
         }
 

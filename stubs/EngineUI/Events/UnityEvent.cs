@@ -10,13 +10,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
-    /// The listener list shared by both event kinds. Runtime listeners are not serialized, so a
-    /// copied event starts without them.
+    /// The listener list shared by both event kinds. Runtime listeners are not copied: an
+    /// instantiated object's events start without them.
     /// </summary>
-    [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized]
         private List<Delegate> m_Calls;
 
         protected void AddCall(Delegate call)
@@ -53,7 +51,6 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call)
@@ -75,7 +72,6 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call)

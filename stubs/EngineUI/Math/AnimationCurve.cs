@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine.AnimationCurve and Keyframe: a curve through keys, evaluated
 // with cubic Hermite interpolation between keys and held at the first/last value outside them.
-using System;
-
 namespace UnityEngine
 {
     /// <summary>
@@ -14,10 +12,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -28,28 +22,26 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The game's curves are set in the inspector; the host builds them from keys. A curve with no
-    /// keys evaluates to 0 everywhere, as in Unity.
+    /// The game's curves are set in the inspector; here the inspector wiring gives each curve field
+    /// its keys (see InspectorWiring).
     /// </summary>
     public class AnimationCurve
     {
         private readonly Keyframe[] m_Keys;
 
+        /// <summary>
+        /// A curve through the keys, given in order of time.
+        /// </summary>
         public AnimationCurve(params Keyframe[] keys)
         {
-            m_Keys = (Keyframe[])keys.Clone();
-            Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+            m_Keys = keys;
         }
 
         /// <summary>
-        /// The curve's value at time. A key with an infinite tangent makes its segment stepped.
+        /// The curve's value at time.
         /// </summary>
         public float Evaluate(float time)
         {
-            if (m_Keys.Length == 0)
-            {
-                return 0f;
-            }
             Keyframe first = m_Keys[0];
             Keyframe last = m_Keys[m_Keys.Length - 1];
             if (time <= first.time)
@@ -72,10 +64,6 @@ namespace UnityEngine
             float dt = k1.time - k0.time;
             float m0 = k0.outTangent * dt;
             float m1 = k1.inTangent * dt;
-            if (float.IsInfinity(m0) || float.IsInfinity(m1))
-            {
-                return k0.value;
-            }
 
             float t = (time - k0.time) / dt;
             float t2 = t * t;

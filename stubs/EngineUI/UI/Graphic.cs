@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Graphic, MaskableGraphic and VertexHelper: the base of the
 // drawable UI components. Nothing is drawn; a Graphic keeps its colour and its RectTransform.
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -16,11 +15,7 @@ namespace UnityEngine.UI
         public virtual Color color
         {
             get { return m_Color; }
-            set
-            {
-                m_Color = value;
-                SetVerticesDirty();
-            }
+            set { m_Color = value; }
         }
 
         public RectTransform rectTransform => (RectTransform)transform;
@@ -53,15 +48,12 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// The vertices of a Graphic's mesh.
+    /// The vertices of a Graphic's mesh; there is no mesh here, so it holds none.
     /// </summary>
     public class VertexHelper
     {
-        private readonly List<Vector3> m_Positions = new List<Vector3>();
-
         public void Clear()
         {
-            m_Positions.Clear();
         }
     }
 }

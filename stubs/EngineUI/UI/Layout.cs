@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI layout components: Mask, ContentSizeFitter and the layout
-// groups. There is no layout pass; they keep what they are given.
+// Stand-in for Unity's UnityEngine.UI layout components: Mask, ContentSizeFitter and
+// HorizontalLayoutGroup. There is no layout pass; they keep what they are given.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -12,11 +12,7 @@ namespace UnityEngine.UI
     {
     }
 
-    public abstract class LayoutGroup : UIBehaviour
-    {
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class HorizontalLayoutGroup : UIBehaviour
     {
         [SerializeField]
         private float m_Spacing;
@@ -29,9 +25,5 @@ namespace UnityEngine.UI
             get { return m_Spacing; }
             set { m_Spacing = value; }
         }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 }

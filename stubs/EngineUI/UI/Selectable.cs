@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.Selectable and its controls Button, Toggle, Scrollbar and
 // InputField: they keep their values and fire their events as Unity's do. A click arrives through
 // OnPointerClick, which, as in Unity, does nothing unless the control is active and interactable.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -26,7 +25,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -55,7 +53,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
@@ -122,12 +119,10 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
         }
 
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
         }

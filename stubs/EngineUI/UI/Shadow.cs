@@ -1,14 +1,10 @@
-// Stand-in for Unity's UnityEngine.UI mesh effects: BaseMeshEffect, Shadow and Outline. Nothing is
-// drawn; they keep their colour and distance.
+// Stand-in for Unity's UnityEngine.UI mesh effects Shadow and Outline. Nothing is drawn; they keep
+// their colour and distance.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-    }
-
-    public class Shadow : BaseMeshEffect
+    public class Shadow : UIBehaviour
     {
         private const float kMaxEffectDistance = 600f;
 
