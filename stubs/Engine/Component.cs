@@ -57,24 +57,6 @@ namespace UnityEngine
         {
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-
-        /// <summary>Removes the component (a Transform stays: it goes with its GameObject).</summary>
-        internal override void DestroyNow()
-        {
-            if (IsDestroyed || this is Transform)
-            {
-                return;
-            }
-            var behaviour = this as MonoBehaviour;
-            if (behaviour != null)
-            {
-                behaviour.Disable();
-                behaviour.SendDestroy();
-                Engine.Behaviours.Remove(behaviour);
-            }
-            IsDestroyed = true;
-            _gameObject.Components.Remove(this);
-        }
     }
 
     /// <summary>

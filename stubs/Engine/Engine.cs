@@ -24,7 +24,7 @@ namespace UnityEngine.StandIn
 
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
-        internal static readonly List<Object> PendingDestroy = new List<Object>();
+        internal static readonly List<GameObject> PendingDestroy = new List<GameObject>();
 
         /// <summary>Frames run so far (since the last Reset).</summary>
         internal static int FrameCount;
@@ -55,9 +55,9 @@ namespace UnityEngine.StandIn
             Coroutine.UpdateAll();
             Timing.UpdateSegment();
             SendToActive(behaviours, "LateUpdate");
-            foreach (var obj in PendingDestroy.ToArray())
+            foreach (var gameObject in PendingDestroy.ToArray())
             {
-                obj.DestroyNow();
+                gameObject.DestroyNow();
             }
             PendingDestroy.Clear();
             InputState.EndFrame();

@@ -119,20 +119,12 @@ namespace UnityEngine
 
         internal Component AddComponent(Type componentType, List<Type> typesBeingBuilt)
         {
-            if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                throw new ArgumentException("Cannot add a component of type " + componentType);
-            }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
+                if (GetComponent(require.m_Type0) == null)
                 {
                     AddComponent(require.m_Type0, typesBeingBuilt);
                 }
-            }
-            if (typeof(Transform).IsAssignableFrom(componentType))
-            {
-                return _transform;
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.Attach(this);
@@ -202,7 +194,7 @@ namespace UnityEngine
         /// Destroys the subtree: OnDisable on every enabled behaviour, then OnDestroy on every awoken one, then
         /// the objects are removed from the scene.
         /// </summary>
-        internal override void DestroyNow()
+        internal void DestroyNow()
         {
             if (IsDestroyed)
             {

@@ -12,8 +12,8 @@ namespace UnityEngine.StandIn
     /// [NonSerialized], readonly or a delegate. Each one of a UnityEngine.Object type that is still null gets:
     /// GameObject: a new child GameObject named after the field; Transform/RectTransform: that child's transform;
     /// another component type: a child with that component, itself filled the same way (a type already being
-    /// built up the chain, an abstract type or a bare Component/Behaviour/MonoBehaviour stays null); any other
-    /// Object type (Sprite, Material, TextAsset, AudioClip, ...): a new blank instance named after the field.
+    /// built up the chain or an abstract type stays null); any other Object type (Sprite, Material, TextAsset,
+    /// AudioMixer, ...): a new blank instance named after the field.
     /// Arrays and lists are left as they are. An AnimationCurve field gets a straight curve from (0,0) to (1,1).
     /// </summary>
     internal static class InspectorWiring
@@ -35,17 +35,13 @@ namespace UnityEngine.StandIn
                 {
                     continue;
                 }
-                var blank = CreateBlank(field.FieldType, field.Name, component.transform, typesBeingBuilt);
-                if (blank != null)
-                {
-                    field.SetValue(component, blank);
-                }
+                field.SetValue(component, CreateBlank(field.FieldType, field.Name, component.transform, typesBeingBuilt));
             }
         }
 
         private static Object CreateBlank(Type type, string name, Transform owner, List<Type> typesBeingBuilt)
         {
-            if (type.IsAbstract || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+            if (type.IsAbstract)
             {
                 return null;
             }
@@ -60,10 +56,6 @@ namespace UnityEngine.StandIn
             if (typeof(Component).IsAssignableFrom(type))
             {
                 return typesBeingBuilt.Contains(type) ? null : NewChild(name, owner).AddComponent(type, typesBeingBuilt);
-            }
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
-            {
-                return null;
             }
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;

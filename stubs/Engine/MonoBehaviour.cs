@@ -61,7 +61,7 @@ namespace UnityEngine
                 Awoken = true;
                 Send("Awake");
             }
-            bool shouldBeEnabled = Awoken && !IsDestroyed && isActiveAndEnabled;
+            bool shouldBeEnabled = Awoken && isActiveAndEnabled;
             if (shouldBeEnabled && !_onEnableSent)
             {
                 _onEnableSent = true;

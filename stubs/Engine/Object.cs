@@ -70,16 +70,16 @@ namespace UnityEngine
 
         #region Instantiate
         /// <summary>
-        /// Copies a GameObject (with its whole tree) or a component's GameObject tree, or an asset. The copy's
-        /// Awake/OnEnable run if it is active; see <see cref="SceneCopy"/> for what is copied.
+        /// Copies a component's GameObject tree and returns the copy of the component. The copy's Awake/OnEnable
+        /// run if it is active; see <see cref="SceneCopy"/> for what is copied.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static T Instantiate<T>(T original) where T : Component
         {
             return (T)SceneCopy.Instantiate(original, null);
         }
 
         /// <summary>Like <see cref="Instantiate{T}(T)"/>, the copy placed under parent with its local values.</summary>
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        public static T Instantiate<T>(T original, Transform parent) where T : Component
         {
             return (T)SceneCopy.Instantiate(original, parent);
         }
@@ -106,13 +106,13 @@ namespace UnityEngine
         {
             foreach (var gameObject in Engine.GameObjects.ToArray())
             {
-                if (gameObject.IsDestroyed || !gameObject.activeInHierarchy)
+                if (!gameObject.activeInHierarchy)
                 {
                     continue;
                 }
                 foreach (var component in gameObject.Components.ToArray())
                 {
-                    if (!component.IsDestroyed && component is T found)
+                    if (component is T found)
                     {
                         yield return found;
                     }
@@ -122,27 +122,13 @@ namespace UnityEngine
         #endregion
 
         #region Destroy
-        /// <summary>Destroys the object at the end of the current frame (OnDisable, then OnDestroy).</summary>
-        public static void Destroy(Object obj)
+        /// <summary>Destroys the GameObject at the end of the current frame (OnDisable, then OnDestroy).</summary>
+        public static void Destroy(GameObject obj)
         {
             if (obj)
             {
                 Engine.PendingDestroy.Add(obj);
             }
-        }
-
-        /// <summary>Destroys at once: overridden by GameObject and Component.</summary>
-        internal virtual void DestroyNow()
-        {
-            IsDestroyed = true;
-        }
-
-        /// <summary>A copy of an asset (Sprite, Material, ...) for Instantiate.</summary>
-        internal virtual Object CloneAsset()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy._name = _name + "(Clone)";
-            return copy;
         }
         #endregion
     }

@@ -1,9 +1,10 @@
 // Stand-in for Unity's Object.Instantiate copy (what the engine does through serialization): an independent
-// copy of a GameObject tree, or of an asset.
+// copy of a GameObject tree.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine.StandIn
 {
@@ -20,21 +21,9 @@ namespace UnityEngine.StandIn
     {
         private const BindingFlags DeclaredFields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static Object Instantiate(Component original, Transform parent)
         {
-            if (!original)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            var sourceRoot = original as GameObject;
-            if (sourceRoot == null && original is Component)
-            {
-                sourceRoot = ((Component)original).gameObject;
-            }
-            if (sourceRoot == null)
-            {
-                return original.CloneAsset();
-            }
+            var sourceRoot = original.gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var components = new List<Component>();
             var copyRoot = CopyTree(sourceRoot, map, components);
@@ -64,7 +53,7 @@ namespace UnityEngine.StandIn
             map[source.transform] = copy.transform;
             foreach (var component in source.Components)
             {
-                if (component.IsDestroyed || component is Transform)
+                if (component is Transform)
                 {
                     continue;
                 }
@@ -110,7 +99,7 @@ namespace UnityEngine.StandIn
         {
             var value = field.GetValue(source);
             var own = field.GetValue(copy);
-            if (value != null && IsEvent(value.GetType()))
+            if (value is UnityEventBase)
             {
                 field.SetValue(copy, own ?? Activator.CreateInstance(value.GetType()));
                 return;
@@ -129,7 +118,7 @@ namespace UnityEngine.StandIn
                 return Remap(value, map);
             }
             var array = value as Array;
-            if (array != null && array.Rank == 1)
+            if (array != null)
             {
                 var arrayCopy = (Array)array.Clone();
                 for (int i = 0; i < arrayCopy.Length; i++)
@@ -160,19 +149,6 @@ namespace UnityEngine.StandIn
                 return mapped;
             }
             return value;
-        }
-
-        /// <summary>A UnityEvent (any class from UnityEngine.Events up its base chain).</summary>
-        private static bool IsEvent(Type type)
-        {
-            for (var baseType = type; baseType != null; baseType = baseType.BaseType)
-            {
-                if (baseType.Namespace == "UnityEngine.Events")
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }
