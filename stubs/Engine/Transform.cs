@@ -14,9 +14,6 @@ namespace UnityEngine
     {
         internal readonly List<Transform> Children = new List<Transform>();
         private Transform _parent;
-        private Vector3 _localPosition = Vector3.zero;
-        private Vector3 _localScale = Vector3.one;
-        private Quaternion _rotation = Quaternion.identity;
 
         internal Transform()
         {
@@ -88,34 +85,22 @@ namespace UnityEngine
         #endregion
 
         #region Position, rotation, scale
-        public Vector3 localPosition
-        {
-            get { return _localPosition; }
-            set { _localPosition = value; }
-        }
+        public Vector3 localPosition { get; set; }
 
         public Vector3 position
         {
-            get { return _parent == null ? _localPosition : _parent.position + _localPosition; }
-            set { _localPosition = _parent == null ? value : value - _parent.position; }
+            get { return _parent == null ? localPosition : _parent.position + localPosition; }
+            set { localPosition = _parent == null ? value : value - _parent.position; }
         }
 
-        public Vector3 localScale
-        {
-            get { return _localScale; }
-            set { _localScale = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Quaternion rotation
-        {
-            get { return _rotation; }
-            set { _rotation = value; }
-        }
+        public Quaternion rotation { get; set; } = Quaternion.identity;
 
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation)
         {
-            var turn = new Num.Quaternion(_rotation.x, _rotation.y, _rotation.z, _rotation.w);
+            var turn = new Num.Quaternion(rotation.x, rotation.y, rotation.z, rotation.w);
             var moved = Num.Vector3.Transform(new Num.Vector3(translation.x, translation.y, translation.z), turn);
             position = position + new Vector3(moved.X, moved.Y, moved.Z);
         }
@@ -123,15 +108,15 @@ namespace UnityEngine
         /// <summary>Rotates by angle degrees about axis, in the object's own space.</summary>
         public void Rotate(Vector3 axis, float angle)
         {
-            _rotation = _rotation * Quaternion.AngleAxis(angle, axis);
+            rotation = rotation * Quaternion.AngleAxis(angle, axis);
         }
 
         /// <summary>Copies the stored values (not the hierarchy) for Instantiate.</summary>
         internal virtual void CopyValuesFrom(Transform original)
         {
-            _localPosition = original._localPosition;
-            _localScale = original._localScale;
-            _rotation = original._rotation;
+            localPosition = original.localPosition;
+            localScale = original.localScale;
+            rotation = original.rotation;
         }
         #endregion
     }
@@ -142,11 +127,6 @@ namespace UnityEngine
     /// </summary>
     public sealed class RectTransform : Transform
     {
-        private Vector2 _sizeDelta = new Vector2(100f, 100f);
-        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
-        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-
         internal RectTransform()
         {
         }
@@ -157,41 +137,22 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector2 sizeDelta
-        {
-            get { return _sizeDelta; }
-            set { _sizeDelta = value; }
-        }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Vector2 anchorMin
-        {
-            get { return _anchorMin; }
-            set { _anchorMin = value; }
-        }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMax
-        {
-            get { return _anchorMax; }
-            set { _anchorMax = value; }
-        }
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-            set { _pivot = value; }
-        }
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         internal override void CopyValuesFrom(Transform original)
         {
             base.CopyValuesFrom(original);
-            var rect = original as RectTransform;
-            if (rect != null)
-            {
-                _sizeDelta = rect._sizeDelta;
-                _anchorMin = rect._anchorMin;
-                _anchorMax = rect._anchorMax;
-                _pivot = rect._pivot;
-            }
+            var rect = (RectTransform)original;
+            sizeDelta = rect.sizeDelta;
+            anchorMin = rect.anchorMin;
+            anchorMax = rect.anchorMax;
+            pivot = rect.pivot;
         }
     }
 }

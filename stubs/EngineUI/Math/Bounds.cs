@@ -1,18 +1,14 @@
-// Stand-in for Unity's UnityEngine.Bounds: an axis-aligned box given by its centre and extents
-// (half its size).
+// Stand-in for Unity's UnityEngine.Bounds: an axis-aligned box given by its centre and size; only the
+// size is kept (nothing reads the centre).
 namespace UnityEngine
 {
     public struct Bounds
     {
-        private Vector3 m_Center;
-        private Vector3 m_Extents;
-
         public Bounds(Vector3 center, Vector3 size)
         {
-            m_Center = center;
-            m_Extents = size * 0.5f;
+            this.size = size;
         }
 
-        public Vector3 size => m_Extents * 2f;
+        public Vector3 size { get; }
     }
 }
