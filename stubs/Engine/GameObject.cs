@@ -16,10 +16,6 @@ namespace UnityEngine
         private readonly Transform _transform;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -112,36 +108,23 @@ namespace UnityEngine
         #endregion
 
         #region Components
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         /// <summary>
         /// Adds a component (first any [RequireComponent] ones that are missing), fills its empty inspector fields
         /// (<see cref="InspectorWiring"/>), then runs Awake and OnEnable if the object is active in the hierarchy.
         /// </summary>
-        public Component AddComponent(Type componentType)
+        public T AddComponent<T>() where T : Component
         {
-            return AddComponent(componentType, new List<Type>());
+            return (T)AddComponent(typeof(T), new List<Type>());
         }
 
         internal Component AddComponent(Type componentType, List<Type> typesBeingBuilt)
         {
-            if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                throw new ArgumentException("Cannot add a component of type " + componentType);
-            }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
+                if (GetComponent(require.m_Type0) == null)
                 {
                     AddComponent(require.m_Type0, typesBeingBuilt);
                 }
-            }
-            if (typeof(Transform).IsAssignableFrom(componentType))
-            {
-                return _transform;
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.Attach(this);
@@ -174,18 +157,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var result = new List<T>();
-            CollectComponents(result);
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         /// <summary>The first match on this object or a descendant, depth first; inactive objects only if asked.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -200,31 +171,21 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
         /// <summary>All matches on this object and its descendants in hierarchy order; inactive ones only if asked.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var result = new List<T>();
             foreach (var gameObject in Subtree(includeInactive))
             {
-                gameObject.CollectComponents(result);
-            }
-            return result.ToArray();
-        }
-
-        private void CollectComponents<T>(List<T> result)
-        {
-            foreach (var component in Components)
-            {
-                if (!component.IsDestroyed && component is T)
+                foreach (var component in gameObject.Components)
                 {
-                    result.Add((T)(object)component);
+                    if (!component.IsDestroyed && component is T)
+                    {
+                        result.Add((T)(object)component);
+                    }
                 }
             }
+            return result.ToArray();
         }
         #endregion
 
@@ -233,7 +194,7 @@ namespace UnityEngine
         /// Destroys the subtree: OnDisable on every enabled behaviour, then OnDestroy on every awoken one, then
         /// the objects are removed from the scene.
         /// </summary>
-        internal override void DestroyNow()
+        internal void DestroyNow()
         {
             if (IsDestroyed)
             {
