@@ -12,6 +12,29 @@ namespace Tests
 	{
 		private const string PLAYER_FILE = "FIFPlayerDataL.dat";
 
+		[Fact]
+		public void APurchaseSurvivesARestart()
+		{
+			string folder;
+			using (var session = new GameSession().BootInTown())
+			{
+				folder = session.SaveFolder;
+				session.Tap(session.UI.HUDUIInstance.RecipeButton);
+				var dagger = Assert.Single(session.UI.RecipeScreenUIInstance.GetComponentsInChildren<RecipeElementUI>(),
+					recipe => recipe.WeaponNameText.text == "Bronze Dagger");
+				session.Tap(dagger.UnlockedWeaponButton);
+				session.Tap(dagger.UnlockedWeaponButton);
+				Assert.Equal(35, session.Player.GameDatas.Gems);
+				session.Quit();
+			}
+
+			using (var second = new GameSession(folder).Boot())
+			{
+				Assert.Equal(35, second.Player.GameDatas.Gems);
+				Assert.True(second.Player.DiscoveredWeapons.ContainsKey("BronzeDagger"));
+			}
+		}
+
 		/// <summary>
 		/// The player file is written every 30 s of play and when the game is paused; what a later start reads
 		/// from it is the player as saved, part for part.
