@@ -4,6 +4,7 @@ using FSG.Log.StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -125,6 +126,10 @@ namespace Host
 			// Granted coins and gems grow in place, then fly to the HUD counters.
 			ui.FloatingAnimationsInstance.CurrencyAnimationIntroDuration = 0.3f;
 			ui.FloatingAnimationsInstance.CurrencyAnimationPositionDuration = 0.7f;
+			// Each screen's tabs share a ToggleGroup: a tab that turns on turns the others off.
+			Group(ui.ShopScreenUIInstance.OreToggle, ui.ShopScreenUIInstance.IngotToggle, ui.ShopScreenUIInstance.BuidlingsToggle);
+			Group(ui.IAPUIInstance.BuyCoinsToggle, ui.IAPUIInstance.BuyGemsToggle);
+			Group(ui.RecipeScreenUIInstance.IronToggle, ui.RecipeScreenUIInstance.SteelToggle, ui.RecipeScreenUIInstance.BronzeToggle);
 			var crafting = ui.CraftingMiniGameManagerInstance;
 			crafting.HammeringAnimators = Children<Animator>(crafting, 1);
 			crafting.WeaponNegativeImagesAlphaOverTime = Children<AlphaOverTime>(crafting, 1);
@@ -190,6 +195,15 @@ namespace Host
 			var go = new GameObject(typeof(T).Name);
 			go.transform.SetParent(root.transform);
 			return go.AddComponent<T>();
+		}
+
+		private static void Group(params Toggle[] tabs)
+		{
+			var group = tabs[0].transform.parent.gameObject.AddComponent<ToggleGroup>();
+			foreach (var tab in tabs)
+			{
+				tab.group = group;
+			}
 		}
 
 		private static T[] Children<T>(Component owner, int count) where T : Component

@@ -17,6 +17,9 @@ namespace Tests
 				session.Player.DiscoveredWeapons["BronzeAxe"].CurrentXP = axeXP;
 				Assert.True(session.UI.HUDUIInstance.RecipeButton.gameObject.activeInHierarchy);
 				session.UI.HUDUIInstance.RecipeButton.onClick.Invoke();
+				// Steel, then one tap back on bronze shows the bronze recipes.
+				session.Tap(session.UI.RecipeScreenUIInstance.SteelToggle);
+				session.Tap(session.UI.RecipeScreenUIInstance.BronzeToggle);
 				var dagger = Recipe(session, "Bronze Dagger");
 				Assert.True(dagger.WeaponReadyToBeUnlockedParent.activeSelf);
 				Assert.True(Recipe(session, "Bronze Spear").WeaponCannotBeUnlockedParent.activeSelf);

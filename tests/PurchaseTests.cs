@@ -51,7 +51,7 @@ namespace Tests
 				Assert.Equal(PackAmount(session, 8).ToString(), iap.GemPurchaseElements[2].IAPAmountText.text);
 				iap.GemPurchaseElements[2].PurchaseButton.onClick.Invoke();
 				session.Frames(2);
-				iap.BuyCoinsToggle.isOn = true;
+				session.Tap(iap.BuyCoinsToggle);
 				iap.CoinPurchaseElements[1].PurchaseButton.onClick.Invoke();
 				session.Frames(2);
 

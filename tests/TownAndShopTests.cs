@@ -147,6 +147,9 @@ namespace Tests
 				var bronze = session.Player.InventoryDataItems.Where(i => i.DominantIngotType == IngotType.BronzeIngot).ToList();
 				Assert.Equal(3, bronze.Single(i => i.IngotQuality == 5).Quantity);
 				Assert.Equal(5, bronze.Single(i => i.IngotQuality == 1).Quantity);
+				// One tap back on the ores tab shows the ores.
+				session.Tap(session.UI.ShopScreenUIInstance.OreToggle);
+				Assert.True(ShopItem(session, "LowGrade").gameObject.activeSelf);
 			}
 		}
 

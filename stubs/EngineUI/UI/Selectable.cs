@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable and its controls Button, Toggle, Scrollbar and
-// InputField: they keep their values and fire their events as Unity's do. A click arrives through
-// OnPointerClick, which, as in Unity, does nothing unless the control is active and interactable.
+// Stand-in for Unity's UnityEngine.UI.Selectable and its controls Button, Toggle (with its
+// ToggleGroup), Scrollbar and InputField: they keep their values and fire their events as Unity's do.
+// A click arrives through OnPointerClick, which, as in Unity, does nothing unless the control is
+// active and interactable.
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -62,6 +64,22 @@ namespace UnityEngine.UI
         [SerializeField]
         private bool m_IsOn;
 
+        private ToggleGroup m_Group;
+
+        /// <summary>
+        /// The group whose other toggles turn off when this one turns on.
+        /// </summary>
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                m_Group?.Toggles.Remove(this);
+                m_Group = value;
+                m_Group?.Toggles.Add(this);
+            }
+        }
+
         /// <summary>
         /// Setting a different value fires onValueChanged with it; setting the same value does nothing.
         /// </summary>
@@ -82,7 +100,22 @@ namespace UnityEngine.UI
             {
                 return;
             }
+            // The only toggle on in a group that allows no switch-off stays on.
+            if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.Toggles.Exists(t => t != this && t.isOn))
+            {
+                return;
+            }
             m_IsOn = value;
+            if (value && m_Group != null)
+            {
+                foreach (var other in m_Group.Toggles.ToArray())
+                {
+                    if (other != this)
+                    {
+                        other.Set(false, sendCallback);
+                    }
+                }
+            }
             if (sendCallback)
             {
                 onValueChanged.Invoke(m_IsOn);
@@ -100,6 +133,16 @@ namespace UnityEngine.UI
             }
             isOn = !isOn;
         }
+    }
+
+    /// <summary>
+    /// Tabs: of its toggles, at most one is on.
+    /// </summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+
+        internal readonly List<Toggle> Toggles = new List<Toggle>();
     }
 
     public class Scrollbar : Selectable
