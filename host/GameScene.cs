@@ -140,6 +140,19 @@ namespace Host
 			var bladesmith = ui.BladesmithScreenUIInstance;
 			bladesmith.Ingredient1DropZone.CurrentBladeSmithDropZone = BladesmithDropRegion.BladeSmithDropZone.Default;
 			bladesmith.ExtraWeightDropZone.CurrentBladeSmithDropZone = BladesmithDropRegion.BladeSmithDropZone.ExtraWeight;
+			// The collect button shows only once a blade is done.
+			bladesmith.CollectWeaponButton.gameObject.SetActive(false);
+			// A rank row's unlocks each stand in their own slot, which an empty unlock hides.
+			var rankRow = ui.TavernScreenUIInstance.RankUpElementPrefab;
+			foreach (var slot in new[] { 1, 2, 3, 4 })
+			{
+				var slotObject = new GameObject("UnlockSlot" + slot);
+				slotObject.transform.SetParent(rankRow.transform);
+				foreach (var field in new[] { "UpgradeItemImage", "UnlockedItemImage", "UnlockedItemText" })
+				{
+					((Component)typeof(RankUpElement).GetField(field + slot).GetValue(rankRow)).transform.SetParent(slotObject.transform);
+				}
+			}
 			// A prefab is an asset, not a scene object: its template waits under an inactive holder, so its
 			// own Awake never runs and each copy wakes where it is placed.
 			var prefabs = new GameObject("Prefabs");

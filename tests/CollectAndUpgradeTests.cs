@@ -19,6 +19,8 @@ namespace Tests
 				var crafting = Craft(session, weaponId);
 				var screen = OpenBladesmith(session);
 				Assert.True(screen.SpeedupCraftingButton.gameObject.activeSelf);
+				// The tutorial's hand points at Speed up while the first blade crafts.
+				Assert.Equal(!pastTutorial, session.UI.TutorialUIInstance.CurrentTarget == screen.SpeedupCraftingButton.transform);
 
 				session.Tap(screen.SpeedupCraftingButton);
 				session.Tap(screen.SpeedupCraftingButton);

@@ -24,6 +24,10 @@ namespace Tests
 				Assert.Same(tavern.RankUpElements[1], tavern.CurrentRankElement);
 				Assert.False(tavern.RankUpElements[1].LockedRankImage.gameObject.activeSelf);
 				Assert.True(tavern.RankUpElements[2].LockedRankImage.gameObject.activeSelf);
+				// Every row shows; an empty unlock slot hides only itself (Apprentice II unlocks three).
+				Assert.All(tavern.RankUpElements, row => Assert.True(row.gameObject.activeSelf));
+				Assert.True(tavern.RankUpElements[1].UnlockedItemImage1.transform.parent.gameObject.activeSelf);
+				Assert.False(tavern.RankUpElements[1].UnlockedItemImage4.transform.parent.gameObject.activeSelf);
 
 				Assert.True(session.UI.DialogUIInstance.IsShown);
 				Assert.StartsWith("Apprentice II!", Assert.Single(session.TapThroughDialog()));
