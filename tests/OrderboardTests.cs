@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -99,6 +100,50 @@ namespace Tests
 				Assert.Equal(2, tin.Quantity);
 				Assert.Equal(4, session.Player.OrderboardStatusPlayerData.SmelterOrderStatusData.CurrentTaskId);
 				Assert.Equal(UIManager.Screen.OrderboardScreen, session.UI.CurrentScreen);
+			}
+		}
+
+		[Fact]
+		public void EachTaskOfTheBladesmith2LineIsShownAndClaimedInTurn()
+		{
+			using (var session = new GameSession())
+			{
+				session.BootInTown();
+				var board = session.UI.OrderboardScreenUIInstance;
+				var tasks = SettingsManager.Instance.BladesmithOrderboardDataInstance2.BladesmithOrders.Values.ToList();
+				Meet(session, tasks[0]);
+				session.Tap(Building.Arena);
+
+				for (int i = 0; i < tasks.Count; i++)
+				{
+					Assert.NotEqual("Invalid order", board.Bladesmith2TaskDescription.text);
+					Assert.NotEqual(string.Empty, board.Bladesmith2TaskStatus.text);
+					Assert.True(board.Bladesmith2TaskClaimButton.interactable, board.Bladesmith2TaskTitle.text);
+					int coins = session.Player.GameDatas.Coins;
+					board.Bladesmith2TaskClaimButton.onClick.Invoke();
+					Assert.True(session.Player.GameDatas.Coins >= coins + tasks[i].RewardCoins);
+					if (i + 1 < tasks.Count)
+					{
+						Meet(session, tasks[i + 1]);
+					}
+					session.TapThroughDialog();
+					session.RunUntil(() => session.UI.CurrentScreen == UIManager.Screen.OrderboardScreen);
+				}
+				Assert.Equal(tasks.Count, session.Player.OrderboardStatusPlayerData.BladesmithOrderStatusData2.CurrentTaskId);
+			}
+		}
+
+		/// <summary>
+		/// Crafts or sells what the task asks (its count), or puts the weapons to give in storage.
+		/// </summary>
+		private static void Meet(GameSession session, BladesmithOrderboardData.BladesmithOrder task)
+		{
+			session.Player.OrderboardStatusPlayerData.BladesmithOrderStatusData2.QuantityCompleted = task.Quantity;
+			for (int i = 0; task.OrderType == BladesmithOrderboardData.BladesmithRequirementType.GiveWeapon && i < task.Quantity; i++)
+			{
+				var weapon = session.CopyOfWeapon(task.WeaponId);
+				weapon.Quality = task.MinQuality;
+				session.Player.InventoryDataItems.Add(new PlayerData.InventoryData { WeaponRef = weapon });
 			}
 		}
 
