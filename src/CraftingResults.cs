@@ -93,8 +93,9 @@ public class CraftingResults:MonoBehaviour
         }
         else
         {
-            // A refresh that arrives while an animation is still running always uses the short
-            // timings, so the newest values catch up quickly, whatever instantRefresh was passed.
+            // A refresh that arrives while an animation is still running stops it and always uses
+            // the short timings, so the newest values catch up quickly, whatever instantRefresh was passed.
+            Timing.KillCoroutines(animateResultsCoroutineHandle.Value);
             animateResultsCoroutineHandle = Timing.RunCoroutine(UpdateResultsCoroutine(true));
         }
     }

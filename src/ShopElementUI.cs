@@ -42,6 +42,7 @@ public class ShopElementUI : MonoBehaviour
     private float _elapsedTimeShowingExtended = 0;
     private OreShopData.OreShopItem _oreShopItem = null;
     private IngotShopData.IngotShopItem _ingotShopItem = null;
+    private int _ingotCost = 0;
     private const float SECONDS_TO_SHOW_EXTENDED_CONFIRM = 6;
     private BuildingShopData.BuildingShopItem _buildingShopItem = null;
 
@@ -149,9 +150,8 @@ public class ShopElementUI : MonoBehaviour
                 //Purchase the ingot from the shop.
                 if (FSGSingleton<PlayerDataManager>.Instance.CanAddQuantityToStorage(_ingotShopItem.Quantity))
                 {
-                    // The charge is the full gem price. The sale division applied to the displayed
-                    // cost in InitIngotShopItem does not happen here.
-                    FSGSingleton<PlayerDataManager>.Instance.UseCurrency(Currency.Gem, _ingotShopItem.UnitGemPrice * _ingotShopItem.Quantity, () =>
+                    // The charge is the gem price shown, sale included.
+                    FSGSingleton<PlayerDataManager>.Instance.UseCurrency(Currency.Gem, _ingotCost, () =>
                     {
                         PlayerData.InventoryData inventoryData = new PlayerData.InventoryData
                         {
@@ -321,12 +321,13 @@ public class ShopElementUI : MonoBehaviour
         // get distinct object names.
         name = string.Format("{0}_{1}", ingotShopItem.CurrentIngotType, ingotShopItem.QualityLevel);
         int ingotCost = ingotShopItem.UnitGemPrice * ingotShopItem.Quantity;
-        // During an ore event, only the shown price is divided by the configured multiplier. For
-        // example, 100 gems with a multiplier of 2 shows 50.
+        // During an ore event, the price is divided by the configured multiplier. For
+        // example, 100 gems with a multiplier of 2 shows and charges 50.
         if (FSGSingleton<GameEventsManager>.Instance.IsOreEventInProgress)
         {
             ingotCost = Convert.ToInt32(ingotCost / FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues["OreEventIngotsShopCostSaleMultiplier"]);
         }
+        _ingotCost = ingotCost;
         BuyButtonText.text = string.Format("{0}", ingotCost);
         IngotDescriptionText.text = LocalizationManager.GetTermTranslation(ingotShopItem.DescriptionKey);
         ItemImage.sprite = FSGSingleton<ResourceLoadingManager>.Instance.GetIngotSprite(ingotShopItem.CurrentIngotType);

@@ -211,9 +211,10 @@ public class SmelterElementUI : MonoBehaviour {
         FSGSingleton<ResourceLoadingManager>.Instance.SetIngotImage(Minor1Image, IngotType.None, true);
         FSGSingleton<ResourceLoadingManager>.Instance.SetIngotImage(Minor2Image, IngotType.None, true);
         EmptySlotParentGo.gameObject.SetActive(false);
+        SmeltingParentGo.gameObject.SetActive(false);
 
-        // Locked slots return before the data lookup, so they never hold smelter data and the
-        // smelting section is left as it was.
+        // Locked slots return before the data lookup, so they never hold smelter data and show
+        // only their lock.
         if (isLocked) {
             LockedParentGo.gameObject.SetActive(true);
             return;

@@ -115,7 +115,15 @@ namespace Tests
 				Tap(session, button, 6);
 				Continue(session, game);
 				// Hammer 7 taps = 14 points: sharpness +14, 4 over the limit of 10: durability -8.
-				Tap(session, button, 7);
+				// The panel ends on the newest durability when a tap comes 0.7 s after the one before: 40, the
+				// quench not yet played counting as missed (-30).
+				Tap(session, button, 5);
+				session.Frames(100);
+				Tap(session, button, 1);
+				session.Frames(21);
+				Tap(session, button, 1);
+				session.Frames(100);
+				Assert.Equal("40 / 100", game.CraftingResultsInstance.DurabilityResultText.text);
 				Continue(session, game);
 				// Quench 2.5 s = 7.5 of 15 points: durability -15.
 				Hold(session, button, 75);

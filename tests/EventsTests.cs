@@ -15,7 +15,7 @@ namespace Tests
 		/// Starts a session whose title serves an Events table of the given rows instead of the
 		/// shipped one, as the title's operator would upload it.
 		/// </summary>
-		private static GameSession SessionWithEvents(params (TimeSpan FromNow, TimeSpan Length, EventsData.GameEventType Type)[] events)
+		internal static GameSession SessionWithEvents(params (TimeSpan FromNow, TimeSpan Length, EventsData.GameEventType Type)[] events)
 		{
 			var session = new GameSession();
 			var lines = events.Select(e =>

@@ -287,6 +287,17 @@ namespace Tests
 				screen.SmelterElements[3].SmeltingImageButton.onClick.Invoke();
 				Assert.True(screen.SmelterUpgradePopupBg.activeSelf);
 				Assert.False(screen.ConfirmUpgradeButton.interactable);
+
+				// Smelter2 at level 1 has its third slot locked: it shows only its lock, not Smelter1's smelt there.
+				screen.ClosePopupButton.onClick.Invoke();
+				screen.CloseButton.onClick.Invoke();
+				SmeltCopperAndTin(session, 2);
+				screen.CloseButton.onClick.Invoke();
+				session.Player.BuildingDataItems.Add(new PlayerData.BuildingData { CurrentBuilding = Building.Smelter2, BuildingLevel = 1 });
+				GridManager.Instance.RefreshWorldData();
+				session.Tap(Building.Smelter2);
+				Assert.True(screen.SmelterElements[2].LockedParentGo.activeSelf);
+				Assert.False(screen.SmelterElements[2].SmeltingParentGo.activeSelf);
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -133,17 +134,22 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void BuyingIngotsPaysGemsForAStackOfThatQuality()
+		[Theory]
+		[InlineData(false, "6")]
+		[InlineData(true, "3")]
+		public void BuyingIngotsPaysTheShownGemsForAStackOfThatQuality(bool oreEvent, string price)
 		{
-			using (var session = new GameSession().BootInTown())
+			var events = oreEvent ? new[] { (TimeSpan.FromHours(-1), TimeSpan.FromDays(2), EventsData.GameEventType.OreEvent) } : new (TimeSpan, TimeSpan, EventsData.GameEventType)[0];
+			using (var session = EventsTests.SessionWithEvents(events).BootInTown())
 			{
+				// During an ore event, ingots are sold at half price.
+				session.RunUntil(() => GameEventsManager.Instance.IsOreEventInProgress == oreEvent);
 				var item = OpenShop(session, session.UI.ShopScreenUIInstance.IngotToggle, "BronzeIngot_5");
-				Assert.Equal("6", item.BuyButtonText.text);
+				Assert.Equal(price, item.BuyButtonText.text);
 				session.Tap(item.BuyButton);
 				session.Tap(item.BuyButton);
 
-				Assert.Equal(34, session.Player.GameDatas.Gems);
+				Assert.Equal(40 - int.Parse(price), session.Player.GameDatas.Gems);
 				var bronze = session.Player.InventoryDataItems.Where(i => i.DominantIngotType == IngotType.BronzeIngot).ToList();
 				Assert.Equal(3, bronze.Single(i => i.IngotQuality == 5).Quantity);
 				Assert.Equal(5, bronze.Single(i => i.IngotQuality == 1).Quantity);
