@@ -1086,6 +1086,8 @@ public class BladesmithScreenUI : ScreenUI
             {
                 BrokenPopupParent.gameObject.SetActive(true);
             }
+            // The flag is cleared so the finish sound can play for the next weapon.
+            _playedCollectSound = false;
         }
         else
         {
@@ -1093,8 +1095,6 @@ public class BladesmithScreenUI : ScreenUI
         }
 
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
-        // The flag is cleared so the finish sound can play for the next weapon.
-        _playedCollectSound = false;
     }
 
     private void OnCollectBrokenWeaponButtonClicked()

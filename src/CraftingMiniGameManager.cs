@@ -337,12 +337,12 @@ public class CraftingMiniGameManager : ScreenUI {
                 // Guarded so that a release before the delay, or leaving the screen, does not show
                 // the foreground or play the sizzle late.
                 Timing.CallDelayed(TIME_TO_DISPLAY_QUENCHING_FG, () => {
-                    if (ActionButtonImage.gameObject.activeInHierarchy) {
+                    if (ActionButtonImage.gameObject.activeInHierarchy && _isActionButtonDown) {
                         QuenchForgroundCanvasGroup.alpha = 1f;
                     }
                 });
                 Timing.CallDelayed(TIME_TO_ANIMATE_QUENCHING_IN, () => {
-                    if (ActionButtonImage.gameObject.activeInHierarchy) {
+                    if (ActionButtonImage.gameObject.activeInHierarchy && _isActionButtonDown) {
                         AudioManager.Instance.PlaySFXGroup(QUENCHING_IN_SFX_GROUP_NAME);
                         AudioManager.Instance.PlaySFXGroup(QUENCHING_SIZZLE_SFX_GROUP_NAME);
                         QuenchParticle.gameObject.SetActive(true);
@@ -383,13 +383,14 @@ public class CraftingMiniGameManager : ScreenUI {
                 CraftingResultsInstance.RefreshResultViews(false);
                 break;
             case CraftingGameState.Quench:
-                // Blocks further presses after pulling the blade out, since quenching is a single
-                // hold. ShowQuenchState or the background fade clears it.
-                _isAnimatingBackground = true;
+                // Blocks further presses after pulling the blade out once the minimum hold is
+                // reached, since quenching is a single hold; a shorter hold leaves the button for
+                // another. ShowQuenchState or the background fade clears it.
+                _isAnimatingBackground = HasExceededMinimumActionsForState(CraftingGameState.Quench);
                 CraftingResultsInstance.RefreshResultViews(false);
-                // Hiding the button also cancels the delayed quench callbacks below, because they
-                // check whether it is active.
-                ActionButtonImage.gameObject.SetActive(false);
+                // Hiding the button also cancels the delayed quench callbacks above, because they
+                // check whether it is active and held.
+                ActionButtonImage.gameObject.SetActive(!_isAnimatingBackground);
                 AudioManager.Instance.PlaySFXGroup(QUENCHING_PULL_OUT_SFX_GROUP_NAME);
                 AudioManager.Instance.StopSFXGroup(QUENCHING_SIZZLE_SFX_GROUP_NAME);
                 QuenchWeaponAnimator.SetBool(QUENCHING_ANIMATION_PARAM_HASH, false);
@@ -855,7 +856,9 @@ public class CraftingMiniGameManager : ScreenUI {
             PlayerDataManager.Instance.PlayerDataInstance.BladesmithContentPlayerData = new PlayerData.BladesmithContentData();
         }
 
-        CurrentCraftedWeapon.CraftingStartTimeMs = DateTime.UtcNow.Ticks;
+        if (!isWeaponBroken) {
+            CurrentCraftedWeapon.CraftingStartTimeMs = DateTime.UtcNow.Ticks;
+        }
         PlayerDataManager.Instance.PlayerDataInstance.BladesmithContentPlayerData.WeaponsBeingCrafted.Add(CurrentCraftedWeapon);
 
         // Cleared after queueing; the stat getters here read it, so no scoring may run after this

@@ -125,8 +125,12 @@ namespace Tests
 				session.Frames(100);
 				Assert.Equal("40 / 100", game.CraftingResultsInstance.DurabilityResultText.text);
 				Continue(session, game);
-				// Quench 2.5 s = 7.5 of 15 points: durability -15.
-				Hold(session, button, 75);
+				// Quench 2.5 s = 7.5 of 15 points: durability -15. A release before the 2 s minimum leaves the button
+				// for another hold.
+				Hold(session, button, 30);
+				Assert.False(game.ContinueButton.gameObject.activeSelf);
+				Assert.True(game.ActionButtonImage.gameObject.activeSelf);
+				Hold(session, button, 45);
 				Continue(session, game);
 				// Grind 1.5 s = 6 points: sharpness +6, durability -6, weight -0.9.
 				Hold(session, button, 45);
@@ -169,6 +173,9 @@ namespace Tests
 				Assert.Equal("CraftingFailedHammeringKey", crafting.BrokenWeaponMessageKey);
 				Assert.Equal(UIManager.Screen.Bladesmith, session.UI.CurrentScreen);
 				Assert.True(session.UI.BladesmithScreenUIInstance.BrokenPopupParent.gameObject.activeSelf);
+				// A broken blade needs no crafting time.
+				session.Frames(1);
+				Assert.True(session.UI.BladesmithScreenUIInstance.CollectWeaponButton.gameObject.activeSelf);
 			}
 		}
 
