@@ -580,7 +580,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
 
                         // The matched ingots are paid out at their resale value, on top of the
                         // order's coin and gem reward.
-                        FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, reward, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith1TaskClaimButton.transform.position);
+                        FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, reward, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.SmelterTaskClaimButton.transform.position);
                     }
 
                     PlayerData.OrderboardStatusData orderboardPlayerStatus = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.OrderboardStatusPlayerData;
@@ -859,7 +859,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                         {
                             ShowBladesmith1TaskPreDialog();
                             OnSuccess();
-                            FSGSingleton<AnalyticsManager>.Instance.SendCustomEvent("Bladesmith2Task", new Dictionary<string, object> { { "TaskIndex", orderboardPlayerStatus.BladesmithOrderStatusData1.CurrentTaskId - 1 } });
+                            FSGSingleton<AnalyticsManager>.Instance.SendCustomEvent("Bladesmith1Task", new Dictionary<string, object> { { "TaskIndex", orderboardPlayerStatus.BladesmithOrderStatusData1.CurrentTaskId - 1 } });
                         }
                     });
                 }, () =>
@@ -904,7 +904,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                         for (int i = 0; i < currentTask.Quantity; i++)
                         {
                             FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(ToBeRemoved[i], 1);
-                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, ToBeRemoved[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith1TaskClaimButton.transform.position);
+                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, ToBeRemoved[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith2TaskClaimButton.transform.position);
                         }
                     }
 

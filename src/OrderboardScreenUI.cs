@@ -263,6 +263,8 @@ public class OrderboardScreenUI : ScreenUI
 
         if (smelterOrder != null)
         {
+            SmelterTaskSectionGo.SetActive(true);
+            NoSmelterTasksText.gameObject.SetActive(false);
             // The completion result is discarded here. The check is re-run further down, after the
             // status texts are set, and that later result is the one used.
             bool _ = FSGSingleton<OrderboardManager>.Instance.IsSmelterTaskComplete();
@@ -450,6 +452,8 @@ public class OrderboardScreenUI : ScreenUI
 
         if (buildingTask != null)
         {
+            BuildingTaskSectionGo.SetActive(true);
+            NoBuildingTasksText.gameObject.SetActive(false);
             bool isBuildingTaskComplete = FSGSingleton<OrderboardManager>.Instance.IsBuildingTaskComplete();
             FTUEOkButton.gameObject.SetActive(!isBuildingTaskComplete);
             FTUETaskClaimButton.gameObject.SetActive(isBuildingTaskComplete);
@@ -577,6 +581,8 @@ public class OrderboardScreenUI : ScreenUI
 
         if (bladesmithTask != null)
         {
+            Bladesmith1TaskSectionGo.SetActive(true);
+            NoBladesmith1TasksText.gameObject.SetActive(false);
             PlayerData.OrderboardStatusData.BladesmithOrderStatus bladesmithOrderStatus =
                 FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.OrderboardStatusPlayerData
                     .BladesmithOrderStatusData1;
@@ -743,6 +749,8 @@ public class OrderboardScreenUI : ScreenUI
 
         if (bladesmithTask != null)
         {
+            Bladesmith2TaskSectionGo.SetActive(true);
+            NoBladesmith2TasksText.gameObject.SetActive(false);
             PlayerData.OrderboardStatusData.BladesmithOrderStatus bladesmithOrderStatus =
                 FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.OrderboardStatusPlayerData
                     .BladesmithOrderStatusData2;

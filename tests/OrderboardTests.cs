@@ -133,6 +133,32 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void ALineThatHadNoTaskShowsItsSectionOnceATaskIsThere()
+		{
+			using (var session = new GameSession())
+			{
+				session.BootInTown();
+				var status = session.Player.OrderboardStatusPlayerData;
+				int smelter = status.SmelterOrderStatusData.CurrentTaskId, building = status.BuildingOrderStatusData.CurrentTaskId;
+				int bladesmith1 = status.BladesmithOrderStatusData1.CurrentTaskId, bladesmith2 = status.BladesmithOrderStatusData2.CurrentTaskId;
+				status.SmelterOrderStatusData.CurrentTaskId = status.BuildingOrderStatusData.CurrentTaskId = 999;
+				status.BladesmithOrderStatusData1.CurrentTaskId = status.BladesmithOrderStatusData2.CurrentTaskId = 999;
+				var board = session.UI.OrderboardScreenUIInstance;
+				session.Tap(Building.Arena);
+				Assert.True(board.NoSmelterTasksText.gameObject.activeSelf);
+				board.CloseButton.onClick.Invoke();
+
+				status.SmelterOrderStatusData.CurrentTaskId = smelter;
+				status.BuildingOrderStatusData.CurrentTaskId = building;
+				status.BladesmithOrderStatusData1.CurrentTaskId = bladesmith1;
+				status.BladesmithOrderStatusData2.CurrentTaskId = bladesmith2;
+				session.Tap(Building.Arena);
+				Assert.True(board.SmelterTaskSectionGo.activeSelf && board.BuildingTaskSectionGo.activeSelf && board.Bladesmith1TaskSectionGo.activeSelf && board.Bladesmith2TaskSectionGo.activeSelf);
+				Assert.False(board.NoSmelterTasksText.gameObject.activeSelf || board.NoBuildingTasksText.gameObject.activeSelf || board.NoBladesmith1TasksText.gameObject.activeSelf || board.NoBladesmith2TasksText.gameObject.activeSelf);
+			}
+		}
+
 		/// <summary>
 		/// Crafts or sells what the task asks (its count), or puts the weapons to give in storage.
 		/// </summary>
