@@ -82,7 +82,7 @@ public class ShopElementUI : MonoBehaviour
     }
 
     /// <summary>
-    /// This redraws only ore and ingot items. A building element keeps its current text.
+    /// This redraws ore and ingot items. A building element gets back only its price text.
     /// </summary>
     private void RefreshLastView()
     {
@@ -93,6 +93,10 @@ public class ShopElementUI : MonoBehaviour
         else if (_ingotShopItem != null)
         {
             InitIngotShopItem(_ingotShopItem);
+        }
+        else if (_buildingShopItem != null)
+        {
+            BuyButtonText.text = _buildingShopItem.UnitCoinPrice.ToString();
         }
     }
 

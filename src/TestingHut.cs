@@ -334,9 +334,9 @@ public class TestingHut : ScreenUI
         PassSharpnessOdds.text = string.Format("{0:0.0}%", sharpnessTarget);
         PassSharpnessOdds.transform.localScale = _activeScale;
         elapsedTime = 0;
-        // The pause here uses TEST_ODDS_ANIM_TIME instead of PAUSE_TIME_BETWEEN_JUDGMENTS. The
-        // sharpness odds therefore stay enlarged, because no line restores their scale afterwards.
+        // The pause here uses TEST_ODDS_ANIM_TIME instead of PAUSE_TIME_BETWEEN_JUDGMENTS.
         yield return Timing.WaitForSeconds(TEST_ODDS_ANIM_TIME);
+        PassSharpnessOdds.transform.localScale = Vector2.one;
 
         // Fill sharpness bar
 
@@ -400,17 +400,14 @@ public class TestingHut : ScreenUI
                     {
                         //Passed durability test but also damaged.
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgePassedDurabilityWithDamageFailedSharpness");
-                        // The key name here states the opposite sharpness result of the branch it
-                        // sits in. The branch is taken when sharpness failed.
-                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityPassedSharpness"]);
+                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityFailedSharpness"]);
                     }
                     else
                     {
                         //Passed everything but had durability damage
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeWeaponWillCut");
-                        // This branch is taken when sharpness passed, although the key name says
-                        // it failed. The god rays are shown for every passed sharpness test.
-                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityFailedSharpness"]);
+                        // The god rays are shown for every passed sharpness test.
+                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityPassedSharpness"]);
 
                         this.WeaponGodRays.SetActive(true);
                     }
@@ -501,15 +498,15 @@ public class TestingHut : ScreenUI
             {
                 { "WeaponId", weaponData.WeaponRef.WeaponId },
             });
+
+            // Add coin rewards                       
+            PlayerDataManager.Instance.AddCurrency(Currency.Coin, _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward, null, null, CollectWeaponButton.transform.position); //Show a coin reward popup
         },
         () =>
         {
             //Not enough space!
             UIManager.Instance.NotEnoughStoragePopupInstance.Show();
         });
-        
-        // Add coin rewards                       
-        PlayerDataManager.Instance.AddCurrency(Currency.Coin, _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward, null, null, CollectWeaponButton.transform.position); //Show a coin reward popup
 
         // Audio
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xunit;
 
 namespace Tests
@@ -32,13 +33,22 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void CollectingAWeaponTestsItInTheHutAndPaysItsReward()
+		/// <summary>
+		/// A blade of durability 50 passes the durability test (roll 0) with damage (roll 99); the sharpness roll
+		/// fails or passes it:
+		/// 0.75 or 1.0 of the resale value of 100.
+		/// </summary>
+		[Theory]
+		[InlineData(99, 75)]
+		[InlineData(0, 100)]
+		public void CollectingAWeaponTestsItInTheHutAndPaysItsReward(int sharpnessRoll, int reward)
 		{
 			using (var session = new GameSession())
 			{
 				session.Boot(pastTutorial: true);
+				ApplicationManager.Instance.RandomNum = new Rolls(0, 99, sharpnessRoll);
 				var crafting = Craft(session, "BronzeAxe");
+				crafting.WeaponData.BaseDurability = 50;
 				crafting.CraftingStartTimeMs = DateTime.UtcNow.AddMinutes(-1).Ticks;
 				var screen = OpenBladesmith(session);
 				int coins = session.Player.GameDatas.Coins;
@@ -49,12 +59,35 @@ namespace Tests
 				session.RunUntil(() => hut.CollectWeaponButton.gameObject.activeSelf, 1200);
 				session.Tap(hut.CollectWeaponButton);
 
-				Assert.True(crafting.WeaponData.CoinReward > 0);
-				Assert.Equal(coins + crafting.WeaponData.CoinReward, session.Player.GameDatas.Coins);
+				Assert.Equal(reward, crafting.WeaponData.CoinReward);
+				Assert.Equal(coins + reward, session.Player.GameDatas.Coins);
 				Assert.Equal(10, session.Player.DiscoveredWeapons["BronzeAxe"].CurrentXP);
 				Assert.Contains(session.Player.InventoryDataItems, item => item.WeaponRef == crafting.WeaponData);
 				Assert.Empty(session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted);
 				Assert.Equal(UIManager.Screen.Bladesmith, session.UI.CurrentScreen);
+			}
+		}
+
+		[Fact]
+		public void CollectingFromTheHutWithAFullStoragePaysNothing()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				var crafting = Craft(session, "BronzeAxe");
+				crafting.CraftingStartTimeMs = 0;
+				session.Tap(OpenBladesmith(session).CollectWeaponButton);
+				var hut = session.UI.TestingHutInstance;
+				session.RunUntil(() => hut.CollectWeaponButton.gameObject.activeSelf, 1200);
+				session.Player.InventoryDataItems.Add(new PlayerData.InventoryData { OreType = OreType.LowGrade, Quantity = 1000 });
+				int coins = session.Player.GameDatas.Coins;
+
+				session.Tap(hut.CollectWeaponButton);
+				session.Tap(hut.CollectWeaponButton);
+
+				Assert.Equal(coins, session.Player.GameDatas.Coins);
+				Assert.Single(session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted);
+				Assert.True(session.UI.NotEnoughStoragePopupInstance.ParentGameObject.activeSelf);
 			}
 		}
 
@@ -170,6 +203,24 @@ namespace Tests
 			session.Player.BladesmithContentPlayerData = new PlayerData.BladesmithContentData();
 			session.Player.BladesmithContentPlayerData.WeaponsBeingCrafted.Add(crafting);
 			return crafting;
+		}
+
+		/// <summary>
+		/// Hands out the given rolls in turn, then the lowest value.
+		/// </summary>
+		private class Rolls : Random
+		{
+			private readonly Queue<int> _rolls;
+
+			public Rolls(params int[] rolls)
+			{
+				_rolls = new Queue<int>(rolls);
+			}
+
+			public override int Next(int minValue, int maxValue)
+			{
+				return _rolls.Count > 0 ? _rolls.Dequeue() : minValue;
+			}
 		}
 
 		private static BladesmithScreenUI OpenBladesmith(GameSession session)
