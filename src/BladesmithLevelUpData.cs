@@ -1,6 +1,7 @@
 using FSG.Log;
 using FSG.Util.Helpers;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Upgrade table for bladesmith-type buildings, indexed by building and then by level.
@@ -27,7 +28,7 @@ public class BladesmithLevelUpData : BaseSettings<BladesmithLevelUpData> {
             // column.
             string[] columns = row.Split(new char[] { ',' });
 
-            // Parsing is culture-dependent and throws on a bad row or a bad enum name, which
+            // Parsing throws on a bad row or a bad enum name, which
             // aborts the rest of the load; a rank is stored as its integer value.
             BladesmithLevelData bladesmithLevelUpData = new BladesmithLevelData {
                 BuildingId = (Building)System.Enum.Parse(typeof(Building), columns[0]),
@@ -35,7 +36,7 @@ public class BladesmithLevelUpData : BaseSettings<BladesmithLevelUpData> {
                 CostToUpgrade = int.Parse(columns[2]),
                 SecondsToUpgrade = int.Parse(columns[3]),
                 MinPlayerRankToUnlockUpgrade = (PlayerRank)int.Parse(columns[4]),
-                TimeMultiplier = float.Parse(columns[5]),
+                TimeMultiplier = float.Parse(columns[5], CultureInfo.InvariantCulture),
             };
             // A duplicate building and level pair is logged, and only the first row is kept.
             if (BladesmithLevelUpDatas.ContainsKey(bladesmithLevelUpData.BuildingId)) {

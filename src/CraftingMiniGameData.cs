@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Util.Helpers;
 
 
@@ -130,7 +131,7 @@ public class CraftingMiniGameData : BaseSettings<CraftingMiniGameData>
 
             // A label the CSV repeats keeps the last value read, since later lines overwrite
             // earlier ones.
-            if (float.TryParse(csvLine[1], out float val))
+            if (float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
             {
                 if (MiniGameDataValues.ContainsKey(csvLabel))
                 {

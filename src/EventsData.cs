@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Util.Helpers;
 using UnityEngine;
 
@@ -58,8 +59,8 @@ public class EventsData : BaseSettings<EventsData>
 
             var data = new EventData
             {
-                StartDateTimeUTC = DateTime.Parse(csvLine[index++]),
-                EndDateTimeUTC = DateTime.Parse(csvLine[index++]),
+                StartDateTimeUTC = DateTime.Parse(csvLine[index++], CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal),
+                EndDateTimeUTC = DateTime.Parse(csvLine[index++], CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal),
                 EventType = (GameEventType)Enum.Parse(typeof(GameEventType), csvLine[index++]),
                 EarlyNotificationTitleKey = csvLine[index++],
                 EarlyNotificationDescriptionKey = csvLine[index++],

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Util.Helpers;
 
 
@@ -114,7 +115,7 @@ public class GameData : BaseSettings<GameData>
             var csvLine = l.Split(',');
             var csvLabel = csvLine[0];
 
-            if (float.TryParse(csvLine[1], out float val))
+            if (float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
             {
                 if (GameDataValues.ContainsKey(csvLabel))
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Util.Helpers;
 using UnityEngine;
 
@@ -155,23 +156,23 @@ public class OreSmeltingOddsData : BaseSettings<OreSmeltingOddsData>
 			    // Enum.Parse throws on any name that is not an IngotType, which aborts the whole
 			    // load.
 			    var possibleIngotType = (IngotType) Enum.Parse(typeof(IngotType), key);
-			    oreLowGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[1]);
-			    oreMidGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[2]);
-			    oreHighGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[3]);
+			    oreLowGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[1], CultureInfo.InvariantCulture);
+			    oreMidGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[2], CultureInfo.InvariantCulture);
+			    oreHighGrade.IngotTypeChance[possibleIngotType.ToString()] = float.Parse(configPair[3], CultureInfo.InvariantCulture);
 		    }
 		    else if (i < 9)
 		    {
 			    // Keys in these sections are not checked. An unknown key adds an extra entry to
 			    // the table.
-			    oreLowGrade.IngotsCountChance[key] = float.Parse(configPair[1]);
-			    oreMidGrade.IngotsCountChance[key] = float.Parse(configPair[2]);
-			    oreHighGrade.IngotsCountChance[key] = float.Parse(configPair[3]);
+			    oreLowGrade.IngotsCountChance[key] = float.Parse(configPair[1], CultureInfo.InvariantCulture);
+			    oreMidGrade.IngotsCountChance[key] = float.Parse(configPair[2], CultureInfo.InvariantCulture);
+			    oreHighGrade.IngotsCountChance[key] = float.Parse(configPair[3], CultureInfo.InvariantCulture);
 		    }
 		    else if (i < 29)
 		    {
-			    oreLowGrade.QualityChance[key] = float.Parse(configPair[1]);
-			    oreMidGrade.QualityChance[key] = float.Parse(configPair[2]);
-			    oreHighGrade.QualityChance[key] = float.Parse(configPair[3]);
+			    oreLowGrade.QualityChance[key] = float.Parse(configPair[1], CultureInfo.InvariantCulture);
+			    oreMidGrade.QualityChance[key] = float.Parse(configPair[2], CultureInfo.InvariantCulture);
+			    oreHighGrade.QualityChance[key] = float.Parse(configPair[3], CultureInfo.InvariantCulture);
 		    }
 		    else
 		    {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Util.Helpers;
 using UnityEngine;
 
@@ -36,7 +37,7 @@ public class QualityVsCostData : BaseSettings<QualityVsCostData>
 			    	
 		    // A non-numeric cell throws and stops the load. A repeated key keeps its last value.
 		    int key = int.Parse(configPair[0]);
-		    float qualityValue = float.Parse(configPair[1]);
+		    float qualityValue = float.Parse(configPair[1], CultureInfo.InvariantCulture);
 		    if (QualityToCostTable.ContainsKey(key))
 		    {
 			    QualityToCostTable[key] = qualityValue;

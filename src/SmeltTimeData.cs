@@ -1,6 +1,7 @@
 using System;
 using FSG.Util.Helpers;
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Log;
 using UnityEngine;
 
@@ -65,7 +66,7 @@ public class SmeltTimeData : BaseSettings<SmeltTimeData> {
             float floatValue = 0f;
 
             // Smelt times.
-            if (float.TryParse(configPair[1], out floatValue))
+            if (float.TryParse(configPair[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatValue))
             {
                 // update our dic
                 if (SmeltTimeDataValues.ContainsKey(key))

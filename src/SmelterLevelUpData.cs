@@ -1,6 +1,7 @@
 using FSG.Log;
 using FSG.Util.Helpers;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Upgrade table for smelters, indexed by building and then by level; it has the same layout as the
@@ -37,7 +38,7 @@ public class SmelterLevelUpData : BaseSettings<SmelterLevelUpData> {
                 SecondsToUpgrade = int.Parse(columns[3]),
                 MinPlayerRankToUnlockUpgrade = (PlayerRank)int.Parse(columns[4]),
                 TileCount = int.Parse(columns[5]),
-                TimeMultiplier = float.Parse(columns[6]),
+                TimeMultiplier = float.Parse(columns[6], CultureInfo.InvariantCulture),
             };
             // A duplicate building and level pair is logged, and only the first row is kept.
             if (SmelterLevelUpDatas.ContainsKey(smelterLevelUpData.BuildingId)) {

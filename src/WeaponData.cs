@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using FSG.Log;
 using FSG.Util.Helpers;
 using UnityEngine;
@@ -56,19 +57,19 @@ public class WeaponData : BaseSettings<WeaponData> {
             int weaponXPBase = int.Parse(configPair[columnIndex++]);
             int forgeMinTaps = int.Parse(configPair[columnIndex++]);
             int hammeringMinTaps = int.Parse(configPair[columnIndex++]);
-            float quenchMinSeconds = float.Parse(configPair[columnIndex++]);
+            float quenchMinSeconds = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
             
-            float grindMinSeconds = float.Parse(configPair[columnIndex++]);
-            float baseSharpness = float.Parse(configPair[columnIndex++]);
-            float maxSharpness = float.Parse(configPair[columnIndex++]); 
-            float baseFixedWeight = float.Parse(configPair[columnIndex++]);
+            float grindMinSeconds = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
+            float baseSharpness = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
+            float maxSharpness = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture); 
+            float baseFixedWeight = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
 
-            float baseDurability = float.Parse(configPair[columnIndex++]); 
-            float baseAccuracy = float.Parse(configPair[columnIndex++]);
-            float finalCraftTimeSeconds = float.Parse(configPair[columnIndex++]);
+            float baseDurability = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture); 
+            float baseAccuracy = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
+            float finalCraftTimeSeconds = float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture);
             // Costs are rounded up, so 12.2 coins becomes 13.
-            var recipeCostCoins = Mathf.CeilToInt(float.Parse(configPair[columnIndex++]));
-            var recipeCostGems = Mathf.CeilToInt(float.Parse(configPair[columnIndex++]));
+            var recipeCostCoins = Mathf.CeilToInt(float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture));
+            var recipeCostGems = Mathf.CeilToInt(float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture));
             
             var tmpWeaponData = new Weapon()
             {
