@@ -562,6 +562,8 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
             catch (System.Exception ex)
             {
                 FSGDebug.LogErrorFormat("Failed loading data. Error: {0}", ex);
+                // The new player's saves write over FilePath, so the unreadable save is kept aside.
+                File.Copy(FilePath, FilePath + ".bak", true);
             }
         }
 

@@ -104,6 +104,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnUnreadablePlayerFileIsKeptWhenTheNewPlayerIsSaved()
+		{
+			string folder = Directory.CreateTempSubdirectory("game-test-").FullName;
+			string file = Path.Combine(folder, PLAYER_FILE);
+			File.WriteAllText(file, "not a save");
+			using (var session = new GameSession(folder).Boot())
+			{
+				session.Quit();
+			}
+
+			Assert.Equal("not a save", File.ReadAllText(file + ".bak"));
+		}
+
+		[Fact]
 		public void AChangedInventoryReachesTheServersUserData()
 		{
 			using (var session = new GameSession().Boot(pastTutorial: true))
