@@ -348,7 +348,17 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
         }
         else
         {
-            PlayerDataInstance.DiscoveredWeapons.Add(craftedWeapon.WeaponId, new PlayerData.UnlockedAndCrafterWeapons());
+            PlayerDataInstance.DiscoveredWeapons.Add(craftedWeapon.WeaponId, new PlayerData.UnlockedAndCrafterWeapons
+            {
+                CurrentXP = FSGSingleton<SettingsManager>.Instance.QualityVsCostDataInstance.QualityToCostTable.TryGetValue(craftedWeapon.Quality, out float costMultiplier) ? Mathf.CeilToInt(costMultiplier * craftedWeapon.WeaponXPBase) : 0,
+                WeaponQuality = craftedWeapon.Quality,
+                WeaponAccuracy = craftedWeapon.BaseAccuracy,
+                WeaponDurability = craftedWeapon.BaseDurability,
+                WeaponSharpness = craftedWeapon.BaseSharpness,
+                WeaponWeight = craftedWeapon.BaseFixedWeight,
+                HasPassedSharpnessTest = !failedSharpnessTest == EnableWeaponXPSystem,
+                HasPassedDurabilityTest = !failedDurabilityTest == EnableWeaponXPSystem
+            });
         }
 
         if(PlayerDataInstance.CurrentPlayerRank != currentRank)

@@ -42,6 +42,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AWeaponCollectedBeforeItsRecipeIsKnownKeepsItsXPAndQuality()
+		{
+			using (var session = new GameSession().BootInTown())
+			{
+				// A quality 20 bronze dagger is worth 36 XP.
+				session.CollectWeapon("BronzeDagger", 20);
+
+				var dagger = session.Player.DiscoveredWeapons["BronzeDagger"];
+				Assert.Equal(36, dagger.CurrentXP);
+				Assert.Equal(20, dagger.WeaponQuality);
+				Assert.Equal(PlayerRank.Apprentice2, session.Player.CurrentPlayerRank);
+			}
+		}
+
+		[Fact]
 		public void LeaderboardShowsThePlayersScoreAmongOthers()
 		{
 			using (var session = new GameSession())
