@@ -74,6 +74,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
     private Nullable<CoroutineHandle> _initBladesmithOrderboardData1CoroutineHandle = null;
     private Nullable<CoroutineHandle> _initBladesmithOrderboardData2CoroutineHandle = null;
     private Nullable<CoroutineHandle> _initEventsDataCoroutineHandle = null;
+    private Nullable<CoroutineHandle> _getPlayfabUrlsCoroutineHandle = null;
 	#endregion
 
 	#region App Config URLs
@@ -307,6 +308,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
         TimingHelpers.CleanlyKillCoroutine(ref _initBladesmithOrderboardData1CoroutineHandle);
         TimingHelpers.CleanlyKillCoroutine(ref _initBladesmithOrderboardData2CoroutineHandle);
         TimingHelpers.CleanlyKillCoroutine(ref _initEventsDataCoroutineHandle);
+        TimingHelpers.CleanlyKillCoroutine(ref _getPlayfabUrlsCoroutineHandle);
     }
 
 	public void InitializeSettings(Action onInitializedSuccess, Action onInitializedError)
@@ -321,8 +323,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
     private void InitSettings(Action onInitializedSuccess, Action onInitializedError)
     {
         InitDataFiles(onInitializedSuccess, onInitializedError);
-        // The handle of this routine is not stored, so OnDestroy does not stop it.
-        Timing.RunCoroutine(GetPLayfabUrlsRoutine());
+        _getPlayfabUrlsCoroutineHandle = Timing.RunCoroutine(GetPLayfabUrlsRoutine());
     }
 
     /// <summary>
@@ -508,6 +509,8 @@ public class SettingsManager : FSGSingleton<SettingsManager>
         {
             FSG.Log.FSGDebug.LogErrorFormat("Failed getting url for {0}", EventsDataTextAsset.name);
         });
+
+        _getPlayfabUrlsCoroutineHandle = null;
     }
 
     /// <summary>
@@ -1466,8 +1469,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
 		{
 			downloadError = string.Format("There was a problem receiving remote {0} settings [{1}]", sheetName, www.error);
 		}
-
-		if(String.IsNullOrEmpty(www.text) || www.bytes == null || www.bytes.Length == 0)
+		else if(String.IsNullOrEmpty(www.text) || www.bytes == null || www.bytes.Length == 0)
 		{
 			downloadError = string.Format("Empty remote {0} settings", sheetName);
 		}
