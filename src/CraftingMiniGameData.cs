@@ -124,14 +124,13 @@ public class CraftingMiniGameData : BaseSettings<CraftingMiniGameData>
                 continue;
             }
 
-            // A line without a comma has no second field, so the next index read throws and stops
-            // the load.
+            // A line without a comma has no second field and is logged as a failed line.
             var csvLine = l.Split(',');
             var csvLabel = csvLine[0];
 
             // A label the CSV repeats keeps the last value read, since later lines overwrite
             // earlier ones.
-            if (float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
+            if (csvLine.Length > 1 && float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
             {
                 if (MiniGameDataValues.ContainsKey(csvLabel))
                 {
@@ -148,9 +147,7 @@ public class CraftingMiniGameData : BaseSettings<CraftingMiniGameData>
             }
             else
             {
-                // On a failed parse the value logged is the zero TryParse leaves behind, not the
-                // text in the file.
-                FSG.Log.FSGDebug.LogErrorFormat("Failed parsing line: {0} - {1}.", csvLabel, val);
+                FSG.Log.FSGDebug.LogErrorFormat("Failed parsing line: {0}.", l);
             }
         }
     }

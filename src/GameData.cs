@@ -115,7 +115,7 @@ public class GameData : BaseSettings<GameData>
             var csvLine = l.Split(',');
             var csvLabel = csvLine[0];
 
-            if (float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
+            if (csvLine.Length > 1 && float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
             {
                 if (GameDataValues.ContainsKey(csvLabel))
                 {

@@ -82,9 +82,7 @@ public class SmeltTimeData : BaseSettings<SmeltTimeData> {
             }
             else
             {
-                // The value logged here is always 0, because a failed TryParse sets its out value
-                // to 0.
-                FSGDebug.LogErrorFormat("Failed parsing line: {0} - {1}.", key, floatValue);
+                FSGDebug.LogErrorFormat("Failed parsing line: {0} - {1}.", key, configPair[1]);
             }
             
             int intValue = 0;
@@ -105,7 +103,7 @@ public class SmeltTimeData : BaseSettings<SmeltTimeData> {
             }
             else
             {
-                FSGDebug.LogErrorFormat("Failed parsing line: {0} - {1}.", key, intValue);
+                FSGDebug.LogErrorFormat("Failed parsing line: {0} - {1}.", key, configPair[2]);
             }
         }
     }
