@@ -78,8 +78,12 @@ public class AdsBuildingUI : ScreenUI
             null,
             WatchAdButton.transform.position);
         
-        // The localized term is a format string; {0} gets the gem count, so 5 gems fills in 5.
-        WatchAdsMessageText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation(ADS_GEMS_EARNED_KEY), earnedGems);
+        // The localized term is a format string; {0} gets the gem count, so 5 gems fills in 5. A
+        // skipped or failed ad earns 0 gems and keeps the message RefreshView wrote.
+        if (earnedGems > 0)
+        {
+            WatchAdsMessageText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation(ADS_GEMS_EARNED_KEY), earnedGems);
+        }
         FSGSingleton<AudioManager>.Instance.PlayAmbienceAudio();
     }
 }

@@ -86,24 +86,22 @@ public class AdsManager : FSGSingleton<AdsManager> {
     }
 
     /// <summary>
-    /// Only a fully watched ad (Finished) clears the stored callbacks; after Skipped or Failed they
-    /// stay pending for the next ad.
+    /// Every ending (Finished, Skipped or Failed) runs and clears the stored callbacks, so none stays
+    /// pending for the next ad; only a fully watched ad earns gems.
     /// </summary>
     private void AdFinished(ShowResult finishState) {
-        if (finishState == ShowResult.Finished) {
-            if (null != _actionOnRewardedAdCompletion) {
-                // The reward is rolled only when a rewarded callback is waiting, so default ads
-                // never consume a roll.
-                int gemsToAdd = GetRandomGems();
-                _actionOnRewardedAdCompletion(gemsToAdd);
-                _actionOnRewardedAdCompletion = null;
-            }
+        if (null != _actionOnRewardedAdCompletion) {
+            // The reward is rolled only when a rewarded callback is waiting, so default ads
+            // never consume a roll.
+            int gemsToAdd = finishState == ShowResult.Finished ? GetRandomGems() : 0;
+            _actionOnRewardedAdCompletion(gemsToAdd);
+            _actionOnRewardedAdCompletion = null;
+        }
 
-            // The default callback is cleared but never invoked.
-            if (null != _actionOnDefaultAdCompletion) {
-                FSGDebug.LogWarningFormat("Action on default ad completion");
-                _actionOnDefaultAdCompletion = null;
-            }
+        if (null != _actionOnDefaultAdCompletion) {
+            FSGDebug.LogWarningFormat("Action on default ad completion");
+            _actionOnDefaultAdCompletion();
+            _actionOnDefaultAdCompletion = null;
         }
     }
 

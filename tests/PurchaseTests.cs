@@ -1,5 +1,7 @@
 using System.Linq;
+using DarkTonic.MasterAudio;
 using PlayFab.StandIn;
+using UnityEngine.Monetization;
 using UnityEngine.Purchasing.StandIn;
 using Xunit;
 
@@ -80,6 +82,29 @@ namespace Tests
 				int earned = session.Player.GameDatas.Gems - gems;
 				Assert.Contains(earned, tiers);
 				Assert.Contains(earned.ToString(), ads.WatchAdsMessageText.text);
+			}
+		}
+
+		[Fact]
+		public void ASkippedAdBringsTheAmbienceBackAndALaterDefaultAdOnlyCallsItsCaller()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				int gems = session.Player.GameDatas.Gems;
+				int ambience = MasterAudio.PlayedSounds.Count(sound => sound == "ArenaAmbience");
+				Monetization.SetShowResult(ShowResult.Skipped);
+				session.UI.HUDUIInstance.WatchAdsButton.onClick.Invoke();
+				session.UI.AdsBuildingUIInstance.WatchAdButton.onClick.Invoke();
+				session.Frames(2);
+				Assert.Equal(ambience + 1, MasterAudio.PlayedSounds.Count(sound => sound == "ArenaAmbience"));
+
+				bool called = false;
+				Monetization.SetShowResult(ShowResult.Finished);
+				AdsManager.Instance.ShowDefaultAd(() => called = true);
+				session.Frames(2);
+				Assert.True(called);
+				Assert.Equal(gems, session.Player.GameDatas.Gems);
 			}
 		}
 	}

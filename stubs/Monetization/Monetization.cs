@@ -6,6 +6,7 @@ namespace UnityEngine.Monetization
 {
     public enum ShowResult
     {
+        Skipped,
         Finished
     }
 
@@ -13,11 +14,13 @@ namespace UnityEngine.Monetization
 
     /// <summary>
     /// Ads for the game's placements. After Initialize, on a later frame, every placement is ready and a shown ad
-    /// is watched to the end.
+    /// is watched to the end, unless a test has set another ending with SetShowResult.
     /// </summary>
     public static class Monetization
     {
         private static bool _isReady;
+
+        internal static ShowResult NextShowResult { get; private set; } = ShowResult.Finished;
 
         public static void Initialize(string gameId, bool testMode)
         {
@@ -27,6 +30,15 @@ namespace UnityEngine.Monetization
         internal static void Unload()
         {
             _isReady = false;
+            NextShowResult = ShowResult.Finished;
+        }
+
+        /// <summary>
+        /// For a test: how the ads shown after it end (Finished, the default).
+        /// </summary>
+        public static void SetShowResult(ShowResult result)
+        {
+            NextShowResult = result;
         }
 
         public static bool IsReady(string placementId)
@@ -57,15 +69,16 @@ namespace UnityEngine.Monetization
         }
 
         /// <summary>
-        /// Shows the ad; it finishes on a later frame.
+        /// Shows the ad; it ends on a later frame, as Monetization.SetShowResult last set.
         /// </summary>
         public void Show(ShowAdFinishCallback finishCallback)
         {
+            ShowResult result = Monetization.NextShowResult;
             Engine.Post(() =>
             {
                 if (finishCallback != null)
                 {
-                    finishCallback(ShowResult.Finished);
+                    finishCallback(result);
                 }
             });
         }
