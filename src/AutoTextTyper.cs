@@ -41,11 +41,6 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
     private const int COLOR_TAG_LENGTH_NO_ALPHA = 15;
     private const string COLOR_END_PARAM = "</color>";
 
-    /// <summary>
-    /// Shared by every routine and replaced at the start of each one, so two texts typing at once
-    /// read each other's colour spans.
-    /// </summary>
-    private Queue<ColorParam> ColorParams = new Queue<ColorParam>();
     private Dictionary<UnityEngine.GameObject, TextTyperHelper> _routines = new Dictionary<UnityEngine.GameObject, TextTyperHelper>();
 
     public void SetText(
@@ -84,10 +79,10 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
     /// Leaves the arguments untouched when no spans are left, so the caller's start index stays at
     /// -1 once its last span is done.
     /// </summary>
-    private void GetNextColoredText(ref int colorTagStartIndex, ref int colorTagEndIndex,
+    private void GetNextColoredText(Queue<ColorParam> colorParams, ref int colorTagStartIndex, ref int colorTagEndIndex,
             ref string colorTag, ref string coloredText) {
-        if (ColorParams.Count > 0) {
-            ColorParam cp = ColorParams.Dequeue();
+        if (colorParams.Count > 0) {
+            ColorParam cp = colorParams.Dequeue();
 
             colorTagStartIndex = cp.startLocation;
             colorTagEndIndex = cp.endLocation;
@@ -106,8 +101,8 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
         int tagStartIndex = -1, tagEndIndex = -1;
         string tag = string.Empty, tagText = string.Empty;
 
-        // Find all color tags in full text
-        ColorParams = new Queue<ColorParam>();
+        // Find all color tags in full text; each routine keeps its own spans.
+        Queue<ColorParam> colorParams = new Queue<ColorParam>();
         // Each pass strips the first tag pair from the text and records where the coloured span
         // sits in the plain text.
         if (fullText.Contains(COLOR_PARAM)) {
@@ -145,14 +140,14 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
                 // Each pair adds 23 characters, 15 for the opening tag and 8 for the closing one.
                 offset += COLOR_TAG_LENGTH_NO_ALPHA + COLOR_END_PARAM.Length;
 
-                ColorParams.Enqueue(cp);
+                colorParams.Enqueue(cp);
             }
         }
 
         yield return Timing.WaitForSeconds(initDelay);
 
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.DialogueText);
-        GetNextColoredText(ref tagStartIndex, ref tagEndIndex, ref tag, ref tagText);
+        GetNextColoredText(colorParams, ref tagStartIndex, ref tagEndIndex, ref tag, ref tagText);
 
         // Runs to Length inclusive so that the last frame shows the whole string.
         for (int i = 0; i < fullText.Length + 1; i++) {
@@ -176,7 +171,7 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
 
                 ix = fullText.Substring(0, i);
 
-                GetNextColoredText(ref tagStartIndex, ref tagEndIndex, ref tag, ref tagText);
+                GetNextColoredText(colorParams, ref tagStartIndex, ref tagEndIndex, ref tag, ref tagText);
             }
             objText.text = ix;
             HandleCallback(objText, TextTyperHelper.Callbacks.OnTick);
@@ -185,9 +180,12 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
         }
 
         // The completion callback runs before the entry is removed, because HandleCallback looks
-        // it up in the dictionary.
+        // it up in the dictionary; an entry the callback replaced by starting the next text is left running.
+        TextTyperHelper helper = _routines[objText.gameObject];
         HandleCallback(objText, TextTyperHelper.Callbacks.OnCycle);
-        ResetText(objText);
+        if (_routines.TryGetValue(objText.gameObject, out TextTyperHelper current) && current == helper) {
+            ResetText(objText);
+        }
     }
 
     /// <summary>

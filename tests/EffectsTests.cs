@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -103,6 +104,35 @@ namespace Tests
 				Assert.Equal(new[] { InputData.InputMode.Start, InputData.InputMode.InProgress, InputData.InputMode.End }, zooms.Select(zoom => zoom.Mode));
 				Assert.Equal(50f, zooms[1].ZoomDelta, 3);
 				Assert.Equal(new[] { InputData.InputMode.Start, InputData.InputMode.Cancel, InputData.InputMode.Start }, pans.Select(pan => pan.Mode));
+			}
+		}
+
+		[Fact]
+		public void ATypedLinesCompletionCanTypeTheNextLineInTheSameText()
+		{
+			using (new GameSession())
+			{
+				var text = new GameObject("Line").AddComponent<TextMeshProUGUI>();
+				AutoTextTyper.Instance.SetText(text, "Hi", onComplete: () => AutoTextTyper.Instance.SetText(text, "Bye"));
+
+				Engine.Frames(30);
+				Assert.Equal("Bye", text.text);
+			}
+		}
+
+		[Fact]
+		public void TwoTextsTypedAtOnceKeepTheirOwnColours()
+		{
+			using (new GameSession())
+			{
+				var red = new GameObject("Red").AddComponent<TextMeshProUGUI>();
+				var green = new GameObject("Green").AddComponent<TextMeshProUGUI>();
+				AutoTextTyper.Instance.SetText(red, "<color=#ff0000>Red</color> one");
+				AutoTextTyper.Instance.SetText(green, "<color=#00ff00>Green</color> two");
+
+				Engine.Frames(60);
+				Assert.Equal("<color=#ff0000>Red</color> one", red.text);
+				Assert.Equal("<color=#00ff00>Green</color> two", green.text);
 			}
 		}
 
