@@ -66,6 +66,9 @@ public class AnimateTextColor : MonoBehaviour
                     ResetState(Loop ? FadeType.FadeIn : FadeType.None);
                 }
                 break;
+            default:
+                // No fade runs: the text keeps the colour the last fade ended on.
+                return;
         }
 
         // Apply it only if not null

@@ -7,6 +7,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -104,6 +105,24 @@ namespace Tests
 				Assert.Equal(new[] { InputData.InputMode.Start, InputData.InputMode.InProgress, InputData.InputMode.End }, zooms.Select(zoom => zoom.Mode));
 				Assert.Equal(50f, zooms[1].ZoomDelta, 3);
 				Assert.Equal(new[] { InputData.InputMode.Start, InputData.InputMode.Cancel, InputData.InputMode.Start }, pans.Select(pan => pan.Mode));
+			}
+		}
+
+		[Fact]
+		public void AFadeThatDoesNotLoopKeepsItsEndColour()
+		{
+			using (new GameSession())
+			{
+				var label = new GameObject("Label");
+				var fade = label.AddComponent<AnimateTextColor>();
+				fade.TextToFade = label.AddComponent<Text>();
+				fade.FadeTypeMode = AnimateTextColor.FadeType.FadeIn;
+				fade.Loop = false;
+				fade.EndColor = Color.red;
+				fade.TimeToFadeIn = 0.5f;
+
+				Engine.Frames(30);
+				Assert.Equal(Color.red, fade.TextToFade.color);
 			}
 		}
 
