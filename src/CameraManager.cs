@@ -105,6 +105,10 @@ public class CameraManager : FSGSingleton<CameraManager> {
 
                 float deltaDistance = touchesDelta - prevTouchesDelta;
                 ZoomCamera(deltaDistance * ZOOM_SPEED);
+                // A lifted finger hands the pan to the one left on the screen, from where it is now.
+                if (zero.phase == TouchPhase.Ended || one.phase == TouchPhase.Ended) {
+                    TouchStartPosition = CameraInstance.ScreenToWorldPoint(zero.phase == TouchPhase.Ended ? one.position : zero.position);
+                }
             }
         }
     }

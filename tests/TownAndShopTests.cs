@@ -160,6 +160,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFingerLeftOnTheScreenAfterAPinchPansFromWhereItIs()
+		{
+			using (var session = new GameSession().BootInTown())
+			{
+				var view = CameraManager.Instance.CameraInstance;
+				Touch(session, TouchPhase.Began, new Vector2(540, 960));
+				Pinch(session, 100);
+				InputState.Touches = new[]
+				{
+					new Touch { fingerId = 0, position = new Vector2(240, 960), phase = TouchPhase.Stationary },
+					new Touch { fingerId = 1, position = new Vector2(740, 960), phase = TouchPhase.Ended },
+				};
+				session.Frames(1);
+				float x = view.transform.position.x;
+
+				Touch(session, TouchPhase.Moved, new Vector2(240, 960));
+				Assert.Equal(x, view.transform.position.x, 3);
+			}
+		}
+
+		[Fact]
 		public void BuyingABladesmithBuildsItInTownAndShowsItThere()
 		{
 			using (var session = new GameSession().BootInTown())
