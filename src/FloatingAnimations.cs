@@ -83,8 +83,8 @@ public class FloatingAnimations : MonoBehaviour
                 FSGSingleton<UIManager>.Instance.HUDUIInstance.RefreshCurrencyValues(coinValueEach, 0);
             };
 
-            // One icon more than the count is spawned; the shuffle means any one of them becomes
-            // the last, whose callback replaces its own per-icon credit.
+            // One icon more than the count is spawned, with no credit of its own; the shuffle means
+            // any one of them becomes the last, which runs the final callback after its own credit.
             for(int i = 0; i < amountOfCoinElements + 1; i++)
             {
                 // The pool grows by one whenever it runs dry, so large grants exceed the 20
@@ -98,7 +98,7 @@ public class FloatingAnimations : MonoBehaviour
                 coinItem.Setup(CoinSprite,CurrencyIntroCurve, CurrencySizeCurve, CurrencyPositionCurve,
                                 CurrencyAnimationIntroDuration, CurrencyAnimationPositionDuration, COIN_TO_HUD_SFX_GROUP_NAME);
 
-                animatedElements.Add(new KeyValuePair<FloatingImageUIItem, System.Action>(coinItem, onItemFinished));
+                animatedElements.Add(new KeyValuePair<FloatingImageUIItem, System.Action>(coinItem, i < amountOfCoinElements ? onItemFinished : null));
 
             }
             // The reward sound plays a frame later, once the icons have started.
@@ -128,7 +128,7 @@ public class FloatingAnimations : MonoBehaviour
                 gemItem.Setup(GemSprite, CurrencyIntroCurve, CurrencySizeCurve, CurrencyPositionCurve,
                                 CurrencyAnimationIntroDuration, CurrencyAnimationPositionDuration, GEM_TO_HUD_SFX_GROUP_NAME);
 
-                animatedElements.Add(new KeyValuePair<FloatingImageUIItem, System.Action>(gemItem, onItemFinished));
+                animatedElements.Add(new KeyValuePair<FloatingImageUIItem, System.Action>(gemItem, i < amountOfGemElements ? onItemFinished : null));
             }
             Timing.RunCoroutine(WaitFrameAndPlaySFX(SoundNames.GemReward));
         }
@@ -216,9 +216,9 @@ public class FloatingAnimations : MonoBehaviour
             variancedFromPosition.x += Random.Range(-CurrencyPositionVariance.x, CurrencyPositionVariance.x) * Screen.width;
             variancedFromPosition.y += Random.Range(-CurrencyPositionVariance.y, CurrencyPositionVariance.y) * Screen.height;
 
-            // Only the last icon in the list calls the final callback; every other icon calls its
-            // per-unit HUD credit.
-            System.Action callback = (i == listOfItemsToAnimate.Count - 1) ? onFinalFinished : item.Value;
+            // Each icon calls its per-unit HUD credit (none for a currency's extra icon); the last icon
+            // in the list then calls the final callback.
+            System.Action callback = (i == listOfItemsToAnimate.Count - 1) ? item.Value + onFinalFinished : item.Value;
 
             // Coin or gem is told apart by comparing sprites, so Setup must have given exactly
             // CoinSprite or GemSprite.

@@ -39,6 +39,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void CoinsAndGemsGrantedTogetherEachCountUpToTheirOwnTotal()
+		{
+			using (var session = new GameSession())
+			{
+				session.Boot(pastTutorial: true);
+				var hud = session.UI.HUDUIInstance;
+				var icons = session.UI.FloatingAnimationsInstance;
+
+				icons.StartAnimatingCurrency(7, 7, Vector3.zero);
+				session.Frames(5);
+				session.RunUntil(() => Flying(icons) == 0, 120);
+				Assert.Equal("3007", hud.CoinsText.text);
+				Assert.Equal("47", hud.GemsText.text);
+			}
+		}
+
 		/// <summary>
 		/// The icons shown, not counting the prefab the scene keeps under the pool.
 		/// </summary>
