@@ -31,7 +31,8 @@ public class ImageFillHelper : MonoBehaviour {
         // Scales the duration by the target, so filling to 0.5 with TimeToFill 2 takes 1 second. A
         // target of 0 divides by zero.
         float ratio = _elapsedTimeFilling / (TimeToFill * _fillValueTo);
-        ratio = Mathf.Clamp(ratio, 0f, _fillValueTo);
+        // Filling rises to the target; emptying falls by the distance from its start to the target.
+        ratio = Mathf.Clamp(ratio, 0f, _isFilling ? _fillValueTo : _fillDepartingFrom - _fillValueTo);
 
         if (_isFilling) {
             _image.fillAmount = ratio;
@@ -39,9 +40,7 @@ public class ImageFillHelper : MonoBehaviour {
             _image.fillAmount = _fillDepartingFrom - ratio;
         }
 
-        _image.fillAmount = ratio;
-
-        if (Mathf.Approximately(ratio, _fillValueTo)) {
+        if (Mathf.Approximately(_image.fillAmount, _fillValueTo)) {
             _isAnimating = false;
         }
     }

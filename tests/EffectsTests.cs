@@ -144,6 +144,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFillAnimatedDownEmptiesToItsTarget()
+		{
+			using (new GameSession())
+			{
+				var bar = new GameObject("Bar");
+				var image = bar.AddComponent<Image>();
+				image.type = Image.Type.Filled;
+				image.fillAmount = 1f;
+				var fill = bar.AddComponent<ImageFillHelper>();
+				fill.TimeToFill = 2f;
+
+				fill.AnimateTo(0.2f);
+				Engine.Frames(1);
+				Assert.InRange(image.fillAmount, 0.8f, 1f);
+				Engine.Frames(30);
+				Assert.Equal(0.2f, image.fillAmount, 3);
+			}
+		}
+
+		[Fact]
 		public void ATypedLinesCompletionCanTypeTheNextLineInTheSameText()
 		{
 			using (new GameSession())
