@@ -13,6 +13,8 @@ public class MaterialOffsetUtil : MonoBehaviour
 {
     private Vector2 _currentAnimationValue = Vector2.zero;
     private MeshRenderer _meshRenderer;
+    // True once the material is the renderer's own copy, which this component then destroys with it.
+    private bool _isMaterialInstanced;
 
     public Vector2 AnimationSpeed;
 
@@ -31,6 +33,8 @@ public class MaterialOffsetUtil : MonoBehaviour
         // http://docs.unity3d.com/ScriptReference/RenderTexture.OnDestroy.html
         _currentAnimationValue.x = _currentAnimationValue.y = 0;
         MaterialToOffset.mainTextureOffset = _currentAnimationValue;
+        if(_isMaterialInstanced)
+            Destroy(MaterialToOffset);
     }
 
     /// <summary>
@@ -52,5 +56,6 @@ public class MaterialOffsetUtil : MonoBehaviour
     public void RefreshMaterialInstance()
     {
         MaterialToOffset = _meshRenderer.material;
+        _isMaterialInstanced = true;
     }
 }

@@ -22,11 +22,14 @@ public class MaterialStepOffsetUtil : MonoBehaviour
     private int _totalFrames;
     private int _currentFrameIndex;
     private MeshRenderer _meshRenderer;
+    // True when the material is the renderer's own copy, which this component then destroys with it.
+    private bool _isMaterialInstanced;
     private float _elapsedTimeSinceChangingFrame = 0;
 
     private void Awake()
     {
         _meshRenderer = GetComponent<MeshRenderer>();
+        _isMaterialInstanced = MaterialToOffset == null;
         if(MaterialToOffset == null)
             MaterialToOffset = _meshRenderer.material;
         _totalFrames = (int) (FramesCount.x*FramesCount.y);
@@ -54,5 +57,7 @@ public class MaterialStepOffsetUtil : MonoBehaviour
     {
         // http://docs.unity3d.com/ScriptReference/RenderTexture.OnDestroy.html
         MaterialToOffset.mainTextureOffset = Vector2.zero;
+        if(_isMaterialInstanced)
+            Destroy(MaterialToOffset);
     }
 }

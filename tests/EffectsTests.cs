@@ -164,6 +164,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OffsetAnimatorsDestroyTheMaterialCopiesTheyMade()
+		{
+			using (new GameSession())
+			{
+				// Made inactive, so the inspector's material can be left out before Awake.
+				var belt = new GameObject("Belt");
+				var sheet = new GameObject("Sheet");
+				belt.SetActive(false);
+				sheet.SetActive(false);
+				var offset = belt.AddComponent<MaterialOffsetUtil>();
+				var steps = sheet.AddComponent<MaterialStepOffsetUtil>();
+				offset.MaterialToOffset = steps.MaterialToOffset = null;
+				belt.AddComponent<MeshRenderer>();
+				sheet.AddComponent<MeshRenderer>();
+				belt.SetActive(true);
+				sheet.SetActive(true);
+				var materials = new[] { offset.MaterialToOffset, steps.MaterialToOffset };
+
+				UnityEngine.Object.Destroy(belt);
+				UnityEngine.Object.Destroy(sheet);
+				Engine.Frames(1);
+				Assert.All(materials, material => Assert.True(material == null));
+			}
+		}
+
+		[Fact]
 		public void ATypedLinesCompletionCanTypeTheNextLineInTheSameText()
 		{
 			using (new GameSession())

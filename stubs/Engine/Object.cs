@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object: names, Unity's null semantics (a destroyed object
-// compares equal to null), Instantiate, FindObjectOfType(s) and Destroy.
+// compares equal to null), Instantiate, FindObjectOfType(s) and Destroy (of a GameObject or an asset).
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -128,6 +128,15 @@ namespace UnityEngine
             if (obj)
             {
                 Engine.PendingDestroy.Add(obj);
+            }
+        }
+
+        /// <summary>Destroys an asset, e.g. a Material copy: it then compares equal to null.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj)
+            {
+                obj.IsDestroyed = true;
             }
         }
         #endregion
