@@ -72,8 +72,8 @@ public class DialogBox : MonoBehaviour
 
         // The key is trimmed because stray whitespace would make the term lookup miss.
         _localisedText = LocalizationManager.GetTermTranslation(localKey.Trim());
-        // The previous handle is overwritten without being killed, so a second ShowDialog before
-        // the first coroutine ends leaves that one running too.
+        // A coroutine still waiting from an earlier ShowDialog is stopped first.
+        TimingHelpers.CleanlyKillCoroutine(ref _setTextCoroutineHandler);
         _setTextCoroutineHandler = Timing.RunCoroutine(SetText_Coroutine());
 
         Show(true);

@@ -54,9 +54,15 @@ public class DialogUI : ScreenUI
     {
         if (!string.IsNullOrEmpty(conversationId))
         {
+            // An unknown id, as in PlayDialog, calls the completion callback at once; an empty id
+            // never calls it.
+            if (!FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues.ContainsKey(conversationId))
+            {
+                FSGDebug.LogErrorFormat("Dialogue key {0} does not exist.", conversationId);
+                onDialogComplete?.Invoke();
+                return;
+            }
             FSGSingleton<UIManager>.Instance.DialogUIInstance.Show(true);
-            // Unlike PlayDialog, this indexes the dictionary without checking the key, so an
-            // unknown id throws; an empty id never calls the callback.
             _currentConversation = FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues[conversationId];
             _onDialogComplete = onDialogComplete;
             _index = 0;

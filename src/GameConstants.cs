@@ -113,6 +113,8 @@ public class GameConstants {
   private static readonly string VERSION_STAGING_SUFFIX = "_S";
   private static readonly string VERSION_LIVE_SUFFIX = "_L";
 
+  private static readonly System.Random SHUFFLE_RANDOM = new System.Random();
+
   private static readonly string WEB_SERVICE_URL_LIVE = "http://203.0.113.10:7777/";
   private static readonly string WEB_SERVICE_URL_DEV = "http://203.0.113.10:7777/";
   private static readonly string WEB_SERVICE_LOG_SUBMISSION_ENDPOINT = "FSPostService.svc/FSPost/requestlogssubmission";
@@ -324,8 +326,8 @@ public class GameConstants {
   /// are.
   /// </summary>
   public static void ShuffleList<T>(IList<T> list) {
-    // A new generator is made for each call, so successive calls cannot be replayed from one seed.
-    System.Random random = new System.Random();
+    // One generator serves every call, so two calls within the same clock tick do not share a seed.
+    System.Random random = SHUFFLE_RANDOM;
     int n = list.Count;
     while (n > 1) {
       n--;
@@ -341,7 +343,7 @@ public class GameConstants {
   /// </summary>
   public static string ShuffleString(string str) {
     char[] charList = str.ToCharArray();
-    System.Random rand = new System.Random();
+    System.Random rand = SHUFFLE_RANDOM;
     int n = charList.Length;
     while (n > 1) {
       n--;

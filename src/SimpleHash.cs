@@ -56,6 +56,7 @@ public class SimpleHash
 
             // Fill the salt with cryptographically strong byte values.
             rng.GetNonZeroBytes(saltBytes);
+            rng.Dispose();
         }
 
         // Convert plain text into a byte array.
@@ -103,6 +104,7 @@ public class SimpleHash
 
         // Compute hash value of our plain text with appended salt.
         byte[] hashBytes = hash.ComputeHash(plainTextWithSaltBytes);
+        hash.Dispose();
 
         // Create array which will hold hash and original salt bytes.
         byte[] hashWithSaltBytes = new byte[hashBytes.Length + saltBytes.Length];

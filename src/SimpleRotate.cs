@@ -37,7 +37,7 @@ public class SimpleRotate : MonoBehaviour
 	public float TimeToAnimate;
 
 	// True rotate to max, false to go back to min.
-	private bool _direction;
+	private bool _direction = true;
 
 	// Times
 	private float _elapsedTimeWaiting;

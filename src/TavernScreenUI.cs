@@ -139,7 +139,7 @@ public class TavernScreenUI : ScreenUI
 		Dictionary<PlayerRank, RankUpData.PlayerRankUnlockData> rankUpValues = FSGSingleton<SettingsManager>.Instance.RankUpDataInstance.RankUpValues;
 		string dialogueKey = rankUpValues.ContainsKey(currentRank) ? rankUpValues[currentRank].RankUpDialogueKey : null;
 
-		// PlayDialogOnCurrentScreen throws on an unknown conversation, so only a known one is played.
+		// Only a known conversation is played.
 		if (!string.IsNullOrEmpty(dialogueKey) && FSGSingleton<SettingsManager>.Instance.DialogueDataInstance.Dialogues.ContainsKey(dialogueKey))
 		{
 			FSGSingleton<UIManager>.Instance.DialogUIInstance.PlayDialogOnCurrentScreen(dialogueKey, OnRankUpDialogComplete);
