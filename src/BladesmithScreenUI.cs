@@ -191,7 +191,7 @@ public class BladesmithScreenUI : ScreenUI
             if (_isShowingExtendedMenu)
             {
                 _elapsedTimeShowingExtendedMenu += Time.deltaTime;
-                if (_elapsedTimeShowingExtendedMenu >= 6f)
+                if (_elapsedTimeShowingExtendedMenu >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
                 {
                     _isShowingExtendedMenu = false;
                 }
@@ -217,7 +217,7 @@ public class BladesmithScreenUI : ScreenUI
         {
             _elapsedTimeShowingExtendedMenu += Time.deltaTime;
             PurchaseButtonText.text = I2.Loc.LocalizationManager.GetTermTranslation("ConfirmKey");
-            if (_elapsedTimeShowingExtendedMenu >= 6f)
+            if (_elapsedTimeShowingExtendedMenu >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
             {
                 _isShowingExtendedMenu = false;
                 _elapsedTimeShowingExtendedMenu = 0;
@@ -235,7 +235,7 @@ public class BladesmithScreenUI : ScreenUI
             {
                 _elapsedTimeShowingExtendedMenu += Time.deltaTime;
                 SpeedupBuildingUpgradeText.text = I2.Loc.LocalizationManager.GetTermTranslation("ConfirmKey");
-                if (_elapsedTimeShowingExtendedMenu >= 6f)
+                if (_elapsedTimeShowingExtendedMenu >= GameConstants.TIME_TO_SHOW_EXTENDED_MENU)
                 {
                     _isShowingExtendedMenu = false;
                 }
