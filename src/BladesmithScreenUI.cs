@@ -695,13 +695,13 @@ public class BladesmithScreenUI : ScreenUI
 
     private void OnPreviousBladesmithButtonClicked()
     {
-        GetBladesmith(false);
+        CycleBladesmith(false);
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
     }
 
     private void OnNextBladesmithButtonClicked()
     {
-        GetBladesmith(true);
+        CycleBladesmith(true);
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
     }
 
@@ -710,7 +710,7 @@ public class BladesmithScreenUI : ScreenUI
     /// Bladesmith1 up to the owned count. For example, with 3 owned, going past the last wraps to
     /// Bladesmith1, and going back from Bladesmith1 wraps to the enum value equal to the count.
     /// </summary>
-    private void GetBladesmith(bool next)
+    private void CycleBladesmith(bool next)
     {
         var _currentIndex = (int)FSGSingleton<GridManager>.Instance.CurrentlySelectedBuilding;
         var _bladeSmithAmount = FSGSingleton<PlayerDataManager>.Instance.GetCountOfBladeSmithsOwned();
@@ -791,8 +791,8 @@ public class BladesmithScreenUI : ScreenUI
                         {
                             // The multipliers are fractions, so the difference is scaled to a
                             // percentage. For example, 1.0 to 0.9 reads as 10.
-                            var _multiplerDifference = (_currentData.TimeMultiplier - _nextBladesmithUpgrade.TimeMultiplier) * 100;
-                            UpgradeContentText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("BuildingLevelupFasterSmithingContentKey"), _nextBladesmithUpgrade.BuildingLevel, _multiplerDifference);
+                            var _multiplierDifference = (_currentData.TimeMultiplier - _nextBladesmithUpgrade.TimeMultiplier) * 100;
+                            UpgradeContentText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("BuildingLevelupFasterSmithingContentKey"), _nextBladesmithUpgrade.BuildingLevel, _multiplierDifference);
                         }
                         else
                         {
