@@ -1029,7 +1029,7 @@ public class BladesmithScreenUI : ScreenUI
 
         // This divides by zero when both maps are empty in the None case. The float division then
         // gives NaN rather than throwing.
-        _quality = Mathf.CeilToInt((float)_totalQuality / (float)_totalIngots);
+        _quality = Mathf.CeilToInt((float)_totalQuality / _totalIngots);
 
 
         return _quality;
