@@ -53,11 +53,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
 	private Nullable<CoroutineHandle> _initFTUEDataCoroutineHandle = null;
 	private Nullable<CoroutineHandle> _initGameDataCoroutineHandle = null;
 	private Nullable<CoroutineHandle> _initRankUpDataCoroutineHandle = null;
-	/// <summary>
-	/// This handle belongs to the weapon data coroutine (InitializeWeaponData_Coroutine), despite
-	/// its name.
-	/// </summary>
-	private Nullable<CoroutineHandle> _initRecipeDataCoroutineHandle = null;
+	private Nullable<CoroutineHandle> _initWeaponDataCoroutineHandle = null;
 	private Nullable<CoroutineHandle> _initOreShopDataCoroutineHandle = null;
 	private Nullable<CoroutineHandle> _initDialogueDataCoroutineHandle = null;
 	private Nullable<CoroutineHandle> _initIngotShopDataCoroutineHandle = null;
@@ -291,7 +287,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
 		TimingHelpers.CleanlyKillCoroutine(ref _initIAPDataCoroutineHandle);
 		TimingHelpers.CleanlyKillCoroutine(ref _initGameDataCoroutineHandle);
 		TimingHelpers.CleanlyKillCoroutine(ref _initRankUpDataCoroutineHandle);
-		TimingHelpers.CleanlyKillCoroutine(ref _initRecipeDataCoroutineHandle);
+		TimingHelpers.CleanlyKillCoroutine(ref _initWeaponDataCoroutineHandle);
 		TimingHelpers.CleanlyKillCoroutine(ref _initOreShopDataCoroutineHandle);
 		TimingHelpers.CleanlyKillCoroutine(ref _initDialogueDataCoroutineHandle);
 		TimingHelpers.CleanlyKillCoroutine(ref _initIngotShopDataCoroutineHandle);
@@ -527,9 +523,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
 
 		_initRankUpDataCoroutineHandle = Timing.RunCoroutine(InitializeRankUpData_Coroutine());
 
-		// The weapon data coroutine is stored in the handle named for recipe data, which is the
-		// handle that coroutine clears.
-		_initRecipeDataCoroutineHandle = Timing.RunCoroutine(InitializeWeaponData_Coroutine());
+		_initWeaponDataCoroutineHandle = Timing.RunCoroutine(InitializeWeaponData_Coroutine());
 
 		_initOreShopDataCoroutineHandle = Timing.RunCoroutine(InitializeOreShopData_Coroutine());
 
@@ -623,7 +617,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
 
 		// Clearing the handle marks this load as finished. OnDestroy then has nothing to kill for
 		// it.
-		_initRecipeDataCoroutineHandle = null;
+		_initWeaponDataCoroutineHandle = null;
 	}
 
 	private IEnumerator<float> InitializeCraftingMinigameData_Coroutine()
