@@ -319,7 +319,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
     private void InitSettings(Action onInitializedSuccess, Action onInitializedError)
     {
         InitDataFiles(onInitializedSuccess, onInitializedError);
-        _getPlayfabUrlsCoroutineHandle = Timing.RunCoroutine(GetPLayfabUrlsRoutine());
+        _getPlayfabUrlsCoroutineHandle = Timing.RunCoroutine(GetPlayfabUrlsRoutine());
     }
 
     /// <summary>
@@ -327,7 +327,7 @@ public class SettingsManager : FSGSingleton<SettingsManager>
     /// GetContentDownloadUrl needs a signed-in client. It then asks for one download URL per table.
     /// Each request is independent, and a failure only logs; it leaves that table's live URL unset.
     /// </summary>
-    private IEnumerator<float> GetPLayfabUrlsRoutine()
+    private IEnumerator<float> GetPlayfabUrlsRoutine()
     {
         // There is no timeout. If login never happens, no URLs are requested and every
         // remote-waiting coroutine keeps polling.
