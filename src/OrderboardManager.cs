@@ -366,7 +366,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
         }
     }
 
-    internal void AddUnlockRecipeEvent(string weapoId)
+    internal void AddUnlockRecipeEvent(string weaponId)
     {
         BladesmithOrderboardData.BladesmithOrder bladesmith1Task = GetBladesmith1Task();
 
@@ -675,7 +675,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                 // SellPrice is treated as the price of the whole stack, so one ingot is worth
                 // SellPrice divided by Quantity. For example, a stack of 4 priced 10 gives 2.5 per
                 // ingot, and taking 3 of them adds 7.5.
-                float singleiSellValue = (inv.SellPrice / (inv.Quantity * 1.0f));
+                float singleIngotSellValue = (inv.SellPrice / (inv.Quantity * 1.0f));
 
                 // This stops at the task quantity across all stacks. With a quantity of 5 and
                 // stacks of 3 and 4, it counts all 3 of the first stack and 2 of the second.
@@ -683,7 +683,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                 {
                     totalRemoving++;
                     totalCompleted++;
-                    resaleValueF += singleiSellValue;
+                    resaleValueF += singleIngotSellValue;
                 }
             }
 
@@ -757,7 +757,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
     /// the sell price of the ones that will be handed in. It returns null when that line has no
     /// task or the order is of another type.
     /// </summary>
-    internal List<PlayerData.InventoryData> GetWeaponssAndResaleValue(bool isBladesmith1, out int resaleValue)
+    internal List<PlayerData.InventoryData> GetMatchingWeaponsAndResaleValue(bool isBladesmith1, out int resaleValue)
     {
         resaleValue = 0;
         BladesmithOrderboardData.BladesmithOrder currentTask = isBladesmith1 ? GetBladesmith1Task() : GetBladesmith2Task();
@@ -825,15 +825,15 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                     if (currentTask.OrderType == BladesmithOrderboardData.BladesmithRequirementType.GiveWeapon)
                     {
                         int totalResaleValue = 0;
-                        List<PlayerData.InventoryData> ToBeRemoved = GetWeaponssAndResaleValue(true, out totalResaleValue);
+                        List<PlayerData.InventoryData> weaponsToRemove = GetMatchingWeaponsAndResaleValue(true, out totalResaleValue);
 
                         // This walks exactly the task quantity, and each step removes one weapon
                         // and pays its own sell price. It relies on the list holding at least
                         // Quantity entries, which the completion check before this claim counted.
                         for (int i = 0; i < currentTask.Quantity; i++)
                         {
-                            FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(ToBeRemoved[i], 1);
-                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, ToBeRemoved[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith1TaskClaimButton.transform.position);
+                            FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(weaponsToRemove[i], 1);
+                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, weaponsToRemove[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith1TaskClaimButton.transform.position);
                         }
                     }
 
@@ -896,15 +896,15 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                     if (currentTask.OrderType == BladesmithOrderboardData.BladesmithRequirementType.GiveWeapon)
                     {
                         int totalResaleValue = 0;
-                        List<PlayerData.InventoryData> ToBeRemoved = GetWeaponssAndResaleValue(false, out totalResaleValue);
+                        List<PlayerData.InventoryData> weaponsToRemove = GetMatchingWeaponsAndResaleValue(false, out totalResaleValue);
 
                         // This walks exactly the task quantity, and each step removes one weapon
                         // and pays its own sell price. It relies on the list holding at least
                         // Quantity entries, which the completion check before this claim counted.
                         for (int i = 0; i < currentTask.Quantity; i++)
                         {
-                            FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(ToBeRemoved[i], 1);
-                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, ToBeRemoved[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith2TaskClaimButton.transform.position);
+                            FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(weaponsToRemove[i], 1);
+                            FSGSingleton<PlayerDataManager>.Instance.AddCurrency(Currency.Coin, weaponsToRemove[i].SellPrice, null, null, FSGSingleton<UIManager>.Instance.OrderboardScreenUIInstance.Bladesmith2TaskClaimButton.transform.position);
                         }
                     }
 
@@ -945,7 +945,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
         }
     }
 
-    // ========== PredialogWHileFTUE ==========
+    // ========== PRE-DIALOG WHILE FTUE ==========
     internal void PlayPredialogForNextFTUETask()
     {
         // This is called only while IsInFTUE is true, so the tutorial task is not null here.

@@ -707,7 +707,7 @@ public class OrderboardScreenUI : ScreenUI
                     int weaponValueRewardAmount = 0;
 
                     Bladesmith1WeaponValueCoinReward.SetActive(true);
-                    FSGSingleton<OrderboardManager>.Instance.GetWeaponssAndResaleValue(true, out weaponValueRewardAmount);
+                    FSGSingleton<OrderboardManager>.Instance.GetMatchingWeaponsAndResaleValue(true, out weaponValueRewardAmount);
                     FTUETaskWeaponValueCoinReward.SetActive(weaponValueRewardAmount > 0);
                     FTUETaskWeaponValueCoinRewardText.text = 
                         Bladesmith1WeaponValueCoinRewardText.text = string.Format("x{0}", weaponValueRewardAmount);
@@ -836,7 +836,7 @@ public class OrderboardScreenUI : ScreenUI
                     int weaponValueRewardAmount = 0;
                     // For bladesmith 2, the section's reward and the FTUE reward are both shown
                     // only when the value is positive.
-                    FSGSingleton<OrderboardManager>.Instance.GetWeaponssAndResaleValue(false, out weaponValueRewardAmount);
+                    FSGSingleton<OrderboardManager>.Instance.GetMatchingWeaponsAndResaleValue(false, out weaponValueRewardAmount);
                     FTUETaskWeaponValueCoinReward.SetActive(weaponValueRewardAmount > 0);
                     Bladesmith2WeaponValueCoinReward.SetActive(weaponValueRewardAmount > 0);
 
