@@ -224,7 +224,7 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                         // Bladesmith upgrade tasks can also be met without an event, but only when
                         // all eight bladesmiths are owned and every one of them is at the target
                         // level or above.
-                        if (FSGSingleton<PlayerDataManager>.Instance.GetCountOfBladeSmithsOwned() >= 8)
+                        if (FSGSingleton<PlayerDataManager>.Instance.GetCountOfBladeSmithsOwned() >= GameConstants.MAX_BLADESMITHS)
                         {
                             isBuildingLevelUpgraded = FSGSingleton<PlayerDataManager>.Instance.GetBuildingData(Building.Bladesmith1).BuildingLevel >= currentTask.BuildingLevel &&
                                 FSGSingleton<PlayerDataManager>.Instance.GetBuildingData(Building.Bladesmith2).BuildingLevel >= currentTask.BuildingLevel &&

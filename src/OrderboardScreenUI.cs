@@ -619,7 +619,7 @@ public class OrderboardScreenUI : ScreenUI
             // loaded.
             Weapon icon = GameConstants.DeepClone(
                 FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData[bladesmithTask.WeaponId]);
-            icon.Quality = Mathf.Clamp(bladesmithTask.MinQuality, 1, 20);
+            icon.Quality = Mathf.Clamp(bladesmithTask.MinQuality, GameConstants.MIN_MATERIAL_QUALITY, GameConstants.MAX_MATERIAL_QUALITY);
             FTUETaskIcon.sprite =
                 Bladesmith1TaskIcon.sprite =
                     FSGSingleton<ResourceLoadingManager>.Instance.LoadWeaponSprite(icon);
@@ -795,7 +795,7 @@ public class OrderboardScreenUI : ScreenUI
 
             Weapon icon = GameConstants.DeepClone(
                 FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData[bladesmithTask.WeaponId]);
-            icon.Quality = Mathf.Clamp(bladesmithTask.MinQuality, 1, 20);
+            icon.Quality = Mathf.Clamp(bladesmithTask.MinQuality, GameConstants.MIN_MATERIAL_QUALITY, GameConstants.MAX_MATERIAL_QUALITY);
             FTUETaskIcon.sprite =
                 Bladesmith2TaskIcon.sprite =
                     FSGSingleton<ResourceLoadingManager>.Instance.LoadWeaponSprite(icon);
