@@ -396,14 +396,14 @@ public class OrderboardScreenUI : ScreenUI
                             SmelterTaskIcon.sprite =
                                 FSGSingleton<ResourceLoadingManager>.Instance.GetIngotSprite(
                                     smelterOrder.IngotRequirement);
-                        int weaponValueRewardAmount = 0;
+                        int ingotValueRewardAmount = 0;
 
                         SmelterGiveIngotsCoinReward.SetActive(true);
                         FSGSingleton<OrderboardManager>.Instance.GetMatchingIngotsAndResaleValue(
-                            out weaponValueRewardAmount);
-                        FTUETaskWeaponValueCoinReward.SetActive(weaponValueRewardAmount > 0);
+                            out ingotValueRewardAmount);
+                        FTUETaskWeaponValueCoinReward.SetActive(ingotValueRewardAmount > 0);
                         FTUETaskWeaponValueCoinRewardText.text =
-                            SmelterGiveIngotsCoinRewardText.text = string.Format("x{0}", weaponValueRewardAmount);
+                            SmelterGiveIngotsCoinRewardText.text = string.Format("x{0}", ingotValueRewardAmount);
                         break;
                     }
                 // Unknown order types blank the status text and log the task index. The claim
