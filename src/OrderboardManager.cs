@@ -564,7 +564,6 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
 
                         for (int i = 0; i < itemsToRemove.Count; i++)
                         {
-                            int quantityRemoved = 0;
                             PlayerData.InventoryData toRemove = itemsToRemove[i];
 
                             // Removes one ingot at a time until the task quantity is reached.
@@ -572,7 +571,6 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
                             // the shared counter has already hit the quantity.
                             while (quantityCompleted < currentTask.Quantity && toRemove.Quantity > 0)
                             {
-                                quantityRemoved++;
                                 quantityCompleted++;
                                 FSGSingleton<PlayerDataManager>.Instance.UseInventoryItem(toRemove, 1);
                             }
