@@ -117,37 +117,37 @@ public class CraftingMiniGameData : BaseSettings<CraftingMiniGameData>
     {
         var lines = settingsCSV.SplitCSVString(isLocal);
 
-        foreach (var l in lines)
+        foreach (var line in lines)
         {
-            if (string.IsNullOrEmpty(l))
+            if (string.IsNullOrEmpty(line))
             {
                 continue;
             }
 
             // A line without a comma has no second field and is logged as a failed line.
-            var csvLine = l.Split(',');
+            var csvLine = line.Split(',');
             var csvLabel = csvLine[0];
 
             // A label the CSV repeats keeps the last value read, since later lines overwrite
             // earlier ones.
-            if (csvLine.Length > 1 && float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val))
+            if (csvLine.Length > 1 && float.TryParse(csvLine[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float value))
             {
                 if (MiniGameDataValues.ContainsKey(csvLabel))
                 {
-                    MiniGameDataValues[csvLabel] = val;
+                    MiniGameDataValues[csvLabel] = value;
                 }
                 else
                 {
                     // Unknown labels are still kept, so a typo in the CSV adds a new key and the
                     // default stays in force.
-                    MiniGameDataValues.Add(csvLabel, val);
-                    FSG.Log.FSGDebug.LogWarningFormat("Data element {0} - {1} is not in default dictionary - adding now.", csvLabel, val );
+                    MiniGameDataValues.Add(csvLabel, value);
+                    FSG.Log.FSGDebug.LogWarningFormat("Data element {0} - {1} is not in default dictionary - adding now.", csvLabel, value );
                 }
                 
             }
             else
             {
-                FSG.Log.FSGDebug.LogErrorFormat("Failed parsing line: {0}.", l);
+                FSG.Log.FSGDebug.LogErrorFormat("Failed parsing line: {0}.", line);
             }
         }
     }
