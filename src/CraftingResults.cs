@@ -120,7 +120,7 @@ public class CraftingResults:MonoBehaviour
 
         // Stats are on a 0 to 100 scale and fills on 0 to 1. For example, a WeaponWeight of 45
         // gives a fill of 0.45.
-        float normalizedWeigthValue = gameInstance.WeaponWeight / BASE_VALUE;
+        float normalizedWeightValue = gameInstance.WeaponWeight / BASE_VALUE;
         float normalizedAccuracyValue = gameInstance.WeaponAccuracy / BASE_VALUE;
         float normalizedSharpnessValue = gameInstance.WeaponSharpness / BASE_VALUE;
         float normalizedDurabilityValue = gameInstance.WeaponDurability / BASE_VALUE;
@@ -128,7 +128,7 @@ public class CraftingResults:MonoBehaviour
         // The first sibling is drawn behind the other. On a rise, red goes behind yellow, so the
         // red growth shows past the yellow bar. On a drop or no change, yellow goes behind, so the
         // old yellow length shows the loss while red shrinks.
-        if (normalizedWeigthValue > initWeightValue)
+        if (normalizedWeightValue > initWeightValue)
             WeightFillImageRed.transform.SetAsFirstSibling();
         else
             WeightFillImageYellow.transform.SetAsFirstSibling();
@@ -166,7 +166,7 @@ public class CraftingResults:MonoBehaviour
 
             float delta = elapsedTimeAnimating / timeToFadeRedBars;
 
-            WeightFillImageRed.color = Color.Lerp(WeightFillImageRed.color, Color.white, Mathf.Approximately(normalizedWeigthValue, initWeightValue) ? 0 : delta);
+            WeightFillImageRed.color = Color.Lerp(WeightFillImageRed.color, Color.white, Mathf.Approximately(normalizedWeightValue, initWeightValue) ? 0 : delta);
             AccuracyFillImageRed.color = Color.Lerp(AccuracyFillImageRed.color, Color.white, Mathf.Approximately(normalizedAccuracyValue, initAccuracyValue) ? 0 : delta);
             SharpnessFillImageRed.color = Color.Lerp(SharpnessFillImageRed.color, Color.white, Mathf.Approximately(normalizedSharpnessValue, initSharpnessValue) ? 0 : delta);   
             DurabilityFillImageRed.color = Color.Lerp(DurabilityFillImageRed.color, Color.white, Mathf.Approximately(normalizedDurabilityValue, initDurabilityValue) ? 0 : delta);
@@ -253,7 +253,7 @@ public class CraftingResults:MonoBehaviour
 
             // The red bars reach their targets in this short phase. The yellow bars follow after
             // the pause.
-            WeightFillImageRed.fillAmount = Mathf.Lerp(initWeightValue, normalizedWeigthValue, delta);
+            WeightFillImageRed.fillAmount = Mathf.Lerp(initWeightValue, normalizedWeightValue, delta);
             AccuracyFillImageRed.fillAmount = Mathf.Lerp(initAccuracyValue, normalizedAccuracyValue, delta);
             SharpnessFillImageRed.fillAmount = Mathf.Lerp(initSharpnessValue, normalizedSharpnessValue, delta);
             DurabilityFillImageRed.fillAmount = Mathf.Lerp(initDurabilityValue, normalizedDurabilityValue, delta);
@@ -274,7 +274,7 @@ public class CraftingResults:MonoBehaviour
 
             // The result text follows the yellow bar as it moves. For example, a fill of 0.456
             // shows "46 / 100".
-            WeightFillImageYellow.fillAmount = Mathf.Lerp(initWeightValue, normalizedWeigthValue, delta);
+            WeightFillImageYellow.fillAmount = Mathf.Lerp(initWeightValue, normalizedWeightValue, delta);
             WeightResultText.text = string.Format("{0:0} / {1}", WeightFillImageYellow.fillAmount* BASE_VALUE, BASE_VALUE);
             
             AccuracyFillImageYellow.fillAmount = Mathf.Lerp(initAccuracyValue, normalizedAccuracyValue, delta);

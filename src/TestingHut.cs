@@ -373,7 +373,7 @@ public class TestingHut : ScreenUI
         PlayerData.GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
         // Each branch indexes this dictionary by a fixed key. A key missing from the settings
         // throws KeyNotFoundException, and then the collect button is never shown.
-        Dictionary<string, float> testHurtMiniGameValues = FSGSingleton<SettingsManager>.Instance.CraftingMiniGameDataInstance.MiniGameDataValues;
+        Dictionary<string, float> miniGameValues = FSGSingleton<SettingsManager>.Instance.CraftingMiniGameDataInstance.MiniGameDataValues;
 
         JudgeMessageText.gameObject.SetActive(true);
 
@@ -383,14 +383,14 @@ public class TestingHut : ScreenUI
             JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeFailedCrafting");
             // Reward = ceil(ResaleValueCoins × multiplier). For example, 50 coins × 0.3 = 15 and
             // 45 × 0.3 = 13.5 → 14, so any positive fraction pays at least 1 coin.
-            _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardFailedCraftingMultiplier"]);            
+            _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardFailedCraftingMultiplier"]);            
         }
         else 
         {
             if (_craftingMiniGameManagerRef.FailedDurabilityTest == TRUE)
             {
                 JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeFailedDurabilityTest");
-                _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardFailedDurabilityTest"]);
+                _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardFailedDurabilityTest"]);
             }
             else
             {
@@ -400,14 +400,14 @@ public class TestingHut : ScreenUI
                     {
                         //Passed durability test but also damaged.
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgePassedDurabilityWithDamageFailedSharpness");
-                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityFailedSharpness"]);
+                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardDamageDurabilityFailedSharpness"]);
                     }
                     else
                     {
                         //Passed everything but had durability damage
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeWeaponWillCut");
                         // The god rays are shown for every passed sharpness test.
-                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardDamageDurabilityPassedSharpness"]);
+                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardDamageDurabilityPassedSharpness"]);
 
                         this.WeaponGodRays.SetActive(true);
                     }
@@ -418,7 +418,7 @@ public class TestingHut : ScreenUI
                     {
                         //Passed durability without damage but failed sharpness
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgePassedDurabilityFailedSharpness");
-                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardNoDamageDurabilityFailedSharpness"]);
+                        _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardNoDamageDurabilityFailedSharpness"]);
                     }
                     else
                     {
@@ -428,7 +428,7 @@ public class TestingHut : ScreenUI
                         if (!_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == TRUE && !_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE)
                         {
                             JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeWeaponWillKeal");
-                            _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * testHurtMiniGameValues["RewardNoDamageDurabilityPassedSharpness"]);
+                            _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardNoDamageDurabilityPassedSharpness"]);
 
                             this.WeaponGodRays.SetActive(true);
                         }
@@ -459,9 +459,9 @@ public class TestingHut : ScreenUI
         // The weapon is fetched again from player data instead of using the manager's copy. This
         // reference is what gets removed from WeaponsBeingCrafted, so it must be the same object
         // the list holds.
-        var _currentWeaponBeingCrafted = FSGSingleton<PlayerDataManager>.Instance.GetCraftingWeaponForCurrentBladesmithBuilding();
+        var currentWeaponBeingCrafted = FSGSingleton<PlayerDataManager>.Instance.GetCraftingWeaponForCurrentBladesmithBuilding();
         InventoryData weaponData = new InventoryData();
-        weaponData.WeaponRef = _currentWeaponBeingCrafted.WeaponData;
+        weaponData.WeaponRef = currentWeaponBeingCrafted.WeaponData;
        
         // The first callback runs when the item fits in inventory, and the second runs when
         // storage is full. The weapon stays in WeaponsBeingCrafted only on the second path.
@@ -474,7 +474,7 @@ public class TestingHut : ScreenUI
                 // The sharpness result is passed along so that unlocking can depend on both tests.
                 FSGSingleton<PlayerDataManager>.Instance.UpdateUnlockedWeapons(weaponData.WeaponRef, _craftingMiniGameManagerRef.FailedDurabilityTest, _craftingMiniGameManagerRef.FailedSharpnessTest); //Set the one that we already crafted to be unlocked if durability passed.
             }
-            FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.BladesmithContentPlayerData.WeaponsBeingCrafted.Remove(_currentWeaponBeingCrafted);
+            FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.BladesmithContentPlayerData.WeaponsBeingCrafted.Remove(currentWeaponBeingCrafted);
             FSGSingleton<GridManager>.Instance.RefreshWorldData();            
 
             if (gameData.HasSeenBladesmithStartCraftingTutorial && !gameData.HasSeenBladesmithCollectTutorial)
