@@ -216,7 +216,7 @@ public class CraftingMiniGameManager : ScreenUI {
 
                 FSGDebug.LogWarningFormat(
                     "FailedSharpnessTest ==> IsTooBrittle: {6}. WeaponSharpness: {0}. WeaponAccuracy: {1}. WasBladeDamagedDuringDurabilityTesting: {2}. MetalScaleOdds: {3}. Roll: {4}. ==>> Result: {5}",
-                    WeaponSharpness, WeaponAccuracy, WasBladeDamagedDuringDurabilityTesting, GetMetalScaleOdds, roll, _failedSharpnessTest, IsTooBrittle);
+                    WeaponSharpness, WeaponAccuracy, WasBladeDamagedDuringDurabilityTesting, MetalScaleOdds, roll, _failedSharpnessTest, IsTooBrittle);
             }
 
             return _failedSharpnessTest;
@@ -230,10 +230,9 @@ public class CraftingMiniGameManager : ScreenUI {
     /// </summary>
     public float OddPassingSharpness {
         get {            
-            bool bladeIsDamaged = true;
             // Division by the per-metal "ScaleOdds" setting, so that setting must not be zero.
-            float oddPassingSharpness = IsTooBrittle ? 0f : (WeaponSharpness + WeaponAccuracy) / GetMetalScaleOdds;
-            if (WasBladeDamagedDuringDurabilityTesting == bladeIsDamaged) {
+            float oddPassingSharpness = IsTooBrittle ? 0f : (WeaponSharpness + WeaponAccuracy) / MetalScaleOdds;
+            if (WasBladeDamagedDuringDurabilityTesting == true) {
                 oddPassingSharpness *= SettingsManager.Instance.CraftingMiniGameDataInstance.MiniGameDataValues["WeaponDamageAffect"];
             }
             return oddPassingSharpness;
@@ -719,7 +718,7 @@ public class CraftingMiniGameManager : ScreenUI {
         }
     }
 
-    private float GetMetalScaleOdds {
+    private float MetalScaleOdds {
         get {
             Weapon weaponInProgress = CurrentCraftedWeapon.WeaponData;
             switch (weaponInProgress.DominantIngotType) {
@@ -766,17 +765,17 @@ public class CraftingMiniGameManager : ScreenUI {
         // Grinding takes from durability exactly what it adds to sharpness.
         float grindSameAsSharpnessPoints = -grindPoints;
         float missedQuenchPoints = -Mathf.Abs(QuenchRating - quenchPoints) * miniGameData["QuenchGoalMissedMultiplier"];
-        float MissedForgingPoints = -Mathf.Abs(ForgeRating - forgePoints) * miniGameData["ForgeGoalMissedMultiplier"]; 
-        float allPoints = exceededHammerPoints + grindSameAsSharpnessPoints + missedQuenchPoints + MissedForgingPoints;
+        float missedForgingPoints = -Mathf.Abs(ForgeRating - forgePoints) * miniGameData["ForgeGoalMissedMultiplier"]; 
+        float allPoints = exceededHammerPoints + grindSameAsSharpnessPoints + missedQuenchPoints + missedForgingPoints;
         // Extra weight scales base durability. For example, base 50 with a modifier of 0.2 gives
         // 60, before the penalties and the quality bonus are added.
         float durabilityPoints = weaponInProgress.BaseDurability + weaponInProgress.BaseDurability * extraWeight;
-        float final = allPoints + durabilityPoints + weaponInProgress.Quality * miniGameData["QualityDurabilityModifier"];
+        float finalDurability = allPoints + durabilityPoints + weaponInProgress.Quality * miniGameData["QualityDurabilityModifier"];
         
         // Order matters: accuracy below reads this turn's sharpness and weight, so these must be
         // assigned first. Each stat is clamped to 0 or more.
         WeaponSharpness = Mathf.Max(0f, weaponInProgress.BaseSharpness + hammerPoints + grindPoints);
-        WeaponDurability = Mathf.Max(0f, final);
+        WeaponDurability = Mathf.Max(0f, finalDurability);
         WeaponWeight = Mathf.Max(0f, weaponInProgress.BaseFixedWeight + weaponInProgress.BaseFixedWeight * extraWeight - grindPoints * miniGameData["GrindAffectOnWeight"]);
         WeaponAccuracy = Mathf.Max(0f, weaponInProgress.BaseAccuracy + WeaponSharpness - WeaponWeight); 
 
