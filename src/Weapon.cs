@@ -105,8 +105,7 @@ public class Weapon
 
     public override string ToString()
     {
-        string toString = string.Format("<color=#FFFFFF>{0}.</color>\n CanUnlockAtLevel: <color=#FFFFFF>{1}</color>. CurrentWeaponType: <color=#FFFFFF>{2}</color>. \n GrindTime: <color=#FFFFFF>{3}</color>. QuenchTime: <color=#FFFFFF>{4}</color>. HammeringTime: <color=#FFFFFF>{5}</color> ForgeTemperature: <color=#FFFFFF>{6}</color>. \nIngotType: <color=#FFFFFF>{7}</color>. IngotQuantity: <color=#FFFFFF>{8}</color>  Quality: <color=#FFFFFF>{9}</color>  NormalizedQuality: <color=#FFFFFF>{10}</color>." , WeaponId, CanUnlockAtRank, CurrentWeaponType, GrindMinSeconds, QuenchMinSeconds, HammeringMinTaps, ForgeMinTaps, DominantIngotType, IngotQuantity, Quality, NormalizedQuality);
-        return toString;
+        return string.Format("<color=#FFFFFF>{0}.</color>\n CanUnlockAtLevel: <color=#FFFFFF>{1}</color>. CurrentWeaponType: <color=#FFFFFF>{2}</color>. \n GrindTime: <color=#FFFFFF>{3}</color>. QuenchTime: <color=#FFFFFF>{4}</color>. HammeringTime: <color=#FFFFFF>{5}</color> ForgeTemperature: <color=#FFFFFF>{6}</color>. \nIngotType: <color=#FFFFFF>{7}</color>. IngotQuantity: <color=#FFFFFF>{8}</color>  Quality: <color=#FFFFFF>{9}</color>  NormalizedQuality: <color=#FFFFFF>{10}</color>." , WeaponId, CanUnlockAtRank, CurrentWeaponType, GrindMinSeconds, QuenchMinSeconds, HammeringMinTaps, ForgeMinTaps, DominantIngotType, IngotQuantity, Quality, NormalizedQuality);
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ public class WeaponData : BaseSettings<WeaponData> {
             var recipeCostCoins = Mathf.CeilToInt(float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture));
             var recipeCostGems = Mathf.CeilToInt(float.Parse(configPair[columnIndex++], CultureInfo.InvariantCulture));
             
-            var tmpWeaponData = new Weapon()
+            var weapon = new Weapon()
             {
                 WeaponId = key, 
                 CurrentWeaponType = currentWeaponType,
@@ -106,26 +106,26 @@ public class WeaponData : BaseSettings<WeaponData> {
             
             if (iron > 0)
             {
-                tmpWeaponData.DominantIngotType = IngotType.IronIngot;
-                tmpWeaponData.IngotQuantity = iron;
+                weapon.DominantIngotType = IngotType.IronIngot;
+                weapon.IngotQuantity = iron;
             }
             else if (steel > 0)
             {
-                tmpWeaponData.DominantIngotType = IngotType.SteelIngot;
-                tmpWeaponData.IngotQuantity = steel;
+                weapon.DominantIngotType = IngotType.SteelIngot;
+                weapon.IngotQuantity = steel;
             }
             else if (bronze > 0)
             {
-                tmpWeaponData.DominantIngotType = IngotType.BronzeIngot;
-                tmpWeaponData.IngotQuantity = bronze;
+                weapon.DominantIngotType = IngotType.BronzeIngot;
+                weapon.IngotQuantity = bronze;
             }
             else if (copper > 0)
             {
-                tmpWeaponData.DominantIngotType = IngotType.CopperIngot;
-                tmpWeaponData.IngotQuantity = copper;
+                weapon.DominantIngotType = IngotType.CopperIngot;
+                weapon.IngotQuantity = copper;
             }
            
-            WeaponsData.Add(tmpWeaponData.WeaponId, tmpWeaponData);
+            WeaponsData.Add(weapon.WeaponId, weapon);
         }
     }
     
