@@ -128,9 +128,8 @@ public class TestingHut : ScreenUI
     //---------------------------------------------------------
     IEnumerator<float> AnimateTestHutResults()
     {
-        // Flags are compared with == TRUE. When a flag is a plain bool this is the same as testing
+        // Flags are compared with == true. When a flag is a plain bool this is the same as testing
         // it directly, so removing it changes nothing.
-        const bool TRUE = true;
         const float INIT_WAIT = 0.5f;
         const float STAT_ANIM_TIME = 0.5f;
         const float TEST_ODDS_ANIM_TIME = 0.8f;
@@ -284,15 +283,15 @@ public class TestingHut : ScreenUI
 
             // The bar colour and the text both read FailedDurabilityTest. Damage only changes the
             // text to "DamagedKey", and the bar stays the success colour.
-            DamageDuringDurabilityTestFillImage.color = _craftingMiniGameManagerRef.FailedDurabilityTest == TRUE ? TestFailedColor : TestSuccessfulColor;
-            if (_craftingMiniGameManagerRef.FailedDurabilityTest == TRUE)
+            DamageDuringDurabilityTestFillImage.color = _craftingMiniGameManagerRef.FailedDurabilityTest == true ? TestFailedColor : TestSuccessfulColor;
+            if (_craftingMiniGameManagerRef.FailedDurabilityTest == true)
             {
                 DamagedDuringDurabilityTestText.text = I2.Loc.LocalizationManager.GetTermTranslation("FailKey");
                 FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.FailedTesting);
             }
             else
             {
-                DamagedDuringDurabilityTestText.text = I2.Loc.LocalizationManager.GetTermTranslation(_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == TRUE ? "DamagedKey" : "PassKey");
+                DamagedDuringDurabilityTestText.text = I2.Loc.LocalizationManager.GetTermTranslation(_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == true ? "DamagedKey" : "PassKey");
                 FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.PassedTesting);
             }
 
@@ -303,7 +302,7 @@ public class TestingHut : ScreenUI
             DamagedDuringDurabilityTestText.transform.localScale = Vector2.one;
 
             // Durability failed, no sharpness test
-            if (_craftingMiniGameManagerRef.FailedDurabilityTest == TRUE)
+            if (_craftingMiniGameManagerRef.FailedDurabilityTest == true)
             {
                 PassedSharpnessTestText.text = I2.Loc.LocalizationManager.GetTermTranslation("NotTestedKey");
 
@@ -356,9 +355,9 @@ public class TestingHut : ScreenUI
         FSGSingleton<AudioManager>.Instance.StopSFXGroup(SHARPNESS_TEST_SLICE_SFX_GROUP_NAME);
         FSGSingleton<AudioManager>.Instance.StopSFX(SoundNames.TestingSuspense);
 
-        PassedSharpnessTestFillImage.color       = _craftingMiniGameManagerRef.FailedSharpnessTest == TRUE ? TestFailedColor : TestSuccessfulColor;
-        PassedSharpnessTestText.text = I2.Loc.LocalizationManager.GetTermTranslation(_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE ? "FailKey" : "PassKey");
-        FSGSingleton<AudioManager>.Instance.PlaySFX(_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE ? SoundNames.FailedTesting : SoundNames.PassedTesting);
+        PassedSharpnessTestFillImage.color       = _craftingMiniGameManagerRef.FailedSharpnessTest == true ? TestFailedColor : TestSuccessfulColor;
+        PassedSharpnessTestText.text = I2.Loc.LocalizationManager.GetTermTranslation(_craftingMiniGameManagerRef.FailedSharpnessTest == true ? "FailKey" : "PassKey");
+        FSGSingleton<AudioManager>.Instance.PlaySFX(_craftingMiniGameManagerRef.FailedSharpnessTest == true ? SoundNames.FailedTesting : SoundNames.PassedTesting);
         PassedSharpnessTestText.transform.localScale = _activeScale;
         elapsedTime = 0;
         yield return Timing.WaitForSeconds(PAUSE_TIME_BETWEEN_JUDGMENTS);
@@ -369,7 +368,6 @@ public class TestingHut : ScreenUI
     //---------------------------------------------------------
     void SetWeaponJudgmentProperties()
     {
-        const bool TRUE = true;
         PlayerData.GameData gameData = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.GameDatas;
         // Each branch indexes this dictionary by a fixed key. A key missing from the settings
         // throws KeyNotFoundException, and then the collect button is never shown.
@@ -387,16 +385,16 @@ public class TestingHut : ScreenUI
         }
         else 
         {
-            if (_craftingMiniGameManagerRef.FailedDurabilityTest == TRUE)
+            if (_craftingMiniGameManagerRef.FailedDurabilityTest == true)
             {
                 JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeFailedDurabilityTest");
                 _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardFailedDurabilityTest"]);
             }
             else
             {
-                if (_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == TRUE)
+                if (_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == true)
                 {
-                    if(_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE)
+                    if(_craftingMiniGameManagerRef.FailedSharpnessTest == true)
                     {
                         //Passed durability test but also damaged.
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgePassedDurabilityWithDamageFailedSharpness");
@@ -414,7 +412,7 @@ public class TestingHut : ScreenUI
                 }
                 else
                 {
-                    if (_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE)
+                    if (_craftingMiniGameManagerRef.FailedSharpnessTest == true)
                     {
                         //Passed durability without damage but failed sharpness
                         JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgePassedDurabilityFailedSharpness");
@@ -425,7 +423,7 @@ public class TestingHut : ScreenUI
                         // This condition is always true here, because both flags were already
                         // found false by the enclosing branches. The warning branch is reachable
                         // only if those flags are not plain bools.
-                        if (!_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == TRUE && !_craftingMiniGameManagerRef.FailedSharpnessTest == TRUE)
+                        if (!_craftingMiniGameManagerRef.WasBladeDamagedDuringDurabilityTesting == true && !_craftingMiniGameManagerRef.FailedSharpnessTest == true)
                         {
                             JudgeMessageText.text = I2.Loc.LocalizationManager.GetTermTranslation("CraftingGameJudgeWeaponWillKeal");
                             _craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.CoinReward = Mathf.CeilToInt(_craftingMiniGameManagerRef.CurrentCraftedWeapon.WeaponData.ResaleValueCoins * miniGameValues["RewardNoDamageDurabilityPassedSharpness"]);
