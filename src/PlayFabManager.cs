@@ -390,11 +390,11 @@ public class PlayFabManager : FSGSingleton<PlayFabManager>
         PlayFabClientAPI.GetLeaderboardAroundPlayer(request, OnGetPlayerStatisticsSuccess, OnGetPlayerStatisticsFail);
     }
 
-    private void OnGetPlayerStatisticsSuccess(GetLeaderboardAroundPlayerResult obj)
+    private void OnGetPlayerStatisticsSuccess(GetLeaderboardAroundPlayerResult result)
     {
         // Only one entry around the player is requested, but the id is still matched so that a
         // neighbouring entry is never stored as the player's own.
-        foreach (var item in obj.Leaderboard)
+        foreach (var item in result.Leaderboard)
         {
             if (item.PlayFabId == PlayFabId)
             {
@@ -411,9 +411,9 @@ public class PlayFabManager : FSGSingleton<PlayFabManager>
         }
     }
 
-    private void OnGetPlayerStatisticsFail(PlayFabError obj)
+    private void OnGetPlayerStatisticsFail(PlayFabError error)
     {
-        UnityEngine.Debug.LogErrorFormat("On Player stat fail. {0}", obj.ErrorMessage);
+        UnityEngine.Debug.LogErrorFormat("On Player stat fail. {0}", error.ErrorMessage);
     }
 
     private void OnSuccessLeaderboardUpdate(UpdatePlayerStatisticsResult statUpdate)
