@@ -43,7 +43,7 @@ public class ApplicationManager : FSGSingleton<ApplicationManager>
 
             var fullName = string.Format("{0}_{1}", modelName, uniqueId);
             // Capped at 25 characters; for example a 40-character model_id becomes its first 25.
-            var deviceName = fullName.Substring(0, Math.Min(25, fullName.Length));
+            var deviceName = fullName.Substring(0, Math.Min(GameConstants.DEVICE_NAME_MAX_CHAR_LENGTH, fullName.Length));
 
             // Only reached if both parts are empty, since the underscore alone keeps the name
             // non-empty.

@@ -328,7 +328,7 @@ public class PlayFabManager : FSGSingleton<PlayFabManager>
         GetLeaderboardRequest request = new GetLeaderboardRequest()
         {
             StatisticName = leaderboardName,
-            MaxResultsCount = 100
+            MaxResultsCount = GameConstants.LEADERBOARD_SIZE
         };
         UnityEngine.Debug.LogFormat("Getting leaderboard {0}", leaderboardName);
 

@@ -242,7 +242,7 @@ public class PlayerData
 					
 					// This writes the clamped value back to the item, so reading the price can
 					// change IngotQuality. The table must have keys 1 to 20.
-					IngotQuality = Mathf.Clamp(IngotQuality, 1, 20);
+					IngotQuality = Mathf.Clamp(IngotQuality, GameConstants.MIN_MATERIAL_QUALITY, GameConstants.MAX_MATERIAL_QUALITY);
 					
 					if (currentIngotsData.Count == 1)
 					{
