@@ -221,12 +221,9 @@ public class PlayerData
 				
 				if (IsIngot)
 				{
-					List<IngotType> currentIngotsData;
-					
 					// Order is dominant, then minor1, then minor2, matching the indexes of the
 					// tuning arrays. Minor2 is counted only when minor1 is set.
-					List<IngotType> dominantIngotData = new List<IngotType>(3) {DominantIngotType};
-					currentIngotsData = dominantIngotData;
+					List<IngotType> currentIngotsData = new List<IngotType>(3) {DominantIngotType};
 					
 					// if we have a minor1, use it. 
 					if (Minor1IngotType != IngotType.None)
