@@ -145,15 +145,15 @@ public class DebugUI : ScreenUI
     private void SendLogs()
     {
         string deviceName = "TODO Device name";
-        string occulusPlayerId = "Not Logged In";
-        string occulusPlayerName = "Name Not Set";
+        string unknownPlayerId = "Not Logged In";
+        string unknownPlayerName = "Name Not Set";
 
         LogsServiceSubmissionRequest logsRequest = new LogsServiceSubmissionRequest
         {
             projectCode = "FIF",
             serviceURL  = GameConstants.DEBUG_MANAGER_LOG_SUBMISSION_URL,
-            playerId    = occulusPlayerId,
-            playerDisplayName = occulusPlayerName,
+            playerId    = unknownPlayerId,
+            playerDisplayName = unknownPlayerName,
             body        =
             $"Contact Email:{Environment.NewLine}" +
             $"{"None"}{Environment.NewLine}{Environment.NewLine}" +

@@ -78,16 +78,16 @@ public class LocalNotificationsManager : FSGSingleton<LocalNotificationsManager>
 		for (int i = 0; i < FSGSingleton<SettingsManager>.Instance.EventsDataInstance.Events.Count; i++) {
 			EventsData.EventData eventData = FSGSingleton<SettingsManager>.Instance.EventsDataInstance.Events[i];
 
-			bool notificationEpilepsyEnabled = !String.IsNullOrEmpty(eventData.EarlyNotificationTitleKey) && !String.IsNullOrEmpty(eventData.EarlyNotificationDescriptionKey);
+			bool earlyNotificationEnabled    = !String.IsNullOrEmpty(eventData.EarlyNotificationTitleKey) && !String.IsNullOrEmpty(eventData.EarlyNotificationDescriptionKey);
 			bool notificationEnabled         = !String.IsNullOrEmpty(eventData.NotificationTitleKey)     && !String.IsNullOrEmpty(eventData.NotificationDescriptionKey);
-			DateTime newDateTimeUTC          = eventData.StartDateTimeUTC.AddHours(-notificationHours);
+			DateTime earlyNotificationUTC    = eventData.StartDateTimeUTC.AddHours(-notificationHours);
 
-			if (notificationEpilepsyEnabled && DateTime.UtcNow <= newDateTimeUTC) {
+			if (earlyNotificationEnabled && DateTime.UtcNow <= earlyNotificationUTC) {
 				string title        = LocalizationManager.GetTermTranslation(eventData.EarlyNotificationTitleKey);
 				string hoursKeyword = LocalizationManager.GetTermTranslation(notificationHours == 1 ? "HourKey" : "HoursKey");
 				string description  = string.Format(LocalizationManager.GetTermTranslation(eventData.EarlyNotificationDescriptionKey), $"{notificationHours} {hoursKeyword}");
 
-				ScheduleNotification(index, (newDateTimeUTC - DateTime.UtcNow).TotalSeconds, description, title);
+				ScheduleNotification(index, (earlyNotificationUTC - DateTime.UtcNow).TotalSeconds, description, title);
 				index++;
 			}
 			if (notificationEnabled && DateTime.UtcNow <= eventData.StartDateTimeUTC) {
