@@ -135,7 +135,7 @@ public class CustomerSupportUI : ScreenUI {
         var playerID = FSGSingleton<PlayFabManager>.Instance.PlayFabId;
         var userName = FSGSingleton<PlayFabManager>.Instance.PlayerDisplayName;
 
-        LogsServiceSubmissionRequest lssr = new LogsServiceSubmissionRequest() {
+        LogsServiceSubmissionRequest logsRequest = new LogsServiceSubmissionRequest() {
             projectCode= "FIF",
             serviceURL = GameConstants.DEBUG_MANAGER_LOG_SUBMISSION_URL,
             playerId = playerID,
@@ -154,7 +154,7 @@ public class CustomerSupportUI : ScreenUI {
             )
         };
 
-        FSGDebugManager.Instance.SendLogs(lssr, OnSendLogsAction, OnFailedSendLogsAction);
+        FSGDebugManager.Instance.SendLogs(logsRequest, OnSendLogsAction, OnFailedSendLogsAction);
 
         FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
     }

@@ -565,9 +565,9 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
             try
             {
                 string fileContent = File.ReadAllText(FilePath);
-                string decrypedData = Decrypt(fileContent);
+                string decryptedData = Decrypt(fileContent);
 
-                PlayerDataInstance = PlayFabSimpleJson.DeserializeObject<PlayerData>(decrypedData);
+                PlayerDataInstance = PlayFabSimpleJson.DeserializeObject<PlayerData>(decryptedData);
             }
             catch (System.Exception ex)
             {
