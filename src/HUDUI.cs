@@ -233,7 +233,7 @@ public class HUDUI : ScreenUI
             FSG.Log.FSGDebug.LogWarningFormat("Trying to refresh HUD before data is loaded - return.");
             return;
         }
-        int numberOfCompletedOrderboardTasks = 0;
+        int numberOfChamberlainTasks = 0;
         bool inFTUEZone = FSGSingleton<OrderboardManager>.Instance.IsInFTUE;
 
         // During the FTUE only the task of the currently linked orderboard counts, so the badge
@@ -244,48 +244,48 @@ public class HUDUI : ScreenUI
             if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BuildingQuests
                 && FSGSingleton<OrderboardManager>.Instance.IsBuildingTaskComplete())
             {
-                numberOfCompletedOrderboardTasks = 1;
+                numberOfChamberlainTasks = 1;
             }
             if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests2
                 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete())
             {
-                numberOfCompletedOrderboardTasks = 1;
+                numberOfChamberlainTasks = 1;
             }
         }
         else
         {
-            if (FSGSingleton<OrderboardManager>.Instance.IsBuildingTaskComplete()) numberOfCompletedOrderboardTasks++;
-            if (FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete()) numberOfCompletedOrderboardTasks++;
+            if (FSGSingleton<OrderboardManager>.Instance.IsBuildingTaskComplete()) numberOfChamberlainTasks++;
+            if (FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete()) numberOfChamberlainTasks++;
         }
 
-        ChamberlainCompletedText.text = string.Format("{0}", numberOfCompletedOrderboardTasks);
-        ChamberlainCounterImage.gameObject.SetActive(numberOfCompletedOrderboardTasks > 0);
+        ChamberlainCompletedText.text = string.Format("{0}", numberOfChamberlainTasks);
+        ChamberlainCounterImage.gameObject.SetActive(numberOfChamberlainTasks > 0);
 
         // Same rule as the Chamberlain count: during the FTUE only the linked Smelter or
         // Bladesmith 1 task counts.
-        int numberOfBlademsithTasks = 0;
+        int numberOfMasterSmithTasks = 0;
         if (inFTUEZone)
         {
             FTUEData.FTUETask activeFTUETask = FSGSingleton<OrderboardManager>.Instance.GetFTUETask();
             if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.SmelterQuests
                 && FSGSingleton<OrderboardManager>.Instance.IsSmelterTaskComplete())
             {
-                numberOfBlademsithTasks = 1;
+                numberOfMasterSmithTasks = 1;
             }
             if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests1
                 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete())
             {
-                numberOfBlademsithTasks = 1;
+                numberOfMasterSmithTasks = 1;
             }
         }
         else
         {
-            if (FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete()) numberOfBlademsithTasks++;
-            if (FSGSingleton<OrderboardManager>.Instance.IsSmelterTaskComplete()) numberOfBlademsithTasks++;
+            if (FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete()) numberOfMasterSmithTasks++;
+            if (FSGSingleton<OrderboardManager>.Instance.IsSmelterTaskComplete()) numberOfMasterSmithTasks++;
         }
 
-        MasterSmithTasksCompletedText.text = string.Format("{0}", numberOfBlademsithTasks);
-        MasterSmithCounterImage.gameObject.SetActive(numberOfBlademsithTasks > 0);
+        MasterSmithTasksCompletedText.text = string.Format("{0}", numberOfMasterSmithTasks);
+        MasterSmithCounterImage.gameObject.SetActive(numberOfMasterSmithTasks > 0);
 
         // The coroutine compares the shown text with player data, so it must start before anything
         // else rewrites CoinsText or GemsText.
@@ -434,13 +434,13 @@ public class HUDUI : ScreenUI
     IEnumerator<float> AnimatePlayerXPCoroutine()
     {
         float elapsedTime = 0;
-        float initWaitTIme = 1.0f;
+        float initWaitTime = 1.0f;
         float timeToAnimate = 1.0f;
         // The start value is captured before the one second delay so a refresh during the wait
         // still animates from the value shown before it.
         float initFillAmount = PlayerRankProgressImage.fillAmount;
 
-        yield return Timing.WaitForSeconds(initWaitTIme);
+        yield return Timing.WaitForSeconds(initWaitTime);
 
         float targetValue = FSGSingleton<PlayerDataManager>.Instance.NormalizedRankStatus;
         // A target below the current fill means the rank went up and progress wrapped, so the bar
@@ -508,14 +508,14 @@ public class HUDUI : ScreenUI
         // The arrows show while the player's rank is strictly below the configured rank, which is
         // cast from float to int.
         bool showUntilPlayerRank = (int)FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.CurrentPlayerRank < (int)FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues["ShowOrderboardArrowUntilPlayerRank"];
-        float timeToHideMs = FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues["ShowOrderboardArrowDurationSeconds"];
+        float timeToHideSeconds = FSGSingleton<SettingsManager>.Instance.GameDataInstance.GameDataValues["ShowOrderboardArrowDurationSeconds"];
 
         MasterSmithPointingArrowImage.gameObject.SetActive(showUntilPlayerRank);
         ChamberlainPointingArrowImage.gameObject.SetActive(showUntilPlayerRank);
 
-        // The configured value is in seconds despite the variable name; zero or less keeps the
+        // The configured value is in seconds; zero or less keeps the
         // arrows visible until the rank condition turns them off.
-        if (showUntilPlayerRank && timeToHideMs > 0) Timing.CallDelayed(timeToHideMs, () =>
+        if (showUntilPlayerRank && timeToHideSeconds > 0) Timing.CallDelayed(timeToHideSeconds, () =>
         {
             MasterSmithPointingArrowImage.gameObject.SetActive(false);
             ChamberlainPointingArrowImage.gameObject.SetActive(false);
