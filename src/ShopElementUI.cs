@@ -370,7 +370,7 @@ public class ShopElementUI : MonoBehaviour
             BuyButton.gameObject.SetActive(false);
             MinPlayerRankText.text = string.Empty;
             BuildingDescriptionText.text = string.Empty;
-            BuildingOwnedText.text = string.Format(LocalizationManager.GetTermTranslation("OwnedKey"), 8, 8);
+            BuildingOwnedText.text = string.Format(LocalizationManager.GetTermTranslation("OwnedKey"), GameConstants.MAX_BLADESMITHS, GameConstants.MAX_BLADESMITHS);
             BuyButtonText.text = string.Format("{0}", LocalizationManager.GetTermTranslation("NotAvailableKey"));
         }
         else
@@ -381,7 +381,7 @@ public class ShopElementUI : MonoBehaviour
             bool playerHasRank = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.CurrentPlayerRank >= _buildingShopItem.MinimumPlayerRank;
             // The owned count is one less than the number taken from the next building's name. For
             // example, if Bladesmith3 yields 3, the text shows 2 of the maximum 8.
-            BuildingOwnedText.text = string.Format(LocalizationManager.GetTermTranslation("OwnedKey"), GameConstants.GetNumberForString(nextBuilding.ToString()) - 1, 8);
+            BuildingOwnedText.text = string.Format(LocalizationManager.GetTermTranslation("OwnedKey"), GameConstants.GetNumberForString(nextBuilding.ToString()) - 1, GameConstants.MAX_BLADESMITHS);
             BuyButton.gameObject.SetActive(playerHasRank);
             BuyButtonText.text = _buildingShopItem.UnitCoinPrice.ToString();
             BuildingDescriptionText.text = LocalizationManager.GetTermTranslation(_buildingShopItem.DescriptionKey);

@@ -43,7 +43,7 @@ public class ShopScreenUI : ScreenUI
         CloseButton.onClick.AddListener(OnCloseButtonClicked);
         OreToggle.onValueChanged.AddListener(OnOresTabSelected);
         IngotToggle.onValueChanged.AddListener(OnIngotsTabSelected);
-        BuidlingsToggle.onValueChanged.AddListener(OnBuidlingsTabSelected);
+        BuidlingsToggle.onValueChanged.AddListener(OnBuildingsTabSelected);
     }
 
     private void OnDisable()
@@ -51,7 +51,7 @@ public class ShopScreenUI : ScreenUI
         CloseButton.onClick.RemoveListener(OnCloseButtonClicked);
         OreToggle.onValueChanged.RemoveListener(OnOresTabSelected);
         IngotToggle.onValueChanged.RemoveListener(OnIngotsTabSelected);
-        BuidlingsToggle.onValueChanged.RemoveListener(OnBuidlingsTabSelected);
+        BuidlingsToggle.onValueChanged.RemoveListener(OnBuildingsTabSelected);
     }
 
     private void OnOresTabSelected(bool state)
@@ -76,7 +76,7 @@ public class ShopScreenUI : ScreenUI
         }
     }
 
-    private void OnBuidlingsTabSelected(bool state)
+    private void OnBuildingsTabSelected(bool state)
     {
         if (state)
         {
@@ -202,8 +202,8 @@ public class ShopScreenUI : ScreenUI
     {
         for (var i = 0; i < count; i++)
         {
-            ShopElementUI temp = Instantiate(ShopElementUIPrefab, ShopContentParent.transform);
-            _shopElements.Add(temp);
+            ShopElementUI shopElement = Instantiate(ShopElementUIPrefab, ShopContentParent.transform);
+            _shopElements.Add(shopElement);
         }
     }
 
