@@ -56,13 +56,13 @@ public class IAPScreenElement : MonoBehaviour
         SaleText.gameObject.SetActive(false);
         IAPEventAmountText.gameObject.SetActive(false);
         IAPAmountText.fontStyle = FontStyles.Normal;
-        int adjustedAmount = _currencyAmount;
+        int baseAmount = _currencyAmount;
         // At most one of these calls changes anything, because each one applies only when the
         // tile's currency matches the event's currency.
         SetEventIAPAmount(FSGSingleton<GameEventsManager>.Instance.IsCoinEventInProgress, Currency.Coin, "CoinEventMoreIAPCoinsMultiplier");
         SetEventIAPAmount(FSGSingleton<GameEventsManager>.Instance.IsGemEventInProgress, Currency.Gem, "GemEventMoreIAPGemsMultiplier");
 
-        IAPAmountText.text = adjustedAmount.ToString();
+        IAPAmountText.text = baseAmount.ToString();
         PriceCostText.text = _product.metadata.localizedPriceString;
     }
 

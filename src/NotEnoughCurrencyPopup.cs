@@ -24,14 +24,14 @@ public class NotEnoughCurrencyPopup : MonoBehaviour
 	{
 		CloseButton.onClick.AddListener(OnCloseButtonClicked);
 		CancelButton.onClick.AddListener(OnCloseButtonClicked);
-		BuyMoreCoinsButton.onClick.AddListener(OnConfirmSellButtonClicked);
+		BuyMoreCoinsButton.onClick.AddListener(OnBuyMoreButtonClicked);
 	}
 
 	private void OnDisable()
 	{
 		CloseButton.onClick.RemoveListener(OnCloseButtonClicked);
 		CancelButton.onClick.RemoveListener(OnCloseButtonClicked);
-		BuyMoreCoinsButton.onClick.RemoveListener(OnConfirmSellButtonClicked);
+		BuyMoreCoinsButton.onClick.RemoveListener(OnBuyMoreButtonClicked);
 	}
 	
 	/// <summary>
@@ -60,7 +60,7 @@ public class NotEnoughCurrencyPopup : MonoBehaviour
 	/// The currency stored by the last Show(true) picks the pack screen, so this must run after
 	/// Show(true, ...) has set it.
 	/// </summary>
-	private void OnConfirmSellButtonClicked()
+	private void OnBuyMoreButtonClicked()
 	{
 		Show(false);
 		AudioManager.Instance.PlaySFX(SoundNames.OpenMenuButtonClick);
