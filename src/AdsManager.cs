@@ -114,16 +114,16 @@ public class AdsManager : FSGSingleton<AdsManager> {
         float totalChance = data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"] + data["AdvertisementsPercentage-3"] + data["AdvertisementsPercentage-4"];
         // Next's upper bound is exclusive and the total is floored, so fractional weights shrink
         // the range; a total below 1 always rolls 0.
-        float normalizedChanceNum = ApplicationManager.Instance.RandomNum.Next(0, Mathf.FloorToInt(totalChance));
+        float chanceRoll = ApplicationManager.Instance.RandomNum.Next(0, Mathf.FloorToInt(totalChance));
         // Tier 1 is the fallback when no branch matches.
         int gemRewardReturn = Mathf.CeilToInt(data["AdvertisementsPercentageGemsReturn-1"]);
-        if (normalizedChanceNum < data["AdvertisementsPercentage-1"]) {
+        if (chanceRoll < data["AdvertisementsPercentage-1"]) {
             gemRewardReturn = Mathf.CeilToInt(data["AdvertisementsPercentageGemsReturn-1"]);
-        } else if (normalizedChanceNum < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"]) {
+        } else if (chanceRoll < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"]) {
             gemRewardReturn = Mathf.CeilToInt(data["AdvertisementsPercentageGemsReturn-2"]);
-        } else if (normalizedChanceNum < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"] + data["AdvertisementsPercentage-3"]) {
+        } else if (chanceRoll < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"] + data["AdvertisementsPercentage-3"]) {
             gemRewardReturn = Mathf.CeilToInt(data["AdvertisementsPercentageGemsReturn-3"]);
-        } else if (normalizedChanceNum < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"] + data["AdvertisementsPercentage-3"] + data["AdvertisementsPercentage-4"]) {
+        } else if (chanceRoll < data["AdvertisementsPercentage-1"] + data["AdvertisementsPercentage-2"] + data["AdvertisementsPercentage-3"] + data["AdvertisementsPercentage-4"]) {
             gemRewardReturn = Mathf.CeilToInt(data["AdvertisementsPercentageGemsReturn-4"]);
         }
         // During a gem event the reward is scaled and rounded up, e.g. 3 gems times 1.5 gives 5.

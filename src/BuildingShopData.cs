@@ -28,7 +28,7 @@ public class BuildingShopData : BaseSettings<BuildingShopData> {
             string[] columns = row.Split(new char[] { ',' });
 
             // Column 1 is kept as a raw key string, not as translated text.
-            BuildingShopItem buildingShopData = new BuildingShopItem {
+            BuildingShopItem buildingShopItem = new BuildingShopItem {
                 BuildingId = (Building)System.Enum.Parse(typeof(Building), columns[0]),
                 DescriptionKey = columns[1],
                 MinimumPlayerRank = (PlayerRank)int.Parse(columns[2]),
@@ -37,7 +37,7 @@ public class BuildingShopData : BaseSettings<BuildingShopData> {
             };
             // Add throws on a duplicate building, so unlike the level tables a repeated row aborts
             // the load instead of being logged.
-            BuildingShopItems.Add(buildingShopData.BuildingId, buildingShopData);
+            BuildingShopItems.Add(buildingShopItem.BuildingId, buildingShopItem);
         }
     }
     #endregion

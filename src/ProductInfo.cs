@@ -16,18 +16,18 @@ public class ProductInfo
     /// </summary>
     public static ProductInfo DeserializeFromCSVString(string csvString)
     {
-        var csvData = new ProductInfo();
+        var productInfo = new ProductInfo();
 
         // Empty fields are dropped, so an empty display name shifts later fields left and breaks
         // the parse; commas inside names also break it.
-        var textRows = csvString.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        var fields = csvString.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-        csvData.Sku = EnumHelpers.FromString<Sku>(textRows[0]);
-        csvData.DisplayName = textRows[1];
-        csvData.Currency = EnumHelpers.FromString<Currency>(textRows[2]);
+        productInfo.Sku = EnumHelpers.FromString<Sku>(fields[0]);
+        productInfo.DisplayName = fields[1];
+        productInfo.Currency = EnumHelpers.FromString<Currency>(fields[2]);
         // Fails on negative or non-numeric amounts, since the type is unsigned.
-        csvData.Amount = uint.Parse((textRows[3]));
+        productInfo.Amount = uint.Parse(fields[3]);
 
-        return csvData;
+        return productInfo;
     }
 }
