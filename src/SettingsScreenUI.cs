@@ -165,14 +165,13 @@ public class SettingsScreenUI : ScreenUI
 	{
 		// The comparison ignores case, so a change in letter case alone counts as the same name
 		// and is rejected with the error sound.
-		bool flag = !string.Equals(ForgeNameInputField.text, FSGSingleton<PlayFabManager>.Instance.PlayerDisplayName, StringComparison.CurrentCultureIgnoreCase);
-		bool flag2 = (flag ? true : false);
-		if (!flag)
+		bool isNewName = !string.Equals(ForgeNameInputField.text, FSGSingleton<PlayFabManager>.Instance.PlayerDisplayName, StringComparison.CurrentCultureIgnoreCase);
+		if (!isNewName)
 		{
 			FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.error);
 			FSGDebug.LogWarningFormat("{0} is same as saved one so return", ForgeNameInputField.text);
 		}
-		else if (!flag2)
+		else if (!isNewName)
 		{
 			FSGDebug.LogWarningFormat("{0} is an invalid Forge name so return", ForgeNameInputField.text);
 			FSGSingleton<AudioManager>.Instance.PlaySFX(SoundNames.error);
