@@ -159,10 +159,10 @@ public class RecipeScreenUI : ScreenUI
 		if (_recipeUIElements == null)
 		{
 			_recipeUIElements = new List<RecipeElementUI>();
-			foreach (Weapon value in FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData.Values)
+			foreach (Weapon weapon in FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData.Values)
 			{
 				RecipeElementUI recipeElementUI = UnityEngine.Object.Instantiate(RecipeElementUIPrefab, RecipesContentParent.transform);
-				recipeElementUI.Init(_currentWeaponMaterialType, value);
+				recipeElementUI.Init(_currentWeaponMaterialType, weapon);
 				_recipeUIElements.Add(recipeElementUI);
 			}
 		}
@@ -238,9 +238,9 @@ public class RecipeScreenUI : ScreenUI
 				// Stats are compared as an unweighted sum. Example: base 1+2+3+4 = 10 against
 				// crafted 1.5+2+3+4 = 10.5, so all four crafted values are shown. A tie keeps the
 				// base values.
-				float num = currentWeapon.BaseDurability + currentWeapon.BaseAccuracy + currentWeapon.BaseSharpness + currentWeapon.BaseFixedWeight;
-				float num2 = unlockedAndCrafterWeapons.WeaponDurability + unlockedAndCrafterWeapons.WeaponAccuracy + unlockedAndCrafterWeapons.WeaponSharpness + unlockedAndCrafterWeapons.WeaponWeight;
-				if (num2 > num)
+				float baseStats = currentWeapon.BaseDurability + currentWeapon.BaseAccuracy + currentWeapon.BaseSharpness + currentWeapon.BaseFixedWeight;
+				float craftedStats = unlockedAndCrafterWeapons.WeaponDurability + unlockedAndCrafterWeapons.WeaponAccuracy + unlockedAndCrafterWeapons.WeaponSharpness + unlockedAndCrafterWeapons.WeaponWeight;
+				if (craftedStats > baseStats)
 				{
 					WeightText.text = $"{unlockedAndCrafterWeapons.WeaponWeight:0.00}";
 					AccuracyText.text = $"{unlockedAndCrafterWeapons.WeaponAccuracy:0.00}";
@@ -285,44 +285,44 @@ public class RecipeScreenUI : ScreenUI
 	{
 		// One counter per metal; weapons whose dominant ingot is some other type are logged and
 		// counted nowhere.
-		UnlockStatus unlockStatus = new UnlockStatus();
-		UnlockStatus unlockStatus2 = new UnlockStatus();
-		UnlockStatus unlockStatus3 = new UnlockStatus();
-		foreach (Weapon value in FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData.Values)
+		UnlockStatus ironStatus = new UnlockStatus();
+		UnlockStatus bronzeStatus = new UnlockStatus();
+		UnlockStatus steelStatus = new UnlockStatus();
+		foreach (Weapon weapon in FSGSingleton<SettingsManager>.Instance.WeaponDataInstance.WeaponsData.Values)
 		{
-			bool flag = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.DiscoveredWeapons.ContainsKey(value.WeaponId);
-			switch (value.DominantIngotType)
+			bool isDiscovered = FSGSingleton<PlayerDataManager>.Instance.PlayerDataInstance.DiscoveredWeapons.ContainsKey(weapon.WeaponId);
+			switch (weapon.DominantIngotType)
 			{
 				case IngotType.BronzeIngot:
-					unlockStatus2.TotalAvailable++;
-					if (flag)
+					bronzeStatus.TotalAvailable++;
+					if (isDiscovered)
 					{
-						unlockStatus2.Unlocked++;
+						bronzeStatus.Unlocked++;
 					}
 					break;
 				case IngotType.IronIngot:
-					unlockStatus.TotalAvailable++;
-					if (flag)
+					ironStatus.TotalAvailable++;
+					if (isDiscovered)
 					{
-						unlockStatus.Unlocked++;
+						ironStatus.Unlocked++;
 					}
 					break;
 				case IngotType.SteelIngot:
-					unlockStatus3.TotalAvailable++;
-					if (flag)
+					steelStatus.TotalAvailable++;
+					if (isDiscovered)
 					{
-						unlockStatus3.Unlocked++;
+						steelStatus.Unlocked++;
 					}
 					break;
 				default:
-					FSG.Log.FSGDebug.LogWarningFormat("Ingot {0} not handled.", value.DominantIngotType);
+					FSG.Log.FSGDebug.LogWarningFormat("Ingot {0} not handled.", weapon.DominantIngotType);
 					break;
 			}
 		}
 		// The labels are built here in English and do not go through localization.
-		UnlockedIronWeaponsText.text = $"Iron {unlockStatus.Unlocked} of {unlockStatus.TotalAvailable}";
-		UnlockedSteelWeaponsText.text = $"Steel {unlockStatus3.Unlocked} of {unlockStatus3.TotalAvailable}";
-		UnlockedBronzeWeaponsText.text = $"Bronze {unlockStatus2.Unlocked} of {unlockStatus2.TotalAvailable}";
+		UnlockedIronWeaponsText.text = $"Iron {ironStatus.Unlocked} of {ironStatus.TotalAvailable}";
+		UnlockedSteelWeaponsText.text = $"Steel {steelStatus.Unlocked} of {steelStatus.TotalAvailable}";
+		UnlockedBronzeWeaponsText.text = $"Bronze {bronzeStatus.Unlocked} of {bronzeStatus.TotalAvailable}";
 	}
 
 	/// <summary>
