@@ -97,7 +97,7 @@ public class RecipeElementUI : MonoBehaviour
 	/// Passing null reuses the weapon from an earlier call, so the first call must pass a weapon.
 	/// The weapon's Quality is set to 1, which changes the caller's object.
 	/// </summary>
-	public void Init(WeaponMaterial _currentWeaponMaterialType, Weapon weapon = null)
+	public void Init(WeaponMaterial selectedMaterialType, Weapon weapon = null)
 	{
 		if(weapon != null)
 		{
@@ -106,7 +106,7 @@ public class RecipeElementUI : MonoBehaviour
 		}
 
         // Cards for other materials hide themselves and skip all setup.
-        if (_currentWeapon.WeaponMaterialType != _currentWeaponMaterialType)
+        if (_currentWeapon.WeaponMaterialType != selectedMaterialType)
         {
             gameObject.SetActive(false);
             return;
@@ -133,12 +133,12 @@ public class RecipeElementUI : MonoBehaviour
 			var discoveredInfo = PlayerDataManager.Instance.PlayerDataInstance.DiscoveredWeapons[_currentWeapon.WeaponId];
 
 			//compare stats to see if the player's crafted weapon was better than it'll be now
-			float currentWeapon = _currentWeapon.BaseDurability + _currentWeapon.BaseAccuracy + _currentWeapon.BaseSharpness + _currentWeapon.BaseFixedWeight;
+			float baseWeaponStats = _currentWeapon.BaseDurability + _currentWeapon.BaseAccuracy + _currentWeapon.BaseSharpness + _currentWeapon.BaseFixedWeight;
 			float craftedWeaponStats = discoveredInfo.WeaponDurability + discoveredInfo.WeaponAccuracy + discoveredInfo.WeaponSharpness + discoveredInfo.WeaponWeight;
 
 			// The sprite uses the crafted quality only when the sum of crafted stats is higher
 			// than the sum of base stats.
-			if (craftedWeaponStats > currentWeapon)
+			if (craftedWeaponStats > baseWeaponStats)
 			{
 				_currentWeapon.Quality = discoveredInfo.WeaponQuality;
 				WeaponImage.sprite = ResourceLoadingManager.Instance.LoadWeaponSprite(_currentWeapon);
