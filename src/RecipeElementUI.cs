@@ -148,9 +148,9 @@ public class RecipeElementUI : MonoBehaviour
 			NotCraftedYetGo.gameObject.SetActive(discoveredInfo.CurrentXP <= 0);
 			if (discoveredInfo.CurrentXP > 0)
 			{
-				// The XP target is the weapon's base XP times the cost factor at table index 20,
+				// The XP target is the weapon's base XP times the cost factor at the maximum quality (20),
 				// rounded up, for example 10 × 2.5 = 25.
-				int baseXP = Mathf.CeilToInt(SettingsManager.Instance.WeaponDataInstance.WeaponsData[_currentWeapon.WeaponId].WeaponXPBase * SettingsManager.Instance.QualityVsCostDataInstance.QualityToCostTable[20]);
+				int baseXP = Mathf.CeilToInt(SettingsManager.Instance.WeaponDataInstance.WeaponsData[_currentWeapon.WeaponId].WeaponXPBase * SettingsManager.Instance.QualityVsCostDataInstance.QualityToCostTable[GameConstants.MAX_MATERIAL_QUALITY]);
 				XPFill.fillAmount = discoveredInfo.CurrentXP / (baseXP * 1f);
 				XPText.text = $"{discoveredInfo.CurrentXP} / {baseXP}";
 			}
