@@ -139,7 +139,7 @@ public class SmelterElementUI : MonoBehaviour {
     private void LateUpdate() {
         if (_currentSmelterSlotPlayerData != null) {
             //UpdateTimeRemaining
-            var totalTime = TimeSpan.FromTicks(DateTime.UtcNow.Ticks - _currentSmelterSlotPlayerData.SmeltStartTimeMs)
+            var elapsedSeconds = TimeSpan.FromTicks(DateTime.UtcNow.Ticks - _currentSmelterSlotPlayerData.SmeltStartTimeMs)
                                     .TotalSeconds;
             if (_currentSmelterSlotPlayerData.IsReadyToBeCollected) {
                 // The flag makes the finish sound play once per ready state rather than every
@@ -156,7 +156,7 @@ public class SmelterElementUI : MonoBehaviour {
                 // Remaining time is TotalSmeltTimeMs minus elapsed seconds; e.g. 300 total with
                 // 120 elapsed shows 180. Nothing here keeps the value from going negative before
                 // the ready flag is set.
-                TimeLeftText.text = $"{GameConstants.ShortTimeFormat(_currentSmelterSlotPlayerData.TotalSmeltTimeMs - totalTime)}";    
+                TimeLeftText.text = $"{GameConstants.ShortTimeFormat(_currentSmelterSlotPlayerData.TotalSmeltTimeMs - elapsedSeconds)}";    
             }
         }
     }
