@@ -112,8 +112,8 @@ public class SmelterDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHandl
             return;
         }
         
-        var otherIui = eventData.pointerDrag.GetComponent<InventoryUIElement>();
-        if (otherIui != null) {
+        var draggedElement = eventData.pointerDrag.GetComponent<InventoryUIElement>();
+        if (draggedElement != null) {
             OnDropOutline.enabled = true; 
         }
     }
@@ -131,8 +131,8 @@ public class SmelterDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHandl
             return;
         }
         
-        var otherIui = eventData.pointerDrag.GetComponent<InventoryUIElement>();
-        if (otherIui != null) {
+        var draggedElement = eventData.pointerDrag.GetComponent<InventoryUIElement>();
+        if (draggedElement != null) {
             OnDropOutline.enabled = false;    
         }
     }
@@ -145,14 +145,14 @@ public class SmelterDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHandl
     public void OnDrop(PointerEventData eventData) {
         // Drops of objects without an InventoryUIElement are ignored and leave the current
         // contents in place.
-        var otherIui = eventData.pointerDrag.GetComponent<InventoryUIElement>();
-        if (otherIui != null) {
+        var draggedElement = eventData.pointerDrag.GetComponent<InventoryUIElement>();
+        if (draggedElement != null) {
             //Interact with other InventoryUIElement
             Reset();
-            CurrentInventoryUIElement = otherIui;
+            CurrentInventoryUIElement = draggedElement;
             RefreshDropData();
             // Reset the drop reference so this object won't go back to its parent
-            Timing.RunCoroutine(CentreOnDropZoneCoroutine(otherIui));
+            Timing.RunCoroutine(CentreOnDropZoneCoroutine(draggedElement));
             // Runs after the refresh so the smelt result reads the new CurrentInventoryUIElement.
             FSGSingleton<UIManager>.Instance.SmelterScreenUIInstance.DragToSmeltInstance.RefreshSmeltResult(CurrentSmeltingDropZone);
         }
