@@ -90,14 +90,14 @@ public class HUDFPS : MonoBehaviour
     {
         // GUI is drawn for each events twice, once layout event and once drawing event
 
-        float width = 40.0f;
-        float height = 130.0f;
-        float smallHeight = width / 2;
-        float halfValue = height / 2;
+        float boxHeight = 40.0f;
+        float boxWidth = 130.0f;
+        float halfBoxHeight = boxHeight / 2;
+        float halfBoxWidth = boxWidth / 2;
         float halfScreenWidth = Screen.width / 2f;
 
         // Create box for FPS information
-        GUI.Box(new Rect(halfScreenWidth - halfValue, Screen.height - width, height, width), _content);
+        GUI.Box(new Rect(halfScreenWidth - halfBoxWidth, Screen.height - boxHeight, boxWidth, boxHeight), _content);
         GUI.color = Color.green;
         if(_fps < 30)
             GUI.color = Color.yellow;
@@ -105,11 +105,11 @@ public class HUDFPS : MonoBehaviour
             GUI.color = Color.red;
 
         // Write FPS
-        GUI.Label(new Rect(halfScreenWidth - 37, Screen.height - width, height, 20),
+        GUI.Label(new Rect(halfScreenWidth - 37, Screen.height - boxHeight, boxWidth, 20),
             string.Format("{0:0.0} fps.", _fps));
         GUI.color = Color.white;
         // Write average fps
-        GUI.Label(new Rect(halfScreenWidth - 45, Screen.height - smallHeight, 120, 20),
+        GUI.Label(new Rect(halfScreenWidth - 45, Screen.height - halfBoxHeight, 120, 20),
             string.Format("{0:0.0} averaged fps.", _currentFpsAverage));
     }
 }
