@@ -43,7 +43,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     /// <summary>
     /// Ring buffer of the last 15 pan deltas, averaged on release to give the drift after a drag.
     /// </summary>
-    private Vector3[] _lastDirectionsForSmoothStopPanning = new Vector3[15];
+    private Vector3[] _lastDirectionsForSmoothStopPanning = new Vector3[MAX_ARRAY_CAPACITY];
     private int _arrayIndex;
     private const int MAX_ARRAY_CAPACITY = 15;
 
