@@ -50,7 +50,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     private const float MIN_PAN_DISTANCE = 6f;
     private const float MAX_PAN_DISTANCE = 11f;
 
-    private float _maxOrtoSize;
+    private float _maxOrthoSize;
     #endregion
 
     #region Private variables
@@ -59,7 +59,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     /// <summary>
     /// Zoom is limited to a factor of two: the closest view shows half the height of the widest.
     /// </summary>
-    private float _minOrtoSize { get { return _maxOrtoSize / 2f; } }
+    private float _minOrthoSize { get { return _maxOrthoSize / 2f; } }
 
     public bool IsDraggingCamera { get; private set; }
 
@@ -83,10 +83,10 @@ public class CameraManager : FSGSingleton<CameraManager> {
         if (Input.touchCount > 0) {
             // Touches counting three or more are ignored, as is a two-finger pinch for panning.
             if (Input.touchCount == 1) {
-                Touch inputSender = Input.touches[0];
-                if (inputSender.phase == TouchPhase.Began) {
+                Touch touch = Input.touches[0];
+                if (touch.phase == TouchPhase.Began) {
                     CacheStartPosition();
-                } else if (inputSender.phase == TouchPhase.Ended) {
+                } else if (touch.phase == TouchPhase.Ended) {
                     _smoothStopPanCameraCoroutine = Timing.RunCoroutine(SmoothStopPanCamera());
                 } else {
                     PanCamera();
@@ -145,7 +145,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
         FSGSingleton<AudioManager>.Instance.SetBuildingAmbientVolume(Vector3.Distance(transform.position, building.position),
                                                                     MIN_PAN_DISTANCE, MAX_PAN_DISTANCE,
                                                                     CameraInstance.orthographicSize,
-                                                                    _minOrtoSize, _maxOrtoSize);
+                                                                    _minOrthoSize, _maxOrthoSize);
     }
     #endregion
 
@@ -159,10 +159,10 @@ public class CameraManager : FSGSingleton<CameraManager> {
         float windowAspectRatio = Screen.width / (Screen.height * 1f);
         float unitAspectRatio = EnvironmentImage.bounds.size.x / EnvironmentImage.bounds.size.y;
         if (windowAspectRatio < unitAspectRatio) {
-            _maxOrtoSize = EnvironmentImage.bounds.size.y / InitZoomLevel;
+            _maxOrthoSize = EnvironmentImage.bounds.size.y / InitZoomLevel;
         } else {
             float factor = unitAspectRatio / windowAspectRatio;
-            _maxOrtoSize = (EnvironmentImage.bounds.size.y / InitZoomLevel) * factor;
+            _maxOrthoSize = (EnvironmentImage.bounds.size.y / InitZoomLevel) * factor;
         }
     }
 
@@ -206,10 +206,10 @@ public class CameraManager : FSGSingleton<CameraManager> {
         averageDirection /= _lastDirectionsForSmoothStopPanning.Length;
         // The buffer is cleared so the next drag's average does not take in this one.
         _lastDirectionsForSmoothStopPanning = new Vector3[MAX_ARRAY_CAPACITY];
-        float elapsedTimeSmoothing = .35f;
-        while (elapsedTimeSmoothing > 0) {
-            elapsedTimeSmoothing -= Time.deltaTime;
-            Vector3 delta = averageDirection * elapsedTimeSmoothing;
+        float remainingSmoothingTime = .35f;
+        while (remainingSmoothingTime > 0) {
+            remainingSmoothingTime -= Time.deltaTime;
+            Vector3 delta = averageDirection * remainingSmoothingTime;
             delta.z = 0f;
             if (float.IsNaN(delta.sqrMagnitude)) {
                 yield return 0f;
@@ -229,7 +229,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     }
 
     private void ZoomCamera(float delta) {
-        CameraInstance.orthographicSize = Mathf.Clamp(CameraInstance.orthographicSize - delta, _minOrtoSize, _maxOrtoSize);
+        CameraInstance.orthographicSize = Mathf.Clamp(CameraInstance.orthographicSize - delta, _minOrthoSize, _maxOrthoSize);
 
         AdjustPanPositionWithinBounds();
         OnCameraZoom?.Invoke();
@@ -268,7 +268,7 @@ public class CameraManager : FSGSingleton<CameraManager> {
     /// point is close to but not exactly on the target.
     /// </summary>
     private IEnumerator<float> FocusOnBuilding_Coroutine(Building building, Action onComplete) {
-        float timeElasped = 0f;
+        float timeElapsed = 0f;
         BaseItem buildingToFocus = FSGSingleton<GridManager>.Instance.GetBuilding(building);
         Vector3 focusPosition = new Vector3(buildingToFocus.CameraFocusTarget.position.x,
                                             buildingToFocus.CameraFocusTarget.position.y,
@@ -277,10 +277,10 @@ public class CameraManager : FSGSingleton<CameraManager> {
         // Set true so other systems treat the camera as moving during the animation.
         IsDraggingCamera = true;
 
-        while (timeElasped < 1f) {
-            timeElasped += Time.deltaTime;
-            CameraInstance.orthographicSize = Mathf.Lerp(CameraInstance.orthographicSize, FOCUS_ON_BUILDING_ZOOM_VALUE, timeElasped * FOCUS_ON_BUILDING_SPEED);
-            CameraInstance.transform.position = Vector3.Lerp(CameraInstance.transform.position, focusPosition, timeElasped * FOCUS_ON_BUILDING_SPEED);
+        while (timeElapsed < 1f) {
+            timeElapsed += Time.deltaTime;
+            CameraInstance.orthographicSize = Mathf.Lerp(CameraInstance.orthographicSize, FOCUS_ON_BUILDING_ZOOM_VALUE, timeElapsed * FOCUS_ON_BUILDING_SPEED);
+            CameraInstance.transform.position = Vector3.Lerp(CameraInstance.transform.position, focusPosition, timeElapsed * FOCUS_ON_BUILDING_SPEED);
 
             OnCameraZoom?.Invoke();
             yield return Timing.WaitForOneFrame;
