@@ -141,24 +141,24 @@ public class RankUpElement : MonoBehaviour
 	/// <summary>
 	/// The building image always uses level 1 in the idle state, whatever the upgrade level.
 	/// </summary>
-	private void SetImageIfBuilding(string s, Image UnlockItemImage, Image upgradeImage, TextMeshProUGUI UnlockedItemText)
+	private void SetImageIfBuilding(string unlockableItem, Image UnlockItemImage, Image upgradeImage, TextMeshProUGUI UnlockedItemText)
 	{
 		// The upgrade badge is hidden first so a row without an upgrade never keeps it shown.
 		upgradeImage.gameObject.SetActive(false);
 
 		int upgradeLevel = -1;
-		bool isUpgrade = s.Contains(UPGRADE_SEPARATOR);
+		bool isUpgrade = unlockableItem.Contains(UPGRADE_SEPARATOR);
 		if (isUpgrade)
 		{
 			// "Forge-3" gives level 3 and building name "Forge"; a non-digit last character
 			// throws.
-			upgradeLevel = int.Parse(s[s.Length - 1].ToString());
-			s = s.Substring(0, s.IndexOf(UPGRADE_SEPARATOR));
+			upgradeLevel = int.Parse(unlockableItem[unlockableItem.Length - 1].ToString());
+			unlockableItem = unlockableItem.Substring(0, unlockableItem.IndexOf(UPGRADE_SEPARATOR));
 		}
 		
-		if (Enum.IsDefined(typeof(Building), s))
+		if (Enum.IsDefined(typeof(Building), unlockableItem))
 		{
-			var building = (Building)Enum.Parse(typeof(Building), s);
+			var building = (Building)Enum.Parse(typeof(Building), unlockableItem);
 
 			PlayerData.BuildingData data = new PlayerData.BuildingData
 			 {
@@ -209,12 +209,12 @@ public class RankUpElement : MonoBehaviour
 	{
 		if (unlockableItem.Contains(WEAPON_SEPARATOR.ToString()))
 		{
-			string[] weaponString = unlockableItem.Split(WEAPON_SEPARATOR);
+			string[] weaponParts = unlockableItem.Split(WEAPON_SEPARATOR);
 			var weapon = new Weapon
 			{
-				CurrentWeaponType = (WeaponType)Enum.Parse(typeof(WeaponType), weaponString[1]),
-				WeaponMaterialType = (WeaponMaterial)Enum.Parse(typeof(WeaponMaterial), weaponString[0]),
-				Quality = int.Parse(weaponString[2])
+				CurrentWeaponType = (WeaponType)Enum.Parse(typeof(WeaponType), weaponParts[1]),
+				WeaponMaterialType = (WeaponMaterial)Enum.Parse(typeof(WeaponMaterial), weaponParts[0]),
+				Quality = int.Parse(weaponParts[2])
 			};
 
 			UnlockItemImage.sprite = ResourceLoadingManager.Instance.LoadWeaponSprite(weapon);
