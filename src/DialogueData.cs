@@ -39,7 +39,7 @@ public class DialogueData : BaseSettings<DialogueData>
 
             var csvLine = currentLine.Split(',');
 
-            var desKey = csvLine[0];
+            var dialogueKey = csvLine[0];
 
             var data = new DialogueSetData
             {
@@ -48,13 +48,13 @@ public class DialogueData : BaseSettings<DialogueData>
             };
 
             // Rows with the same key are appended to one list, so a key can hold several lines.
-            if (Dialogues.ContainsKey(desKey))
+            if (Dialogues.ContainsKey(dialogueKey))
             {
-                Dialogues[desKey].Add(data);
+                Dialogues[dialogueKey].Add(data);
             }
             else
             {
-                Dialogues.Add(desKey, new List<DialogueSetData> { data });
+                Dialogues.Add(dialogueKey, new List<DialogueSetData> { data });
             }
         }
     }
