@@ -20,7 +20,7 @@ public class AnimateImageReplacement : MonoBehaviour
     
     private Image _image;
 
-    private int _activeSprite;
+    private int _activeSpriteIndex;
     private float _countdownTimer;
 
     private void Awake()
@@ -28,7 +28,7 @@ public class AnimateImageReplacement : MonoBehaviour
         MonobehaviourHelpers.CheckComponentExists(this, ref _image);
         MonobehaviourHelpers.CheckReferenceSet(this, Sprites);
 
-        _activeSprite = 0;
+        _activeSpriteIndex = 0;
         UpdateImage();
     }
 
@@ -39,7 +39,7 @@ public class AnimateImageReplacement : MonoBehaviour
         if (_countdownTimer <= 0)
         {
             // Iterate again
-            _activeSprite = _activeSprite + 1 < Sprites.Length ? _activeSprite + 1 : 0;
+            _activeSpriteIndex = _activeSpriteIndex + 1 < Sprites.Length ? _activeSpriteIndex + 1 : 0;
             UpdateImage();
         }
     }
@@ -50,6 +50,6 @@ public class AnimateImageReplacement : MonoBehaviour
         _countdownTimer = DelayToReplace;
 
         // Set actual image sprite
-        _image.sprite = Sprites[_activeSprite];
+        _image.sprite = Sprites[_activeSpriteIndex];
     }
 }

@@ -18,10 +18,10 @@ public class MoveSlightlyOnSpotOverTime : MonoBehaviour {
     private Vector3 _startPosition;
     private Vector3 _destinationPosition;
 
-    private bool _enabled;
+    private bool _isMoving;
 
     void Awake() {
-        _enabled = false;
+        _isMoving = false;
     }
 
     void OnEnable() {
@@ -29,7 +29,7 @@ public class MoveSlightlyOnSpotOverTime : MonoBehaviour {
     }
 
     void Update() {
-        if (!_enabled) return;
+        if (!_isMoving) return;
 
         _timer += Time.deltaTime;
         _delta = Mathf.Clamp01(_timer / AnimationCycleDuration);
@@ -50,7 +50,7 @@ public class MoveSlightlyOnSpotOverTime : MonoBehaviour {
             transform.position = _originalPosition;
         }
 
-        _enabled = state;
+        _isMoving = state;
     }
 
     private void SetDestination() {

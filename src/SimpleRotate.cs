@@ -37,7 +37,7 @@ public class SimpleRotate : MonoBehaviour
 	public float TimeToAnimate;
 
 	// True rotate to max, false to go back to min.
-	private bool _direction = true;
+	private bool _isRotatingToMax = true;
 
 	// Times
 	private float _elapsedTimeWaiting;
@@ -74,7 +74,7 @@ public class SimpleRotate : MonoBehaviour
 			case AnimType.PingPong:
 				_elapsedTimeAnimating += Time.deltaTime;
 				
-				var newAngle = _direction ?
+				var newAngle = _isRotatingToMax ?
                     Mathf.Lerp(MinYAngle, MaxYAngle, _elapsedTimeAnimating/TimeToAnimate) :
                     Mathf.Lerp(MaxYAngle, MinYAngle, _elapsedTimeAnimating/TimeToAnimate);
 
@@ -82,7 +82,7 @@ public class SimpleRotate : MonoBehaviour
 				
 				if(_elapsedTimeAnimating > TimeToAnimate)
 				{
-					_direction = !_direction;
+					_isRotatingToMax = !_isRotatingToMax;
 					_elapsedTimeAnimating = 0;
 				}
 				break;
