@@ -57,7 +57,7 @@ public class AudioManager : FSGSingleton<AudioManager>
     public float BuildingAmbienceZoomVolumeWeight;
 #endregion
 
-#region Unity methodsh
+#region Unity methods
     protected override void Awake()
     {
         base.Awake();

@@ -7,14 +7,14 @@ public class ScrollbarButton : MonoBehaviour {
 
     public ScrollRect ScrollRect;
 
-    private Button _CurrentButton;
+    private Button _currentButton;
     public float Step = 0.25f;
     public bool IncrementStep = true;
     public bool IsVertical = true;
 
     private void Awake() {
         this.CheckReferenceSet(ScrollRect);
-        _CurrentButton = this.CheckComponentExists<Button>();
+        _currentButton = this.CheckComponentExists<Button>();
         // Limited to a step between 0.1 and 0.5 of the scroll range.
         Step = Mathf.Clamp(Step, 0.1f, 0.5f);
     }
@@ -23,9 +23,9 @@ public class ScrollbarButton : MonoBehaviour {
         if (IsVertical) {
             // The button turns off at the end it scrolls towards: 1 when stepping up, 0 when
             // stepping down.
-            _CurrentButton.interactable = Mathf.Clamp01(ScrollRect.verticalNormalizedPosition) != (IncrementStep ? 1 : 0);
+            _currentButton.interactable = Mathf.Clamp01(ScrollRect.verticalNormalizedPosition) != (IncrementStep ? 1 : 0);
         } else {
-            _CurrentButton.interactable = Mathf.Clamp01(ScrollRect.horizontalNormalizedPosition) != (IncrementStep ? 1 : 0);
+            _currentButton.interactable = Mathf.Clamp01(ScrollRect.horizontalNormalizedPosition) != (IncrementStep ? 1 : 0);
         }
 
     }

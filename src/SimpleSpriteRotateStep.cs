@@ -21,7 +21,7 @@ public class SimpleSpriteRotateStep : MonoBehaviour {
 
     private float _elapsedTime;
     private float _nextWaitTime;
-    private float _nextRotatonAngle;
+    private float _nextRotationAngle;
 
     private void Awake() {
         GetNextValues();
@@ -33,12 +33,12 @@ public class SimpleSpriteRotateStep : MonoBehaviour {
             _elapsedTime = 0f;
             GetNextValues();
 
-            TransformToRotate.Rotate(RotationAxis, _nextRotatonAngle);
+            TransformToRotate.Rotate(RotationAxis, _nextRotationAngle);
         }
     }
 
     private void GetNextValues() {
         _nextWaitTime = Random.Range(MinStepTime, MaxStepTime);
-        _nextRotatonAngle = Random.Range(MinRotationAngle, MaxRotationAngle);
+        _nextRotationAngle = Random.Range(MinRotationAngle, MaxRotationAngle);
     }
 }
