@@ -22,9 +22,9 @@ public class BaseItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     /// <summary>
     /// The hash is computed once from this name, so it must match the animator parameter exactly.
     /// </summary>
-    private const string INROGRESS_ANIMATION_PARAM = "InProgress";
+    private const string INPROGRESS_ANIMATION_PARAM = "InProgress";
 
-    private static readonly int INPROGRESS_ANIMATION_PARAM_HASH = Animator.StringToHash(INROGRESS_ANIMATION_PARAM);
+    private static readonly int INPROGRESS_ANIMATION_PARAM_HASH = Animator.StringToHash(INPROGRESS_ANIMATION_PARAM);
 
     /// <summary>
     /// Looked up fresh on every access. It can be null for buildings the player lacks, which
@@ -184,12 +184,12 @@ public class BaseItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void ShowTutorialArrow(bool show = true)
     {
-        var currentScreacreen = FSGSingleton<UIManager>.Instance.CurrentScreen;
+        var currentScreen = FSGSingleton<UIManager>.Instance.CurrentScreen;
         // the second term prevents buildings from showing their arrows when crafting/forging with the bladesmith
         TutorialArrow.SetActive(show && (
-            currentScreacreen == UIManager.Screen.HUD ||
-            currentScreacreen == UIManager.Screen.OrderboardScreen ||
-            currentScreacreen == UIManager.Screen.None));
+            currentScreen == UIManager.Screen.HUD ||
+            currentScreen == UIManager.Screen.OrderboardScreen ||
+            currentScreen == UIManager.Screen.None));
     }
 
     /// <summary>
