@@ -75,15 +75,15 @@ public class GameEventsManager : FSGSingleton<GameEventsManager> {
 
   private void GetNextEvent() {
     if (CurrentEvent == null) {
-      CheckEventAvailibility();
+      CheckEventAvailability();
     }
     else if (CurrentEvent != null && _cachedServerTime >= CurrentEvent.EndDateTimeUTC) {
       CurrentEvent = null;
-      CheckEventAvailibility();
+      CheckEventAvailability();
     }
   }
 
-  private void CheckEventAvailibility() {
+  private void CheckEventAvailability() {
     if (_cachedServerTime <= DateTime.MinValue) {
       FSGDebug.LogWarning("Server time not available. Return.");
       return;
