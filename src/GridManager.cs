@@ -51,26 +51,26 @@ public class GridManager : FSGSingleton<GridManager>
     public void RefreshWorldData()
     {
         // Go over all the active buildings from the world. 
-        foreach (var buildingData in CurrentBaseItems)
+        foreach (var buildingItem in CurrentBaseItems)
         {
 
-            PlayerData.BuildingData info = FSGSingleton<PlayerDataManager>.Instance.GetBuildingData(buildingData.BuildingType);
-            if (info != null)
+            PlayerData.BuildingData buildingData = FSGSingleton<PlayerDataManager>.Instance.GetBuildingData(buildingItem.BuildingType);
+            if (buildingData != null)
             {
-                buildingData.RefreshVisuals();
+                buildingItem.RefreshVisuals();
             }
             else
             {
-                buildingData.gameObject.SetActive(false);
+                buildingItem.gameObject.SetActive(false);
             }
         }
     }
 
     public void HandleTutorialArrows()
     {
-        foreach (var buildingData in CurrentBaseItems)
+        foreach (var buildingItem in CurrentBaseItems)
         {
-            Building building = buildingData.BuildingType;
+            Building building = buildingItem.BuildingType;
             switch (building)
             {
                 case Building.Arena:
@@ -120,11 +120,11 @@ public class GridManager : FSGSingleton<GridManager>
     /// </summary>
     public BaseItem GetBuilding(Building buildingType)
     {
-        foreach (var buildingData in CurrentBaseItems)
+        foreach (var buildingItem in CurrentBaseItems)
         {
-            if (buildingData.BuildingType == buildingType)
+            if (buildingItem.BuildingType == buildingType)
             {
-                return buildingData;
+                return buildingItem;
             }
         }
         return null;
