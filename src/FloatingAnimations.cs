@@ -226,13 +226,13 @@ public class FloatingAnimations : MonoBehaviour
             {
                 // On the Bladesmith screen icons fly to the alternate counters rather than the HUD
                 // ones.
-                var otherScreenTargetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? CoinOtherScreenTarget.position : CoinHUDTarget.position;
-                SetupAndStartAnimation(item.Key, variancedFromPosition, otherScreenTargetPosition, callback);
+                var targetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? CoinOtherScreenTarget.position : CoinHUDTarget.position;
+                SetupAndStartAnimation(item.Key, variancedFromPosition, targetPosition, callback);
             }
             else if(item.Key.IconImage.sprite == GemSprite)
             {
-                var otherScreenTargetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? GemOtherScreenTarget.position : GemHUDTarget.position;
-                SetupAndStartAnimation(item.Key, variancedFromPosition, otherScreenTargetPosition, callback);
+                var targetPosition = (FSGSingleton<UIManager>.Instance.CurrentScreen == UIManager.Screen.Bladesmith) ? GemOtherScreenTarget.position : GemHUDTarget.position;
+                SetupAndStartAnimation(item.Key, variancedFromPosition, targetPosition, callback);
             }
 
             yield return Timing.WaitForSeconds(DELAY_BETWEEN_CURRENCY_SPAWN);
