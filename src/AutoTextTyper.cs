@@ -151,11 +151,11 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
 
         // Runs to Length inclusive so that the last frame shows the whole string.
         for (int i = 0; i < fullText.Length + 1; i++) {
-            string ix = string.Empty;
+            string visibleText = string.Empty;
             if (tagStartIndex == -1 || i < tagStartIndex) {
-                ix = fullText.Substring(0, i);
+                visibleText = fullText.Substring(0, i);
             } else if (i >= tagStartIndex && i < tagStartIndex + tagText.Length) {
-                ix = string.Format("{0}{1}{2}{3}",
+                visibleText = string.Format("{0}{1}{2}{3}",
                         fullText.Substring(0, tagStartIndex), tag,
                         fullText.Substring(tagStartIndex, i - tagStartIndex),
                         COLOR_END_PARAM
@@ -169,11 +169,11 @@ public class AutoTextTyper : FSGSingleton<AutoTextTyper> {
                 tagStartIndex = -1;
                 i += COLOR_TAG_LENGTH_NO_ALPHA + COLOR_END_PARAM.Length;
 
-                ix = fullText.Substring(0, i);
+                visibleText = fullText.Substring(0, i);
 
                 GetNextColoredText(colorParams, ref tagStartIndex, ref tagEndIndex, ref tag, ref tagText);
             }
-            objText.text = ix;
+            objText.text = visibleText;
             HandleCallback(objText, TextTyperHelper.Callbacks.OnTick);
 
             yield return Timing.WaitForSeconds(timeBetweenCharacters);
