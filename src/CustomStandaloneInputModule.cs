@@ -36,9 +36,9 @@ public class CustomStandaloneInputModule : StandaloneInputModule {
         return GetLastPointerEventData(PointerInputModule.kMouseLeftId);
     }
 
-    public PointerEventData GetPointerDataById(int index) {
-        if (m_PointerData.ContainsKey(index)) {
-            return m_PointerData[index];
+    public PointerEventData GetPointerDataById(int pointerId) {
+        if (m_PointerData.ContainsKey(pointerId)) {
+            return m_PointerData[pointerId];
         }
 
         return null;
