@@ -149,8 +149,7 @@ public class ResourceLoadingManager : FSGSingleton<ResourceLoadingManager>
             return string.Format("{2}/{0}_Level{1}", GameConstants.RemoveNumbersFromString(buildingData.CurrentBuilding.ToString()), buildingLevel, buildingFolder);
         }
         
-        string buildingName = string.Format("{1}/{0}_Upgrading", GameConstants.RemoveNumbersFromString(buildingData.CurrentBuilding.ToString()), buildingFolder);
-        return buildingName;
+        return string.Format("{1}/{0}_Upgrading", GameConstants.RemoveNumbersFromString(buildingData.CurrentBuilding.ToString()), buildingFolder);
     }
 
     /// <summary>
@@ -189,9 +188,9 @@ public class ResourceLoadingManager : FSGSingleton<ResourceLoadingManager>
             errorMessage += string.Format("{0} is not a valid weapon material. \n", weapon.WeaponMaterialType);
         }
 
-        if (weapon.Quality < 1 || weapon.Quality > 20)
+        if (weapon.Quality < GameConstants.MIN_MATERIAL_QUALITY || weapon.Quality > GameConstants.MAX_MATERIAL_QUALITY)
         {
-            errorMessage += string.Format("{0} is not a valid weapon quality (Must be between {1} and {2}).", weapon.Quality, 1, 20);
+            errorMessage += string.Format("{0} is not a valid weapon quality (Must be between {1} and {2}).", weapon.Quality, GameConstants.MIN_MATERIAL_QUALITY, GameConstants.MAX_MATERIAL_QUALITY);
         }
 
         bool isValidWeapon = string.IsNullOrEmpty(errorMessage);
