@@ -129,13 +129,13 @@ public class BaseItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
         if (FSGSingleton<OrderboardManager>.Instance.IsInFTUE)
         {
-            switch (FSGSingleton<OrderboardManager>.Instance.GetFTUETask().CurrentLinkedOrdeboard)
+            switch (FSGSingleton<OrderboardManager>.Instance.GetFTUETask().CurrentLinkedOrderboard)
             {
-                case FTUEData.LinkedOrdeboard.BladesmithQuests1:
-                case FTUEData.LinkedOrdeboard.BladesmithQuests2:
+                case FTUEData.LinkedOrderboard.BladesmithQuests1:
+                case FTUEData.LinkedOrderboard.BladesmithQuests2:
                     ShowTutorialArrow(FSGSingleton<GridManager>.Instance.IsABladesmith(this.BuildingType));
                     break;
-                case FTUEData.LinkedOrdeboard.SmelterQuests:
+                case FTUEData.LinkedOrderboard.SmelterQuests:
                     var smelterTask = FSGSingleton<OrderboardManager>.Instance.GetSmelterTask();
 
                     // The smelter arrow is suppressed while the task is to buy ore.
@@ -149,7 +149,7 @@ public class BaseItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
                         ShowTutorialArrow(this.BuildingType == Building.Smelter1 || this.BuildingType == Building.Smelter2);
                     }
                     break;
-                case FTUEData.LinkedOrdeboard.BuildingQuests:
+                case FTUEData.LinkedOrderboard.BuildingQuests:
                     var buildingTask = FSGSingleton<OrderboardManager>.Instance.GetBuildingTask();
 
                     // The quest is to upgrade the smelter. This can be upgraded through any of the smelters

@@ -10,7 +10,7 @@ public class BladesmithDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHa
     public Color DefaultIngredientTextColour;
     public Color HasEnoughIngotsColour, NotEnoughIngotsColour;
 
-    public Color HasEnoughIngotsColourState { get; private set; }
+    public Color DropOutlineColourState { get; private set; }
 
     private bool _hasIngots = false;
     public BladeSmithDropZone CurrentBladeSmithDropZone;
@@ -28,7 +28,7 @@ public class BladesmithDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHa
     {
         OnDropOutlineImage.color = success ? HasEnoughIngotsColour : NotEnoughIngotsColour;
         // Cached so exit and enter can restore this colour after the hover highlight overrides it.
-        HasEnoughIngotsColourState = OnDropOutlineImage.color;
+        DropOutlineColourState = OnDropOutlineImage.color;
     }
 
     //On Drag and on drop
@@ -48,11 +48,11 @@ public class BladesmithDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHa
             {
                 // Before any accepted drop, the quantity text resets to the screen's default
                 // colour rather than a success or failure colour.
-                FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.Ingredient1QuantityText.color = _hasIngots ? HasEnoughIngotsColourState : FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.DefaultIngredientTextColour;
+                FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.Ingredient1QuantityText.color = _hasIngots ? DropOutlineColourState : FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.DefaultIngredientTextColour;
             }
             else if (CurrentBladeSmithDropZone == BladeSmithDropZone.ExtraWeight)
             {
-                FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.Ingredient2QuantityText.color = _hasIngots ? HasEnoughIngotsColourState : FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.DefaultIngredientTextColour;
+                FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.Ingredient2QuantityText.color = _hasIngots ? DropOutlineColourState : FSGSingleton<UIManager>.Instance.BladesmithScreenUIInstance.DefaultIngredientTextColour;
             }
         }
     }
@@ -68,7 +68,7 @@ public class BladesmithDropRegion : MonoBehaviour, IDropHandler, IPointerEnterHa
             // Leaving the zone keeps the outline only after an accepted drop, shown in the colour
             // last set by ChangeOnDropOutlineColor.
             OnDropOutlineImage.enabled = _hasIngots;
-            OnDropOutlineImage.color = HasEnoughIngotsColourState;
+            OnDropOutlineImage.color = DropOutlineColourState;
         }
     }
 

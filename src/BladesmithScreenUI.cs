@@ -365,7 +365,7 @@ public class BladesmithScreenUI : ScreenUI
                 {
                     Debug.LogFormat("Element has already been added. Return.");
                     Ingredient1DropZone.ChangeOnDropOutlineColor(inventoryUIElement.InventoryDataRef.Quantity >= FSGSingleton<ApplicationManager>.Instance.CurrentSelectedWeapon.IngotQuantity);
-                    Ingredient1QuantityText.color = Ingredient1DropZone.HasEnoughIngotsColourState;
+                    Ingredient1QuantityText.color = Ingredient1DropZone.DropOutlineColourState;
                     return false;
                 }
 
@@ -400,7 +400,7 @@ public class BladesmithScreenUI : ScreenUI
 
                 _remainingSlotCount = GetRemainingIngotCount(currentBladeSmithDropZone);
                 Ingredient1DropZone.ChangeOnDropOutlineColor(_remainingSlotCount <= 0);
-                Ingredient1QuantityText.color = Ingredient1DropZone.HasEnoughIngotsColourState;
+                Ingredient1QuantityText.color = Ingredient1DropZone.DropOutlineColourState;
 
                 if (!_playerData.HasSeenBladesmithStartCraftingTutorial && _remainingSlotCount <= 0)
                 {
@@ -424,7 +424,7 @@ public class BladesmithScreenUI : ScreenUI
 
 
                 ExtraWeightDropZone.ChangeOnDropOutlineColor(_remainingInventoryCount >= FSGSingleton<ApplicationManager>.Instance.CurrentSelectedWeapon.IngotExtraWeightQuantity);
-                Ingredient2QuantityText.color = ExtraWeightDropZone.HasEnoughIngotsColourState;
+                Ingredient2QuantityText.color = ExtraWeightDropZone.DropOutlineColourState;
 
                 if (_remainingInventoryCount <= 0)
                 {

@@ -8,7 +8,7 @@ using FSG.Util.Helpers;
 [System.Serializable]
 public class FTUEData : BaseSettings<FTUEData>
 {
-    public enum LinkedOrdeboard
+    public enum LinkedOrderboard
     {
         SmelterQuests,
         BuildingQuests,
@@ -19,7 +19,7 @@ public class FTUEData : BaseSettings<FTUEData>
     public class FTUETask
     {
         public int              FTUETaskIndex;
-        public LinkedOrdeboard  CurrentLinkedOrdeboard;
+        public LinkedOrderboard CurrentLinkedOrderboard;
     }
 
     public Dictionary<int, FTUETask> FTUETasks = new Dictionary<int, FTUETask>();
@@ -50,7 +50,7 @@ public class FTUEData : BaseSettings<FTUEData>
             var data = new FTUETask
             {
                 FTUETaskIndex = i - lineStartIndex,
-                CurrentLinkedOrdeboard = (LinkedOrdeboard)Enum.Parse(typeof(LinkedOrdeboard), csvLine[index++]),
+                CurrentLinkedOrderboard = (LinkedOrderboard)Enum.Parse(typeof(LinkedOrderboard), csvLine[index++]),
             };
 
             // A second load on the same instance throws on the repeated index.

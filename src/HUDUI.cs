@@ -241,12 +241,12 @@ public class HUDUI : ScreenUI
         if (inFTUEZone)
         {
             FTUEData.FTUETask activeFTUETask = FSGSingleton<OrderboardManager>.Instance.GetFTUETask();
-            if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BuildingQuests
+            if (activeFTUETask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.BuildingQuests
                 && FSGSingleton<OrderboardManager>.Instance.IsBuildingTaskComplete())
             {
                 numberOfChamberlainTasks = 1;
             }
-            if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests2
+            if (activeFTUETask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.BladesmithQuests2
                 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete())
             {
                 numberOfChamberlainTasks = 1;
@@ -267,12 +267,12 @@ public class HUDUI : ScreenUI
         if (inFTUEZone)
         {
             FTUEData.FTUETask activeFTUETask = FSGSingleton<OrderboardManager>.Instance.GetFTUETask();
-            if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.SmelterQuests
+            if (activeFTUETask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.SmelterQuests
                 && FSGSingleton<OrderboardManager>.Instance.IsSmelterTaskComplete())
             {
                 numberOfMasterSmithTasks = 1;
             }
-            if (activeFTUETask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests1
+            if (activeFTUETask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.BladesmithQuests1
                 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete())
             {
                 numberOfMasterSmithTasks = 1;
@@ -338,19 +338,19 @@ public class HUDUI : ScreenUI
 
         if (inFTUEZone)
         {
-            FTUEData.LinkedOrdeboard selectedOrderboard = FSGSingleton<OrderboardManager>.Instance.GetFTUETask().CurrentLinkedOrdeboard;
+            FTUEData.LinkedOrderboard selectedOrderboard = FSGSingleton<OrderboardManager>.Instance.GetFTUETask().CurrentLinkedOrderboard;
 
             // This overrides the earlier visibility so that during the FTUE only the orderboard
             // linked to the active task is reachable.
             switch (selectedOrderboard)
             {
-                case FTUEData.LinkedOrdeboard.BuildingQuests:
-                case FTUEData.LinkedOrdeboard.BladesmithQuests2:
+                case FTUEData.LinkedOrderboard.BuildingQuests:
+                case FTUEData.LinkedOrderboard.BladesmithQuests2:
                     ChamberlainOrderboardButton.gameObject.SetActive(!ShowMinimalHUD);
                     MasterSmithOrderboardButton.gameObject.SetActive(false);
                     break;
-                case FTUEData.LinkedOrdeboard.SmelterQuests:
-                case FTUEData.LinkedOrdeboard.BladesmithQuests1:
+                case FTUEData.LinkedOrderboard.SmelterQuests:
+                case FTUEData.LinkedOrderboard.BladesmithQuests1:
                     ChamberlainOrderboardButton.gameObject.SetActive(false);
                     MasterSmithOrderboardButton.gameObject.SetActive(!ShowMinimalHUD);
                     break;

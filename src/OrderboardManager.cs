@@ -949,22 +949,22 @@ public class OrderboardManager : FSGSingleton<OrderboardManager>
         // This is called only while IsInFTUE is true, so the tutorial task is not null here.
         FTUEData.FTUETask nextFTUETask = GetFTUETask();
         // Shows the opening dialogue of whichever order line the current tutorial step points to.
-        switch (nextFTUETask.CurrentLinkedOrdeboard)
+        switch (nextFTUETask.CurrentLinkedOrderboard)
         {
-            case FTUEData.LinkedOrdeboard.BladesmithQuests1:
+            case FTUEData.LinkedOrderboard.BladesmithQuests1:
                 ShowBladesmith1TaskPreDialog();
                 break;
-            case FTUEData.LinkedOrdeboard.BladesmithQuests2:
+            case FTUEData.LinkedOrderboard.BladesmithQuests2:
                 ShowBladesmith2TaskPreDialog();
                 break;
-            case FTUEData.LinkedOrdeboard.SmelterQuests:
+            case FTUEData.LinkedOrderboard.SmelterQuests:
                 ShowSmelterTaskPreDialog();
                 break;
-            case FTUEData.LinkedOrdeboard.BuildingQuests:
+            case FTUEData.LinkedOrderboard.BuildingQuests:
                 ShowBuildingTaskPreDialog();
                 break;
             default:
-                FSGDebug.LogErrorFormat("No support for {0}", nextFTUETask.CurrentLinkedOrdeboard);
+                FSGDebug.LogErrorFormat("No support for {0}", nextFTUETask.CurrentLinkedOrderboard);
                 break;
         }
     }

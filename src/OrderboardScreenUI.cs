@@ -215,18 +215,18 @@ public class OrderboardScreenUI : ScreenUI
         // that task.
         if (ftueTask != null)
         {
-            switch (ftueTask.CurrentLinkedOrdeboard)
+            switch (ftueTask.CurrentLinkedOrderboard)
             {
-                case FTUEData.LinkedOrdeboard.SmelterQuests:
+                case FTUEData.LinkedOrderboard.SmelterQuests:
                     ShowSmelterOrder();
                     break;
-                case FTUEData.LinkedOrdeboard.BuildingQuests:
+                case FTUEData.LinkedOrderboard.BuildingQuests:
                     ShowBuildingOrder();
                     break;
-                case FTUEData.LinkedOrdeboard.BladesmithQuests1:
+                case FTUEData.LinkedOrderboard.BladesmithQuests1:
                     ShowBladesmithOrderboard1Order();
                     break;
-                case FTUEData.LinkedOrdeboard.BladesmithQuests2:
+                case FTUEData.LinkedOrderboard.BladesmithQuests2:
                     ShowBladesmithOrderboard2Order();
                     break;
             }
@@ -943,24 +943,24 @@ public class OrderboardScreenUI : ScreenUI
         FTUETaskClaimButton.interactable = false;
         FTUEData.FTUETask ftueTask =
             FSGSingleton<OrderboardManager>.Instance.GetFTUETask();
-        switch (ftueTask.CurrentLinkedOrdeboard)
+        switch (ftueTask.CurrentLinkedOrderboard)
         {
-            case FTUEData.LinkedOrdeboard.SmelterQuests:
+            case FTUEData.LinkedOrderboard.SmelterQuests:
                 FSGSingleton<OrderboardManager>.Instance.ClaimSmelterTask(
                     SmelterTaskClaimButton.transform.position,
                     RefreshVisuals);
                 break;
-            case FTUEData.LinkedOrdeboard.BuildingQuests:
+            case FTUEData.LinkedOrderboard.BuildingQuests:
                 FSGSingleton<OrderboardManager>.Instance.ClaimBuildingTask(
                     BuildingTaskClaimButton.transform.position,
                     RefreshVisuals);
                 break;
-            case FTUEData.LinkedOrdeboard.BladesmithQuests1:
+            case FTUEData.LinkedOrderboard.BladesmithQuests1:
                 FSGSingleton<OrderboardManager>.Instance.ClaimBladesmith1Task(
                     Bladesmith1TaskClaimButton.transform.position,
                     RefreshVisuals);
                 break;
-            case FTUEData.LinkedOrdeboard.BladesmithQuests2:
+            case FTUEData.LinkedOrderboard.BladesmithQuests2:
                 FSGSingleton<OrderboardManager>.Instance.ClaimBladesmith2Task(
                     Bladesmith2TaskClaimButton.transform.position,
                     RefreshVisuals);

@@ -377,11 +377,11 @@ public class PlayerDataManager : FSGSingleton<PlayerDataManager>
 
         if(ftueTask != null)
         {
-            if (ftueTask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests1 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete())
+            if (ftueTask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.BladesmithQuests1 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith1TaskComplete())
             {
                FSGSingleton<UIManager>.Instance.HUDUIInstance.ShowOrderboard = true;
             }
-            else if (ftueTask.CurrentLinkedOrdeboard == FTUEData.LinkedOrdeboard.BladesmithQuests2 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete())
+            else if (ftueTask.CurrentLinkedOrderboard == FTUEData.LinkedOrderboard.BladesmithQuests2 && FSGSingleton<OrderboardManager>.Instance.IsBladesmith2TaskComplete())
             {
                FSGSingleton<UIManager>.Instance.HUDUIInstance.ShowOrderboard = true;
             }

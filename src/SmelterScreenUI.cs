@@ -403,8 +403,8 @@ public class SmelterScreenUI : ScreenUI
                     else if (_nextSmelterUpgrade.TimeMultiplier < _currentData.TimeMultiplier)
                     {
                         // The multipliers are fractions, so 1.0 to 0.9 reads as 10 (percent).
-                        var _multiplerDifference = (_currentData.TimeMultiplier - _nextSmelterUpgrade.TimeMultiplier) * 100;
-                        UpgradeContentText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation(GameConstants.BUILDING_LEVEL_UP_FASTER_SMELTING_CONTENT_KEY), _nextSmelterUpgrade.BuildingLevel, _multiplerDifference);
+                        var _multiplierDifference = (_currentData.TimeMultiplier - _nextSmelterUpgrade.TimeMultiplier) * 100;
+                        UpgradeContentText.text = string.Format(I2.Loc.LocalizationManager.GetTermTranslation(GameConstants.BUILDING_LEVEL_UP_FASTER_SMELTING_CONTENT_KEY), _nextSmelterUpgrade.BuildingLevel, _multiplierDifference);
                     }
                     else
                     {
